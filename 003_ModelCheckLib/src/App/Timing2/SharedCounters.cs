@@ -1,0 +1,37 @@
+using System.Diagnostics;
+using Microsoft.FSharp.Core;
+
+namespace App.Timing2
+{
+	/// <summary>
+	/// Process-wide mutable state shared by every caller. The fields are readonly, but the values
+	/// inside the refs are not.
+	/// </summary>
+	internal static class SharedCounters
+	{
+		[DebuggerBrowsable(DebuggerBrowsableState.Never)]
+		internal static readonly FSharpRef<int> FirstCounter;
+
+		[DebuggerBrowsable(DebuggerBrowsableState.Never)]
+		internal static readonly FSharpRef<int> SecondCounter;
+
+		[DebuggerBrowsable(DebuggerBrowsableState.Never)]
+		internal static readonly FSharpRef<int> ThirdCounter;
+
+		/// <summary>
+		/// Left at the default of 0, because the static constructor does not set it.
+		/// </summary>
+		[DebuggerBrowsable(DebuggerBrowsableState.Never)]
+		internal static int LastIndex;
+
+		/// <summary>
+		/// All three refs start at 0 when the type is first used.
+		/// </summary>
+		static SharedCounters()
+		{
+			FirstCounter = new FSharpRef<int>(0);
+			SecondCounter = new FSharpRef<int>(0);
+			ThirdCounter = new FSharpRef<int>(0);
+		}
+	}
+}

@@ -1,0 +1,277 @@
+using System;
+using System.IO;
+using System.Collections.Generic;
+using Microsoft.FSharp.Core;
+using Microsoft.FSharp.Collections;
+
+using BasicTypes;
+using ModelCheckLib;
+using Utils;
+
+
+[CompilationMapping(SourceConstructFlags.Module)]
+public static partial class ChoiceCompatibility {
+  [CompilationMapping(SourceConstructFlags.Value)]
+  internal static FSharpRef<int> NextId {
+    get {
+      return App.Timing2.SharedCounters.FirstCounter;
+    }
+  }
+
+  public static int Size(RoseTree.TreeNode<NodeT> d) {
+    return RoseTree.FoldTree<NodeT, int>(new NodeIndexScorer(), d);
+  }
+
+  [CompilationMapping(SourceConstructFlags.Value)]
+  public static FSharpRef<int> Hits {
+    get {
+      return App.Timing2.SharedCounters.SecondCounter;
+    }
+  }
+
+  [CompilationMapping(SourceConstructFlags.Value)]
+  public static FSharpRef<int> misses {
+    get {
+      return App.Timing2.SharedCounters.ThirdCounter;
+    }
+  }
+
+  /// <summary>
+  /// Closed stays Closed. Open 0 becomes Closed. Open k above 0 becomes Open (k-1), so Open 2 needs
+  /// three calls to close. The record is always rebuilt, never edited in place.
+  /// </summary>
+  public static void setClosed(RoseTree.TreeNode<NodeT> n) {
+    var _n = n.Value;
+    NodeStatus ns = _n.Status;
+    if (ns is NodeStatus._Closed) {
+      n.Value = new NodeT(_n.Assignment, _n.Reifications, _n.Judgement, _n.TypeVariables, NodeStatus.Closed, _n.Children, _n.Depth);
+      return;
+    }
+    // Any status that is not Closed is cast to Open here.
+    var k = (NodeStatus.Open)ns;
+    switch (k.Item) {
+    case 0: {
+        n.Value = new NodeT(_n.Assignment, _n.Reifications, _n.Judgement, _n.TypeVariables, NodeStatus.Closed, _n.Children, _n.Depth);
+        return;
+      }
+    default: {
+        var _k = k.Item;
+        n.Value = new NodeT(_n.Assignment, _n.Reifications, _n.Judgement, _n.TypeVariables, NodeStatus.NewOpen(_k - 1), _n.Children, _n.Depth);
+        return;
+      }
+    }
+  }
+
+  /// <summary>
+  /// An open node is returned alone. A node that is not open and already in ns yields nothing,
+  /// which stops repeat visits. Otherwise the results from each child are joined. The open test
+  /// runs first, so an open node is returned even if ns already holds it.
+  /// </summary>
+  internal static FSharpList<RoseTree.TreeNode<NodeT>> NextNodes(FSharpList<RoseTree.TreeNode<NodeT>> ns, RoseTree.TreeNode<NodeT> calD) {
+    FSharpFunc<RoseTree.TreeNode<NodeT>, FSharpList<RoseTree.TreeNode<NodeT>>> _anonymous1 = new ChildListFunc(ns);
+    if (calD.Value.Status is NodeStatus.Open) {
+      return FSharpList<RoseTree.TreeNode<NodeT>>.Cons(calD, FSharpList<RoseTree.TreeNode<NodeT>>.Empty);
+    }
+    if (List.contains(calD, ns)) {
+      return FSharpList<RoseTree.TreeNode<NodeT>>.Empty;
+    }
+    return ListModule.Collect(_anonymous1, calD.ChildNodes);
+  }
+
+  internal static FSharpList<string> NodeLabels(TvMap<RoseTree.TreeNode<Derivation.Judgement<RoseTree.TreeNode<NodeT>>>, RoseTree.TreeNode<NodeT>> m, FSharpSet<ChoiceTree> pi, RoseTree.TreeNode<NodeT> calD) {
+    FSharpFunc<RoseTree.TreeNode<NodeT>, FSharpList<string>> render = new OutputRenderer(m, pi);
+    FSharpFunc<NonTerminal, FSharpFunc<Tuple<IntTypeADT.IntType, int>, string>> bindingFormat =
+      PrintfModule.PrintFormatToStringThen<FSharpFunc<NonTerminal, FSharpFunc<Tuple<IntTypeADT.IntType, int>, string>>>(
+        new PrintfFormat<FSharpFunc<NonTerminal, FSharpFunc<Tuple<IntTypeADT.IntType, int>, string>>, Unit, string, string, Tuple<NonTerminal, Tuple<IntTypeADT.IntType, int>>>("%A: %A"));
+    string binding = FSharpFunc<NonTerminal, Tuple<IntTypeADT.IntType, int>>.InvokeFast<string>(
+      new CurriedStringFactory(bindingFormat),
+      calD.Value.Assignment.termValue,
+      TvMap.reify(m, calD.Value.Assignment.tyValue, pi));
+    // Orange marks a node whose choice path is outside pi. Among nodes inside pi, closed is black
+    // and open is red.
+    string color = (!SetModule.Contains(calD.Value.Judgement.Value.choicePath, pi)
+       ? "orange"
+       : ((calD.Value.Status is NodeStatus._Closed) ? "black"
+          : "red"));
+    FSharpFunc<int, FSharpFunc<int, FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>>> f =
+      PrintfModule.PrintFormatToStringThen<FSharpFunc<int, FSharpFunc<int, FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>>>>(
+        new PrintfFormat<FSharpFunc<int, FSharpFunc<int, FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>>>, Unit, string, string, Tuple<int, int, string, string, string>>("\"%A\" [label=\"(D%d, %s)\" color=\"%s\" contents=\"%s\"];"));
+    // Depth is passed twice: once as the dot node name and once as the D number in the label.
+    // Nodes that share a Depth become one dot node.
+    string node = FSharpFunc<int, int>.InvokeFast<string, string, string, string>(
+      new IntStringCurryThree(f),
+      calD.Value.Depth,
+      calD.Value.Depth,
+      binding,
+      color,
+      PrintfModule.PrintFormatToStringThen<FSharpFunc<RoseTree.TreeNode<Derivation.Judgement<RoseTree.TreeNode<NodeT>>>, string>>(
+        new PrintfFormat<FSharpFunc<RoseTree.TreeNode<Derivation.Judgement<RoseTree.TreeNode<NodeT>>>, string>, Unit, string, string, RoseTree.TreeNode<Derivation.Judgement<RoseTree.TreeNode<NodeT>>>>("%A"))
+      .Invoke(calD.Value.Judgement)
+      .Replace("\n", "\\n"));
+
+    FSharpFunc<int, FSharpFunc<int, string>> edgeFormat =
+      PrintfModule.PrintFormatToStringThen<FSharpFunc<int, FSharpFunc<int, string>>>(
+        new PrintfFormat<FSharpFunc<int, FSharpFunc<int, string>>, Unit, string, string, Tuple<int, int>>("\"%A\" -> \"%A\";"));
+    FSharpFunc<int, string> edgeFrom = edgeFormat.Invoke(calD.Value.Depth);
+    FSharpFunc<NodeT, string> pp_child = new NodeLabelFunc(new IntToStringWrapper(edgeFrom));
+    FSharpList<string> edges = ListModule.Map<RoseTree.TreeNode<NodeT>, string>(new TreeLabelFunc(pp_child), calD.ChildNodes);
+    // Output order is this node, then one edge line per child, then the children's own lines in
+    // reverse child order.
+    return Operators.op_Append(
+      FSharpList<string>.Cons(node, edges),
+      ListModule.Collect(render, ListModule.Reverse(calD.ChildNodes)));
+  }
+
+  [CompilationArgumentCounts(new int[] { 1, 1, 1 })]
+  public static string toDotReify(RoseTree.TreeNode<NodeT> calD, TvMap<RoseTree.TreeNode<Derivation.Judgement<RoseTree.TreeNode<NodeT>>>, RoseTree.TreeNode<NodeT>> m, FSharpSet<ChoiceTree> pi) {
+    // The node and edge lines are joined with newlines and placed directly after the graph
+    // attribute list.
+    FSharpFunc<string, string> graph =
+      PrintfModule.PrintFormatToStringThen<FSharpFunc<string, string>>(
+        new PrintfFormat<FSharpFunc<string, string>, Unit, string, string, string>("digraph {\ngraph [page=\"8.5,11\", aspect=1, fontname=\"Helvetica\", fontsize=\"8\", height=\"1.0\", width=\"1.0\", fixedsize=true]%s\n}\n"));
+    FSharpList<string> labels = NodeLabels(m, pi, calD);
+    return graph.Invoke(string.Join("\n", SeqModule.ToArray<string>(labels)));
+  }
+
+  internal static FSharpMap<NonTerminal, FSharpSet<IntTypeADT.IntType>> CollectWitness(TvMap<RoseTree.TreeNode<Derivation.Judgement<RoseTree.TreeNode<NodeT>>>, RoseTree.TreeNode<NodeT>> m, FSharpSet<ChoiceTree> pi,
+                                                                                     HashSet<Binding<NonTerminal, Tuple<IntTypeADT.IntType, int>>> bindings, FSharpList<RoseTree.TreeNode<NodeT>> ns,
+                                                                                     FSharpMap<NonTerminal, FSharpSet<IntTypeADT.IntType>> witness) {
+    // This is a worklist loop. Children are appended at the back, so nodes are visited breadth
+    // first. It ends when the list is empty.
+    for (;;) {
+      if (ns.TailOrNull == null) {
+        return witness;
+      }
+      var src = ns.HeadOrDefault;
+      var tl = ns.TailOrNull;
+
+      FSharpOption<Binding<NonTerminal, Tuple<IntTypeADT.IntType, int>>> tryReify_opt = tryReify(m, src, pi);
+      // When tryReify gives no binding, the node and its whole subtree are skipped.
+      if (tryReify_opt != null) {
+        var binding = tryReify_opt.Value;
+        if (src.Value.Status is NodeStatus.Open) {
+          bool verbose;
+          if (Debug.verbose.contents) {
+            FSharpOption<FSharpSet<string>> categories = Debug.categories.contents;
+            // Tracing happens only when verbose is on and there is no category filter, or the
+            // filter holds "Cert". It prints "[Cert] open node: <depth>".
+            verbose = (categories == null) || SetModule.Contains("Cert", categories.Value);
+          }
+          else {
+            verbose = false;
+          }
+          FSharpFunc<int, Unit> print;
+          if (verbose) {
+            PrintfModule.PrintFormatToTextWriter<FSharpFunc<string, Unit>>(System.Console.Out,
+              new PrintfFormat<FSharpFunc<string, Unit>, TextWriter, Unit, Unit, string>("[%s] "))
+            .Invoke("Cert");
+            print = PrintfModule.PrintFormatLineToTextWriter<FSharpFunc<int, Unit>>(System.Console.Out,
+              new PrintfFormat<FSharpFunc<int, Unit>, TextWriter, Unit, Unit, int>("open node: %d"));
+          }
+          else {
+            print = Debug.Format<FSharpFunc<int, Unit>>.Instance;
+          }
+          print.Invoke(src.Value.Depth);
+        }
+        // The witness grows even for a repeated binding. The type is added to the non-terminal's
+        // set, or a one-element set is started.
+        FSharpMap<NonTerminal, FSharpSet<IntTypeADT.IntType>> _witness =
+          Map.updateOrDefault(binding.termValue, new IntTypeSetInserter(binding.tyValue.Item1), SetModule.Singleton(binding.tyValue.Item1), witness);
+        // Because of &&, Add runs only when Item2 is even, so odd bindings are never recorded and
+        // always expand. For an even value such as 4, the first sight adds it and expands the
+        // children. A later sight finds it already present and skips them, which cuts cycles. The
+        // caller's bindings set keeps every addition.
+        if ((binding.tyValue.Item2 % 2) == 0 && !bindings.Add(binding)) {
+          witness = _witness;
+          ns = tl;
+          continue;
+        }
+        else {
+          witness = _witness;
+          ns = Operators.op_Append(tl, src.ChildNodes);
+          continue;
+        }
+      }
+      else {
+        ns = tl;
+        continue;
+      }
+    }
+  }
+
+  public static string ToTex(RoseTree.TreeNode<NodeT> calD) {
+    return RoseTree.FoldTree<NodeT, string>(new DerivationNodeFormatter(), calD);
+  }
+
+  internal static FSharpList<string> TexNodeLabels(RoseTree.TreeNode<NodeT> calD) {
+    FSharpFunc<RoseTree.TreeNode<NodeT>, FSharpList<string>> chs_tex = new TreeToLatexRows();
+    FSharpFunc<NonTerminal, FSharpFunc<TvType.TvTypeExpr, string>> bindingFormat =
+      PrintfModule.PrintFormatToStringThen<FSharpFunc<NonTerminal, FSharpFunc<TvType.TvTypeExpr, string>>>(
+        new PrintfFormat<FSharpFunc<NonTerminal, FSharpFunc<TvType.TvTypeExpr, string>>, Unit, string, string, Tuple<NonTerminal, TvType.TvTypeExpr>>("%A: %A"));
+    string s = FSharpFunc<NonTerminal, TvType.TvTypeExpr>.InvokeFast<string>(
+      new NonTerminalTypeClosure(bindingFormat),
+      calD.Value.Assignment.termValue,
+      calD.Value.Assignment.tyValue);
+    // There is no choice-path check here, so only black (closed) and red (open) appear.
+    string color = (calD.Value.Status is NodeStatus._Closed) ? "black" : "red";
+    FSharpFunc<int, FSharpFunc<int, FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>>> f =
+      PrintfModule.PrintFormatToStringThen<FSharpFunc<int, FSharpFunc<int, FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>>>>(
+        new PrintfFormat<FSharpFunc<int, FSharpFunc<int, FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>>>, Unit, string, string, Tuple<int, int, string, string, string>>("\"%A\" [label=\"(D%d, %s)\" color=\"%s\" contents=\"%s\"];"));
+    // These are the same dot node statements as NodeLabels, but they carry the type expression
+    // before reification.
+    string curr_tex = FSharpFunc<int, int>.InvokeFast<string, string, string, string>(
+      new DoubleIndexedClosure(f),
+      calD.Value.Depth,
+      calD.Value.Depth,
+      s,
+      color,
+      PrintfModule.PrintFormatToStringThen<FSharpFunc<RoseTree.TreeNode<Derivation.Judgement<RoseTree.TreeNode<NodeT>>>, string>>(
+        new PrintfFormat<FSharpFunc<RoseTree.TreeNode<Derivation.Judgement<RoseTree.TreeNode<NodeT>>>, string>, Unit, string, string, RoseTree.TreeNode<Derivation.Judgement<RoseTree.TreeNode<NodeT>>>>("%A"))
+      .Invoke(calD.Value.Judgement)
+      .Replace("\n", "\\n"));
+
+    FSharpFunc<int, FSharpFunc<int, string>> edgeFormat =
+      PrintfModule.PrintFormatToStringThen<FSharpFunc<int, FSharpFunc<int, string>>>(
+        new PrintfFormat<FSharpFunc<int, FSharpFunc<int, string>>, Unit, string, string, Tuple<int, int>>("\"%A\" -> \"%A\";"));
+    FSharpFunc<int, string> edgeFrom = edgeFormat.Invoke(calD.Value.Depth);
+    FSharpFunc<NodeT, string> pp_child = new NodeIndexLabeler(new IntStringClosure(edgeFrom));
+    FSharpList<string> edges = ListModule.Map<RoseTree.TreeNode<NodeT>, string>(new TreeNodeLabeler(pp_child), calD.ChildNodes);
+    return Operators.op_Append(
+      FSharpList<string>.Cons(curr_tex, edges),
+      ListModule.Collect(chs_tex, ListModule.Reverse(calD.ChildNodes)));
+  }
+
+  [CompilationArgumentCounts(new int[] { 1, 1 })]
+  public static string toDot(RoseTree.TreeNode<NodeT> calD, TvMap<RoseTree.TreeNode<Derivation.Judgement<RoseTree.TreeNode<NodeT>>>, RoseTree.TreeNode<NodeT>> _arg1) {
+    FSharpFunc<string, string> graph =
+      PrintfModule.PrintFormatToStringThen<FSharpFunc<string, string>>(
+        new PrintfFormat<FSharpFunc<string, string>, Unit, string, string, string>("digraph {\n%s\n}\n"));
+    FSharpList<string> labels = TexNodeLabels(calD);
+    return graph.Invoke(string.Join("\n", SeqModule.ToArray<string>(labels)));
+  }
+
+  [Serializable]
+  [StructuredFormatDisplay("{show}")]
+  [ReferenceEquality]
+  [CompilationMapping(SourceConstructFlags.RecordType)]
+  public sealed partial class NodeT {
+    /// <summary>
+    /// NodeT compares by reference, so a record rebuilt by setClosed is not equal to the one it
+    /// replaced.
+    /// </summary>
+    [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
+    internal Binding<NonTerminal, TvType.TvTypeExpr> Assignment;
+    [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
+    internal FSharpOption<FSharpList<Tuple<RoseTree.TreeNode<NodeT>, Binding<NonTerminal, IntTypeADT.IntType>, FSharpList<Binding<NonTerminal, IntTypeADT.IntType>>>>> Reifications;
+    [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
+    internal RoseTree.TreeNode<Derivation.Judgement<RoseTree.TreeNode<NodeT>>> Judgement;
+    [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
+    internal FSharpMap<Variable, TvType.TyVar> TypeVariables;
+    [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
+    internal NodeStatus Status;
+    [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
+    internal FSharpList<RoseTree.TreeNode<NodeT>> Children;
+    [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
+    internal int Depth;
+  }
+}
