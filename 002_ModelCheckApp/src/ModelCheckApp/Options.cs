@@ -1,7 +1,7 @@
 using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
 using ModelCheckLib;
-using NDesk.Options;
+using Mono.Options;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -133,7 +133,7 @@ namespace ModelCheckApp
                 string prototype =                        args.Item1;
                 string description =                        args.Item2;
                 FSharpFunc<string, Unit> handler =                        args.Item3;
-                NDesk.Options.OptionSet result =                        (Options.Parser.Add(prototype, description, new System.Action<string>(new Options.ActionAdapter(handler).Invoke)));
+                Mono.Options.OptionSet result =                        (Options.Parser.Add(prototype, description, new System.Action<string>(new Options.ActionAdapter(handler).Invoke)));
                 return null;
             }
         }

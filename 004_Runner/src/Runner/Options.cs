@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
-using NDesk.Options;
+using Mono.Options;
 
 namespace Runner
 {

@@ -2,7 +2,7 @@ using System;
 using System.Diagnostics;
 using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
-using NDesk.Options;
+using Mono.Options;
 using Runner;
 
 namespace c.j
