@@ -33,6 +33,13 @@ namespace Identifier {
       return new Ident(id, ("gen" + Convert.ToString(id)), Span.Generated);
     }
 
+    /// <summary>
+    /// The same name and id with the span of another occurrence.
+    /// </summary>
+    public static Ident mkSameWithSrcs(Ident i, Span span) {
+      return new Ident(i.UniqId, i.SrcString, span);
+    }
+
     [CompilationMapping(SourceConstructFlags.Module)]
     public static class Parsers
     {

@@ -57,6 +57,15 @@ public static class Map
         return MapModule.Fold<a, b, FSharpSet<a>>(new DomainSetFolder<a, b>(), SetModule.Empty<a>(), m);
     }
 
+    /// <summary>
+    /// Applies update to key's value, or adds key with dflt when the map has no such key.
+    /// </summary>
+    public static FSharpMap<k, v> updateOrDefault<k, v>(k key, FSharpFunc<v, v> update, v dflt, FSharpMap<k, v> m)
+    {
+        v old;
+        return m.Add(key, m.TryGetValue(key, out old) ? update.Invoke(old) : dflt);
+    }
+
     public static FSharpMap<k, v>
         init<k, v>(FSharpList<k> xs, v e)
     {
