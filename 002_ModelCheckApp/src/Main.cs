@@ -1,0 +1,19 @@
+using System;
+using Microsoft.FSharp.Core;
+using Microsoft.FSharp.Collections;
+using ModelCheckApp;
+
+public static partial class Program {
+    /// <summary>
+    /// The entry point: the options set their cells as they are parsed, and the one argument left
+    /// over is the input file. With no argument at all the help text is printed.
+    /// </summary>
+    public static int Main(string[] argv) {
+        FSharpList<string> files = ListModule.OfSeq(Options.Parser.Parse(argv.Length == 0 ? new[] { "--help" } : argv));
+        if (files.IsEmpty) {
+            return Cli.CommandLineSettings.ExitCode;
+        }
+        string file = files.Head;
+        return Cli.CommandLineSettings.ExitCode;
+    }
+}
