@@ -10,12 +10,12 @@ using Microsoft.FSharp.Collections;
 public static class List
 {
     /// <summary>
-    /// Each element's ToString between open and close, separated by sep: ("[", "; ", "]") on
-    /// [1; 2] gives "[1; 2]".
+    /// Each element's text between open and close, separated by sep: ("[", "; ", "]") on [1; 2]
+    /// gives "[1; 2]". A string stands as it is, any other value as its "%A" text.
     /// </summary>
     public static string toStringWithDelims<a>(string open, string sep, string close, FSharpList<a> xs)
     {
-        return open + string.Join(sep, xs.Select(x => x.ToString())) + close;
+        return open + string.Join(sep, xs.Select(x => x is string ? (string)(object)x : Ubiquitous.toString(x))) + close;
     }
 
     /// <summary>
