@@ -115,6 +115,30 @@ public static partial class RoseTree
   public static bool forall<a>(FSharpFunc<a, bool> p, RoseTree.TreeNode<a> t) {
     return FoldTree<a, bool>(new RoseTree.AllNodesPredicate<a>(p), t);
   }
+  /// <summary>
+  /// Makes child the newest child of parent: it is put at the front of the children list (the
+  /// printers reverse the list to show insertion order) and its parent link is set.
+  /// </summary>
+  public static void add<a>(RoseTree.TreeNode<a> parent, RoseTree.TreeNode<a> child) {
+    child.ParentNode = FSharpOption<RoseTree.TreeNode<a>>.Some(parent);
+    parent.ChildNodes = FSharpList<RoseTree.TreeNode<a>>.Cons(child, parent.ChildNodes);
+  }
+  /// <summary>
+  /// Detaches t from its parent, if it has one; t keeps its own subtree.
+  /// </summary>
+  public static void rm<a>(RoseTree.TreeNode<a> t) {
+    if (t.ParentNode != null) {
+      RoseTree.TreeNode<a> parent = t.ParentNode.Value;
+      parent.ChildNodes = Microsoft.FSharp.Collections.ListModule.Filter<RoseTree.TreeNode<a>>(new RoseTree.NodeFilterClosure<a>(t), parent.ChildNodes);
+      t.ParentNode = null;
+    }
+  }
+  /// <summary>
+  /// A copy of the top of t, at most depth levels deep (the root counts as level 1).
+  /// </summary>
+  public static RoseTree.TreeNode<a> prefix<a>(int depth, RoseTree.TreeNode<a> t) {
+    return new RoseTree.DepthNodeFactory<a>(depth).Invoke(1, t);
+  }
   internal class ShowTreeFunc : FSharpTypeFunc {
     internal ShowTreeFunc() {
     }
@@ -197,11 +221,20 @@ public static partial class RoseTree
     internal NodeFilterClosure(RoseTree.TreeNode<a> node) {
       Node = node;
     }
+    /// <summary>
+    /// Keeps every child except Node itself (nodes compare by reference).
+    /// </summary>
+    public override bool Invoke(RoseTree.TreeNode<a> n) {
+      return !object.ReferenceEquals(n, Node);
+    }
   }
   internal partial class FoldNodeClosure<a, b> : FSharpFunc<RoseTree.TreeNode<a>, b> {
     public FSharpFunc<a, FSharpFunc<FSharpList<b>, b>> Folder;
     internal FoldNodeClosure(FSharpFunc<a, FSharpFunc<FSharpList<b>, b>> folder) {
       Folder = folder;
+    }
+    public override b Invoke(RoseTree.TreeNode<a> n) {
+      return RoseTree.FoldTree<a, b>(Folder, n);
     }
   }
   internal class IterNodeClosure<a> : FSharpFunc<RoseTree.TreeNode<a>, Microsoft.FSharp.Core.Unit> {
@@ -217,6 +250,12 @@ public static partial class RoseTree
   }
   internal partial class DepthMeasureFunc<b> : Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<b, FSharpList<int>, int> {
     internal DepthMeasureFunc() {
+    }
+    /// <summary>
+    /// A leaf has depth 1; an inner node is one deeper than its deepest child.
+    /// </summary>
+    public override int Invoke(b value, FSharpList<int> childDepths) {
+      return 1 + Microsoft.FSharp.Collections.ListModule.Fold<int, int>(FSharpFunc<int, FSharpFunc<int, int>>.FromConverter(x => FSharpFunc<int, int>.FromConverter(y => Math.Max(x, y))), 0, childDepths);
     }
   }
   internal class LogicalAndFunc : Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<bool, bool, bool> {
@@ -250,6 +289,22 @@ public static partial class RoseTree
     public int Depth;
     internal DepthNodeFactory(int depth) {
       Depth = depth;
+    }
+    /// <summary>
+    /// Copies n, which sits at level `level` (the root is level 1), keeping children only while
+    /// level is below Depth, so the copy is at most Depth levels deep. The copies get parent links
+    /// to each other; the original tree is not touched.
+    /// </summary>
+    public override RoseTree.TreeNode<a> Invoke(int level, RoseTree.TreeNode<a> n) {
+      RoseTree.TreeNode<a> copy = new RoseTree.TreeNode<a>(n.Value, FSharpList<RoseTree.TreeNode<a>>.Empty, null);
+      if (level < Depth) {
+        copy.ChildNodes = Microsoft.FSharp.Collections.ListModule.Map<RoseTree.TreeNode<a>, RoseTree.TreeNode<a>>(FSharpFunc<RoseTree.TreeNode<a>, RoseTree.TreeNode<a>>.FromConverter(c => {
+          RoseTree.TreeNode<a> child = Invoke(level + 1, c);
+          child.ParentNode = FSharpOption<RoseTree.TreeNode<a>>.Some(copy);
+          return child;
+        }), n.ChildNodes);
+      }
+      return copy;
     }
   }
 }
