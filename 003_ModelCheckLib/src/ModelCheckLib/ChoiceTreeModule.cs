@@ -35,30 +35,30 @@ namespace ModelCheckLib
         }
 
         /// <summary>
-        /// Counts one failed attempt for the transition stored in pw. A node with no transition (pw
+        /// Counts one failed attempt for the transition stored in Transition. A node with no transition (Transition
         /// is None) is left alone. The first failure stores 1 and later failures add 1. For
         /// example, three calls on the same transition leave the count at 3.
         /// </summary>
         [CompilationArgumentCounts(new int[] { 1, 1 })]
         public static void markBadTransition(ChoiceTreeStore cts, ChoiceTree ct)
         {
-            FSharpOption<Tuple<State, Terminal, int>> tr = ct.pw;
+            FSharpOption<Tuple<State, Terminal, int>> tr = ct.Transition;
             if (tr != null)
             {
                 FSharpOption<Tuple<State, Terminal, int>> a = tr;
                 Tuple<State, Terminal, int> tr_ = a.Value;
                 Tuple<bool, int> match;
                 int n = 0;
-                match = new Tuple<bool, int>(cts.qd.TryGetValue(tr_, out n), n);
+                match = new Tuple<bool, int>(cts.badTransitions.TryGetValue(tr_, out n), n);
                 if (match.Item1)
                 {
                     n = match.Item2;
-                    cts.qd[tr_] = n + 1;
+                    cts.badTransitions[tr_] = n + 1;
                     return;
                 }
                 else
                 {
-                    cts.qd[tr_] = 1;
+                    cts.badTransitions[tr_] = 1;
                     return;
                 }
             }
@@ -75,7 +75,7 @@ namespace ModelCheckLib
             Tuple<State, Terminal, int> tr = new Tuple<State, Terminal, int>(tr_0, tr_1, tr_2);
             Tuple<bool, int> match;
             int n = 0;
-            match = new Tuple<bool, int>(cts.qd.TryGetValue(tr, out n), n);
+            match = new Tuple<bool, int>(cts.badTransitions.TryGetValue(tr, out n), n);
             if (match.Item1)
             {
                 return match.Item2;
@@ -138,7 +138,7 @@ namespace ModelCheckLib
         }
 
         /// <summary>
-        /// Adds ct2 to the set of nodes that ct1 dominates, in pz. The first entry creates a
+        /// Adds ct2 to the set of nodes that ct1 dominates, in simpleDomination. The first entry creates a
         /// singleton set. Adding a node that is already there changes nothing, because FSharpSet
         /// ignores duplicates.
         /// </summary>
@@ -147,22 +147,22 @@ namespace ModelCheckLib
         {
             Tuple<bool, FSharpSet<ChoiceTree>> match;
             FSharpSet<ChoiceTree> set = null;
-            match = new Tuple<bool, FSharpSet<ChoiceTree>>(cts.pz.TryGetValue(ct1, out set), set);
+            match = new Tuple<bool, FSharpSet<ChoiceTree>>(cts.simpleDomination.TryGetValue(ct1, out set), set);
             if (match.Item1)
             {
                 set = match.Item2;
-                cts.pz[ct1] = set.Add(ct2);
+                cts.simpleDomination[ct1] = set.Add(ct2);
                 return;
             }
             else
             {
-                cts.pz[ct1] = Microsoft.FSharp.Collections.SetModule.Singleton<ChoiceTree>(ct2);
+                cts.simpleDomination[ct1] = Microsoft.FSharp.Collections.SetModule.Singleton<ChoiceTree>(ct2);
                 return;
             }
         }
 
         /// <summary>
-        /// Walks parent links up to the root, which is the node whose ps is itself, as set up in
+        /// Walks parent links up to the root, which is the node whose Parent is itself, as set up in
         /// empty. The result is ordered from the root first down to ct, placed in front of acc.
         /// Calling it on a node whose chain never reaches a self-parented node will loop forever.
         /// </summary>
@@ -170,11 +170,11 @@ namespace ModelCheckLib
         {
             while (true)
             {
-                if (LanguagePrimitives.HashCompare.GenericEqualityIntrinsic<ChoiceTree>(ct.ps, ct))
+                if (LanguagePrimitives.HashCompare.GenericEqualityIntrinsic<ChoiceTree>(ct.Parent, ct))
                 {
                     return FSharpList<ChoiceTree>.Cons(ct, acc);
                 }
-                ChoiceTree parent = ct.ps;
+                ChoiceTree parent = ct.Parent;
                 acc = FSharpList<ChoiceTree>.Cons(ct, acc);
                 ct = parent;
             }
@@ -245,7 +245,7 @@ namespace ModelCheckLib
         }
 
         /// <summary>
-        /// Answers are cached in qc under the ordered pair (ct1, ct2). A call with the pair the
+        /// Answers are cached in compatTable under the ordered pair (ct1, ct2). A call with the pair the
         /// other way round does its own check and stores its own entry. The answer is true when one
         /// node is an ancestor of the other (their lowest common ancestor is one of them).
         /// Otherwise it depends on which case ub gives for that ancestor: Choice2Of2 means the two
@@ -256,7 +256,7 @@ namespace ModelCheckLib
         {
             Tuple<bool, bool> match;
             bool vs = false;
-            match = new Tuple<bool, bool>(cts.qc.TryGetValue(new Tuple<ChoiceTree, ChoiceTree>(ct1, ct2), out vs), vs);
+            match = new Tuple<bool, bool>(cts.compatTable.TryGetValue(new Tuple<ChoiceTree, ChoiceTree>(ct1, ct2), out vs), vs);
             if (match.Item1)
             {
                 return match.Item2;
@@ -286,16 +286,16 @@ namespace ModelCheckLib
                     result = !(p is FSharpChoice<FSharpList<ChoiceTree>, FSharpList<ChoiceTree>>.Choice2Of2);
                 }
                 vs = result;
-                cts.qc[new Tuple<ChoiceTree, ChoiceTree>(ct1, ct2)] = vs;
+                cts.compatTable[new Tuple<ChoiceTree, ChoiceTree>(ct1, ct2)] = vs;
                 return vs;
             }
         }
 
         /// <summary>
-        /// Writes the node in Graphviz dot text. The node line is its id (px), a label built from
-        /// the id and the kind, "And" when pt is true and "Or" otherwise, and a colour: red if
-        /// flagged (pv), green if not. After that come its child edges and each child's subtree,
-        /// one per line. Recursion follows pu, so a cycle in the child lists would never end.
+        /// Writes the node in Graphviz dot text. The node line is its id (Id), a label built from
+        /// the id and the kind, "And" when Conjunctive is true and "Or" otherwise, and a colour: red if
+        /// flagged (Clash), green if not. After that come its child edges and each child's subtree,
+        /// one per line. Recursion follows Children, so a cycle in the child lists would never end.
         /// </summary>
         internal static string ToDotText(ChoiceTree ct)
         {
@@ -310,9 +310,9 @@ namespace ModelCheckLib
                 FSharpFunc<string, string>>>>>, Unit, string, string,
                 Tuple<int, int, string, string, string>>(
                 "%d [label=\"%d: %s\" color=\"%s\"]\n%s"));
-            // px appears twice: once as the dot node name and once inside the label.
-            return FSharpFunc<int, int>.InvokeFast<string, string, string, string>(new DotNodeFormatter(format), ct.px, ct.px, ct.pt ? "And" : "Or",
-                     ct.pv ? "red" : "green", str);
+            // Id appears twice: once as the dot node name and once inside the label.
+            return FSharpFunc<int, int>.InvokeFast<string, string, string, string>(new DotNodeFormatter(format), ct.Id, ct.Id, ct.Conjunctive ? "And" : "Or",
+                     ct.Clash ? "red" : "green", str);
         }
 
         /// <summary>
@@ -344,7 +344,7 @@ namespace ModelCheckLib
             r.Invoke(
             Microsoft.FSharp.Collections.SetModule.ToList<FSharpList<ChoiceTree>>(
               Microsoft.FSharp.Collections.SetModule.Map<FSharpSet<ChoiceTree>, FSharpList<ChoiceTree>>(
-                new SetToListConverter(), cts.qb.contents)));
+                new SetToListConverter(), cts.maxCompats.contents)));
             format = new PrintfFormat<FSharpFunc<FSharpList<FSharpList<ChoiceTree>>, Unit>, TextWriter,
                 Unit, Unit, FSharpList<FSharpList<ChoiceTree>>>("After filtering clashes: %A");
             if (Debug.verbose.contents && ((Debug.categories.contents == null) ||
@@ -388,7 +388,7 @@ namespace ModelCheckLib
             Microsoft.FSharp.Core.PrintfModule.PrintFormatToStringThen<string>(
               new PrintfFormat<string, Unit, string, string, Unit>(
                 "choice.gv")),
-            toDot(cts.py));
+            toDot(cts.Root));
             // The formatter's continuation is ThrowingMessageFunc, so applying both arguments
             // throws with the finished message instead of printing it.
             FSharpFunc<FSharpList<FSharpList<ChoiceTree>>, FSharpFunc<FSharpList<FSharpList<ChoiceTree>>, Unit>> printError =
@@ -472,11 +472,11 @@ namespace ModelCheckLib
             }
 
             /// <summary>
-            /// Returns the node's flag (pv).
+            /// Returns the node's flag (Clash).
             /// </summary>
             public override bool Invoke(ChoiceTree ct)
             {
-                return ct.pv;
+                return ct.Clash;
             }
         }
 
@@ -555,7 +555,7 @@ namespace ModelCheckLib
                                 break;
                             }
                             this.ct = this.@enum.Current;
-                            this.enum0 = ((IEnumerable<ChoiceTree>)this.ct.pu).GetEnumerator();
+                            this.enum0 = ((IEnumerable<ChoiceTree>)this.ct.Children).GetEnumerator();
                             this.State = 2;
                             step = 1;
                             break;
@@ -570,7 +570,7 @@ namespace ModelCheckLib
                             // This keeps the sequence from yielding the same node twice across
                             // rounds, so ExpandClashes can see that no new nodes were found and
                             // stop.
-                            if (!this.PendingChild.pv)
+                            if (!this.PendingChild.Clash)
                             {
                                 this.PendingChild.Clash = true;
                                 this.State = 3;
@@ -591,17 +591,17 @@ namespace ModelCheckLib
                                 bool parentClashes;
                                 // A parent that is already flagged is never yielded again. An
                                 // unflagged parent is flagged in one of two cases: it is an And
-                                // node (pt is true), where one flagged child is enough, or every
-                                // child in its list pu is already flagged.
-                                if (!this.ct.ps.pv)
+                                // node (Conjunctive is true), where one flagged child is enough, or every
+                                // child in its list Children is already flagged.
+                                if (!this.ct.Parent.Clash)
                                 {
-                                    if (this.ct.ps.pt)
+                                    if (this.ct.Parent.Conjunctive)
                                     {
                                         parentClashes = true;
                                     }
                                     else
                                     {
-                                        parentClashes = Microsoft.FSharp.Collections.ListModule.ForAll<ChoiceTree>(new ClashFlagPredicate(), this.ct.ps.pu);
+                                        parentClashes = Microsoft.FSharp.Collections.ListModule.ForAll<ChoiceTree>(new ClashFlagPredicate(), this.ct.Parent.Children);
                                     }
                                 }
                                 else
@@ -613,9 +613,9 @@ namespace ModelCheckLib
                                 {
                                     // Setting the flag here, before yielding, means later checks
                                     // in this same pass already see the parent as flagged.
-                                    this.ct.ps.Clash = true;
+                                    this.ct.Parent.Clash = true;
                                     this.State = 4;
-                                    this.current = this.ct.ps;
+                                    this.current = this.ct.Parent;
                                     return 1;
                                 }
                                 step = 4;
@@ -704,6 +704,11 @@ namespace ModelCheckLib
         {
             internal ChildSetSelector()
             {
+            }
+
+            public override FSharpSet<ChoiceTree> Invoke(ChoiceTree ct)
+            {
+                return Microsoft.FSharp.Collections.SetModule.OfList<ChoiceTree>(ct.Children);
             }
         }
 
@@ -860,7 +865,7 @@ namespace ModelCheckLib
                         this.current = null;
                         return 0;
                     default:
-                        this.@enum = ((IEnumerable<ChoiceTree>)this.ct.pu).GetEnumerator();
+                        this.@enum = ((IEnumerable<ChoiceTree>)this.ct.Children).GetEnumerator();
                         this.State = 1;
                         advance = true;
                         break;
@@ -870,7 +875,7 @@ namespace ModelCheckLib
                     this.child = this.@enum.Current;
                     this.State = 2;
                     FSharpFunc<int, FSharpFunc<int, string>> edgeFormat = Microsoft.FSharp.Core.PrintfModule.PrintFormatToStringThen<FSharpFunc<int, FSharpFunc<int, string>>>(new PrintfFormat<FSharpFunc<int, FSharpFunc<int, string>>, Unit, string, string, Tuple<int, int>>("%d -> %d"));
-                    this.current = FSharpFunc<int, int>.InvokeFast<string>(new IntFormatAdapter(edgeFormat), this.ct.px, this.child.px);
+                    this.current = FSharpFunc<int, int>.InvokeFast<string>(new IntFormatAdapter(edgeFormat), this.ct.Id, this.child.Id);
                     return 1;
                 }
                 this.State = 4;
@@ -1028,11 +1033,11 @@ namespace ModelCheckLib
             }
 
             /// <summary>
-            /// Negation of the flag (pv).
+            /// Negation of the flag (Clash).
             /// </summary>
             public override bool Invoke(ChoiceTree ct)
             {
-                return !ct.pv;
+                return !ct.Clash;
             }
         }
 
@@ -1133,7 +1138,7 @@ namespace ModelCheckLib
 
             internal bool Invoke(ChoiceTree obj)
             {
-                return obj.pv;
+                return obj.Clash;
             }
         }
 
@@ -1182,6 +1187,11 @@ namespace ModelCheckLib
         {
             internal ChildListSelector()
             {
+            }
+
+            public override FSharpList<ChoiceTree> Invoke(ChoiceTree ct)
+            {
+                return ct.Children;
             }
         }
 
@@ -1312,6 +1322,126 @@ namespace ModelCheckLib
             {
                 return Microsoft.FSharp.Collections.SetModule.ToList<ChoiceTree>(set);
             }
+        }
+    }
+    public static partial class ChoiceTreeModule
+    {
+        /// <summary>
+        /// A store around a fresh lone root, with empty tables and no compatible sets yet.
+        /// </summary>
+        public static ChoiceTreeStore emptyStore()
+        {
+            return new ChoiceTreeStore(empty(), new Dictionary<ChoiceTree, FSharpSet<ChoiceTree>>(),
+                new Dictionary<ChoiceTree, FSharpMap<TvType.TyVar, ChoiceTree>>(),
+                new FSharpRef<FSharpSet<FSharpSet<ChoiceTree>>>(SetModule.Empty<FSharpSet<ChoiceTree>>()),
+                new Dictionary<Tuple<ChoiceTree, ChoiceTree>, bool>(), new Dictionary<Tuple<State, Terminal, int>, int>(),
+                new HashSet<ChoiceTree>());
+        }
+
+        /// <summary>
+        /// The deepest node that lies on both root paths.
+        /// </summary>
+        public static ChoiceTree lca(ChoiceTree ct1, ChoiceTree ct2)
+        {
+            FSharpList<ChoiceTree> p1 = PathToRoot(ct1, FSharpList<ChoiceTree>.Empty);
+            return LastCommonPrefix(p1.Head, p1, PathToRoot(ct2, FSharpList<ChoiceTree>.Empty));
+        }
+
+        /// <summary>
+        /// Spreads the clash flags of the given nodes through the tree until nothing changes: down
+        /// to all descendants, and up to a parent that is an And node or whose children all clash.
+        /// </summary>
+        public static void propagateClashes(FSharpList<ChoiceTree> clauses)
+        {
+            ClashFlagAccessor isClash = new ClashFlagAccessor();
+            ExpandClashes(SetModule.OfList(ListModule.Filter(FSharpFunc<ChoiceTree, bool>.FromConverter(isClash.Invoke), clauses)));
+        }
+
+        public static string toDot(ChoiceTree ct)
+        {
+            return PrintfModule.PrintFormatToStringThen<FSharpFunc<string, string>>(
+                new PrintfFormat<FSharpFunc<string, string>, Unit, string, string, string>("digraph {\n%s\n}\n")).Invoke(ToDotText(ct));
+        }
+
+        /// <summary>
+        /// Every node of the tree below ct (ct included) that is reached without passing a clash.
+        /// </summary>
+        public static FSharpSet<ChoiceTree> withoutClashes(ChoiceTree ct)
+        {
+            if (ct.Clash)
+            {
+                return SetModule.Empty<ChoiceTree>();
+            }
+            return SetModule.UnionMany(ListModule.Map(FSharpFunc<ChoiceTree, FSharpSet<ChoiceTree>>.FromConverter(withoutClashes),
+                new ChildListSelector().Invoke(ct))).Add(ct);
+        }
+
+        /// <summary>
+        /// Bron-Kerbosch with a pivot: all maximal sets of pairwise compatible nodes that contain r,
+        /// draw the rest from p, and are not contained in a set that takes a node of x.
+        /// </summary>
+        internal static FSharpSet<FSharpSet<ChoiceTree>> BronKerbosch(ChoiceTreeStore cts, FSharpSet<ChoiceTree> r, FSharpSet<ChoiceTree> p, FSharpSet<ChoiceTree> x)
+        {
+            if (p.IsEmpty && x.IsEmpty)
+            {
+                return SetModule.Singleton(r);
+            }
+            ChoiceTree u = p.IsEmpty ? x.MinimumElement : p.MinimumElement;
+            FSharpSet<FSharpSet<ChoiceTree>> result = SetModule.Empty<FSharpSet<ChoiceTree>>();
+            foreach (ChoiceTree v in SetModule.Filter(new SelfOrIncompatibleFilter(cts, u), p))
+            {
+                p = p.Remove(v);
+                result = result + BronKerbosch(cts, r.Add(v), SetModule.Filter(new CompatibleWithTreePredicate(cts, v), p),
+                    SetModule.Filter(new CompatibleWithTreeFilter(cts, v), x));
+                x = x.Add(v);
+            }
+            return result;
+        }
+
+        /// <summary>
+        /// The maximal sets of pairwise compatible nodes free of clashes, computed from the sets of
+        /// the previous round: a set that now holds a clash is dropped, and every other one is
+        /// extended by the maximal compatible sets of the new nodes (those clash-free nodes no
+        /// earlier set holds) that are compatible with all of it. With Cfg.checks the result is
+        /// compared with a computation from scratch.
+        /// </summary>
+        public static FSharpSet<FSharpSet<ChoiceTree>> maxCompats(ChoiceTreeStore cts)
+        {
+            FSharpSet<ChoiceTree> nodes = withoutClashes(cts.Root);
+            FSharpSet<ChoiceTree> newChildren = nodes - SetModule.UnionMany(cts.maxCompats.contents);
+            FSharpSet<FSharpSet<ChoiceTree>> a = SetModule.Filter(new ForAllSetPredicate(new NotClashPredicate()), cts.maxCompats.contents);
+            FSharpSet<FSharpSet<ChoiceTree>> result = SetModule.Empty<FSharpSet<ChoiceTree>>();
+            foreach (FSharpSet<ChoiceTree> startingPoint in a)
+            {
+                result = result + BronKerbosch(cts, startingPoint,
+                    SetModule.Filter(new CompatibleWithAllPredicate(cts, startingPoint), newChildren), SetModule.Empty<ChoiceTree>());
+            }
+            if (Cfg.checks.contents)
+            {
+                EmptySetPredicate isEmpty = new EmptySetPredicate();
+                FSharpSet<FSharpSet<ChoiceTree>> expected = SetModule.Filter(FSharpFunc<FSharpSet<ChoiceTree>, bool>.FromConverter(set => !isEmpty.Invoke(set)),
+                    BronKerbosch(cts, SetModule.Empty<ChoiceTree>(), nodes, SetModule.Empty<ChoiceTree>()));
+                if (!Set.eq(expected, result))
+                {
+                    DumpBronDebug(cts, a, newChildren, result, expected, null);
+                }
+            }
+            return result;
+        }
+    }
+
+    /// <summary>
+    /// The And / Or view of a choice tree node: Choice1Of2 with the children of a conjunctive
+    /// node, Choice2Of2 with those of a disjunctive one.
+    /// </summary>
+    [CompilationMapping(SourceConstructFlags.Module)]
+    public static class ChoiceTreeActivePatterns
+    {
+        public static FSharpChoice<FSharpList<ChoiceTree>, FSharpList<ChoiceTree>> ub(ChoiceTree ct)
+        {
+            return ct.Conjunctive
+                ? FSharpChoice<FSharpList<ChoiceTree>, FSharpList<ChoiceTree>>.NewChoice1Of2(ct.Children)
+                : FSharpChoice<FSharpList<ChoiceTree>, FSharpList<ChoiceTree>>.NewChoice2Of2(ct.Children);
         }
     }
 }

@@ -20,15 +20,15 @@ namespace App.Timing2 {
       int num = 0;
       // num is still 0 here, so the shift terms add nothing and the first hash is only offset by
       // the constant.
-      num = -1640531527 + Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<HashSet<ModelCheckLib.ChoiceTree>>(comp, store.choiceTreeTable) + ((num << 6) + (num >> 2));
-      num = -1640531527 + Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<Dictionary<Tuple<State, Terminal, int>, int>>(comp, store.lookupByPDash) + ((num << 6) + (num >> 2));
-      num = -1640531527 + Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<Dictionary<Tuple<ChoiceTree, ChoiceTree>, bool>>(comp, store.diCache) + ((num << 6) + (num >> 2));
+      num = -1640531527 + Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<HashSet<ModelCheckLib.ChoiceTree>>(comp, store.newChildren) + ((num << 6) + (num >> 2));
+      num = -1640531527 + Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<Dictionary<Tuple<State, Terminal, int>, int>>(comp, store.badTransitions) + ((num << 6) + (num >> 2));
+      num = -1640531527 + Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<Dictionary<Tuple<ChoiceTree, ChoiceTree>, bool>>(comp, store.compatTable) + ((num << 6) + (num >> 2));
       // The reference cell is hashed through its own structural hash under comp, matching how line
       // 41 compares it.
-      num = -1640531527 + store.ChoiceTree_uid.GetHashCode(comp) + ((num << 6) + (num >> 2));
-      num = -1640531527 + Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<Dictionary<ChoiceTree, FSharpMap<TvType.TyVar, ChoiceTree>>>(comp, store.piCache) + ((num << 6) + (num >> 2));
-      num = -1640531527 + Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<Dictionary<ChoiceTree, FSharpSet<ChoiceTree>>>(comp, store._alphaConvert) + ((num << 6) + (num >> 2));
-      num = -1640531527 + Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<ChoiceTree>(comp, store.start) + ((num << 6) + (num >> 2));
+      num = -1640531527 + store.maxCompats.GetHashCode(comp) + ((num << 6) + (num >> 2));
+      num = -1640531527 + Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<Dictionary<ChoiceTree, FSharpMap<TvType.TyVar, ChoiceTree>>>(comp, store.pathDomination) + ((num << 6) + (num >> 2));
+      num = -1640531527 + Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<Dictionary<ChoiceTree, FSharpSet<ChoiceTree>>>(comp, store.simpleDomination) + ((num << 6) + (num >> 2));
+      num = -1640531527 + Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<ChoiceTree>(comp, store.Root) + ((num << 6) + (num >> 2));
       return num;
     }
     
@@ -41,21 +41,21 @@ namespace App.Timing2 {
       if (obj != null) {
         ChoiceTreeStore other = (obj as ChoiceTreeStore);
         if (other != null) {
-          if (Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<ChoiceTree>(comp, store.start, other.start)) {
-            if (Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<Dictionary<ChoiceTree, FSharpSet<ChoiceTree>>>(comp, store._alphaConvert, other._alphaConvert)) {
-              if (Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<Dictionary<ChoiceTree, FSharpMap<TvType.TyVar, ChoiceTree>>>(comp, store.piCache, other.piCache)) {
+          if (Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<ChoiceTree>(comp, store.Root, other.Root)) {
+            if (Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<Dictionary<ChoiceTree, FSharpSet<ChoiceTree>>>(comp, store.simpleDomination, other.simpleDomination)) {
+              if (Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<Dictionary<ChoiceTree, FSharpMap<TvType.TyVar, ChoiceTree>>>(comp, store.pathDomination, other.pathDomination)) {
                 FSharpRef<FSharpSet<FSharpSet<ChoiceTree>>> tmp1;
                 FSharpRef<FSharpSet<FSharpSet<ChoiceTree>>> tmp2;
-                tmp1 = store.ChoiceTree_uid;
-                tmp2 = other.ChoiceTree_uid;
+                tmp1 = store.maxCompats;
+                tmp2 = other.maxCompats;
                 // The cells are compared as F# records under comp, so two distinct cells holding
                 // equal sets count as equal.
                 if (tmp1.Equals((object)tmp2, comp)) {
-                  if (Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<Dictionary<Tuple<ChoiceTree, ChoiceTree>, bool>>(comp, store.diCache, other.diCache)) {
-                    if (Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<Dictionary<Tuple<State, Terminal, int>, int>>(comp, store.lookupByPDash, other.lookupByPDash)) {
+                  if (Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<Dictionary<Tuple<ChoiceTree, ChoiceTree>, bool>>(comp, store.compatTable, other.compatTable)) {
+                    if (Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<Dictionary<Tuple<State, Terminal, int>, int>>(comp, store.badTransitions, other.badTransitions)) {
                       // This last comparison decides the result once every earlier field has
                       // matched.
-                      return Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<HashSet<ModelCheckLib.ChoiceTree>>(comp, store.choiceTreeTable, other.choiceTreeTable);
+                      return Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<HashSet<ModelCheckLib.ChoiceTree>>(comp, store.newChildren, other.newChildren);
                     }
                   }
                 }
