@@ -3,7 +3,6 @@ using System.Linq;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Collections;
-using Utils;
 using Microsoft.FSharp.Core;
 using HORS = HORSSyntax;
 using ModelCheckLib;
@@ -155,6 +154,11 @@ namespace ModelCheckLib
 			internal CombineSuccessorsFolder()
 			{
 			}
+			public override PrioritySequence Invoke(PrioritySequence acc, IEnumerable<Tuple<int, State>> combo)
+			{
+				// Each combination becomes one alternative of the result.
+				return PrioritySequence.Cons(ListModule.OfSeq<Tuple<int, State>>(combo), acc);
+			}
 		}
 
 		[Serializable]
@@ -212,6 +216,13 @@ namespace ModelCheckLib
 			internal TrivialPredicate()
 			{
 			}
+			/// <summary>
+			/// Even priority: every infinite path through such states is accepted.
+			/// </summary>
+			public override bool Invoke(State q, int priority)
+			{
+				return priority % 2 == 0;
+			}
 		}
 
 		[Serializable]
@@ -219,6 +230,13 @@ namespace ModelCheckLib
 		{
 			internal CoTrivialPredicate()
 			{
+			}
+			/// <summary>
+			/// Odd priority: the dual of TrivialPredicate.
+			/// </summary>
+			public override bool Invoke(State q, int priority)
+			{
+				return priority % 2 != 0;
 			}
 		}
 
@@ -297,6 +315,14 @@ namespace ModelCheckLib
 			internal EmptySuccessorFunction2()
 			{
 			}
+			/// <summary>
+			/// The alternatives (successor lists) of the transition, which TransitionGroupFolder
+			/// concatenates over a group.
+			/// </summary>
+			public override FSharpList<FSharpList<Tuple<int, T>>> Invoke(ModelCheckLib.Transition<T, U> tr)
+			{
+				return tr.Rhs;
+			}
 		}
 
 		[Serializable]
@@ -307,8 +333,8 @@ namespace ModelCheckLib
 			}
 			public override bool Invoke(Transition tr1, Transition tr2)
 			{
-				Pair first = tr1.qf;
-				Pair second = tr2.qf;
+				Pair first = tr1.Lhs;
+				Pair second = tr2.Lhs;
 				State firstState = first.Item1;
 				Terminal firstSymbol = first.Item2;
 				State secondState = second.Item1;
@@ -331,7 +357,7 @@ namespace ModelCheckLib
 			public override FSharpMap<Pair, PrioritySequence> Invoke(FSharpMap<Pair, PrioritySequence> m, FSharpList<Transition> trs)
 			{
 				// A group is never empty, so Head is defined, and all its members share this key.
-				Pair key = trs.Head.qf;
+				Pair key = trs.Head.Lhs;
 				// Concatenates the alternatives of every transition in the group, in group order.
 				PrioritySequence value = ListModule.Collect<Transition, FSharpList<Tuple<int, State>>>(AutomatonModule.EmptySuccessorFunction<State, Terminal>(), trs);
 				return m.Add(key, value);

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using Microsoft.FSharp.Core;
 using Microsoft.FSharp.Collections;
-using Ident;
+using Identifier;
 using System.Numerics;
 using HORSSyntax;
 

@@ -187,6 +187,9 @@ namespace App.Timing2 {
         internal partial class ReachabilityPredicate : OptimizedClosures.FSharpFunc<FSharpList<Tuple<ModelCheckLib.State, bool>>, FSharpSet<ModelCheckLib.State>, Tuple<ModelCheckLib.State, bool>, bool> {
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
             public ModelCheckLib.Automaton @this;
+            internal ReachabilityPredicate(ModelCheckLib.Automaton @this) {
+                this.@this = @this;
+            }
             /// <summary>
             /// Unpacks and repacks the tuple only to call SearchReachable with this closure's
             /// automaton.
@@ -227,6 +230,9 @@ namespace App.Timing2 {
         internal partial class ParityTagger : FSharpFunc<ModelCheckLib.State, Tuple<ModelCheckLib.State, bool>> {
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
             public ModelCheckLib.Automaton @this;
+            internal ParityTagger(ModelCheckLib.Automaton @this) {
+                this.@this = @this;
+            }
             public override Tuple<ModelCheckLib.State, bool> Invoke(ModelCheckLib.State q) {
                 // An even index yields true and an odd one false: for example, index 4 gives true
                 // and 7 gives false. The F# map indexer throws KeyNotFoundException when q has no
