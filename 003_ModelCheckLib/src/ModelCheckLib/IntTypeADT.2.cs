@@ -4,9 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Microsoft.FSharp.Core;
 using Microsoft.FSharp.Collections;
-using Utils;
-using TheSAT;
-using StringUtils = Utils.StringUtils;
 
 //------------------------------------------------
 //Exposed Functions
@@ -461,6 +458,18 @@ namespace ModelCheckLib
         return false;
       }
 
+      /// <summary>
+      /// Hash that agrees with flatEquals: the state of an atom, or the argument set and the
+      /// result handle (by identity) of an arrow, one level deep like IntTypeImpl's own hash.
+      /// </summary>
+      internal static int flatHash(IntTypeImpl t) => t.GetHashCode();
+
+      /// <summary>
+      /// Priorities of two intersection-type components match only when they are equal.
+      /// </summary>
+      [CompilationArgumentCounts(new int[] { 1, 1 })]
+      public static bool subpriority(int m, int n) => m == n;
+
       [CompilationMapping(SourceConstructFlags.Value)]
       internal static IEqualityComparer<IntTypeImpl> flatCmp { get => global::App.Timing2.IntTypeTables.TypeComparer; }
 
@@ -633,6 +642,8 @@ namespace ModelCheckLib
         public FSharpSet<Tuple<IntType, int>> ts;
 
         internal SubsetHolder(FSharpSet<Tuple<IntType, int>> ts) { this.ts = ts; }
+
+        public override bool Invoke(Tuple<IntType, int> x) => ts.Contains(x);
       }
     }
   }

@@ -2,9 +2,6 @@ using System;
 using System.Linq;
 using Microsoft.FSharp.Core;
 using Microsoft.FSharp.Collections;
-using Utils;
-using TheSAT;
-using StringUtils = Utils.StringUtils;
 
 //------------------------------------------------
 //Fundamental representation
