@@ -36,12 +36,37 @@ namespace ModelCheckLib
         /// </summary>
         public static void stop(Timer t)
         {
-            t.pb.Stop();
-            FSharpRef<FSharpList<double>> t2 = t.pe;
+            t.Watch.Stop();
+            FSharpRef<FSharpList<double>> t2 = t.Laps;
             // Elapsed is read after Stop, so the logged value does not keep growing while it is
             // recorded.
-            TimeSpan t1 = t.pb.Elapsed;
-            t2.contents = FSharpList<double>.Cons(t1.TotalMilliseconds, t.pe.contents);
+            TimeSpan t1 = t.Watch.Elapsed;
+            t2.contents = FSharpList<double>.Cons(t1.TotalMilliseconds, t.Laps.contents);
+        }
+
+        /// <summary>
+        /// The order after tree size: the remaining fields in declaration order, the first
+        /// difference deciding.
+        /// </summary>
+        internal static int CompareRemainingFields(RoundInfo @this, RoundInfo obj, Unit unitVar)
+        {
+            int num = @this.expansionTimeValue.CompareTo(obj.expansionTimeValue);
+            if (num == 0) num = @this.terminationCheckValue.CompareTo(obj.terminationCheckValue);
+            if (num == 0) num = @this.maximalSubsetMinValue.CompareTo(obj.maximalSubsetMinValue);
+            if (num == 0) num = @this.maximalSubsetMaxValue.CompareTo(obj.maximalSubsetMaxValue);
+            if (num == 0) num = @this.bronKerboschValue.CompareTo(obj.bronKerboschValue);
+            if (num == 0) num = @this.reificationValue.CompareTo(obj.reificationValue);
+            if (num == 0) num = @this.gameTimeValue.CompareTo(obj.gameTimeValue);
+            return num;
+        }
+
+        /// <summary>
+        /// num is the (non-negative) tree size comparison: a positive one decides, a tie goes on to
+        /// the remaining fields.
+        /// </summary>
+        internal static int CompareRemainingFieldsWithComparer(RoundInfo @this, RoundInfo obj, int num, Unit unitVar)
+        {
+            return num > 0 ? num : CompareRemainingFields(@this, obj, unitVar);
         }
 
         private static int CombineHash(int hash, int value)
@@ -266,6 +291,15 @@ namespace App.Timing2
     /// is first used, and are never replaced. The fields are readonly, so only their contents
     /// change.
     /// </summary>
+    /// <summary>
+    /// The stopwatch behind Algorithm.totalTimer, created once.
+    /// </summary>
+    static class TimingState
+    {
+        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
+        internal static readonly Stopwatch Clock = new Stopwatch();
+    }
+
     static class TimingState2
     {
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]

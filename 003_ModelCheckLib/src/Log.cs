@@ -1,0 +1,16 @@
+using Microsoft.FSharp.Core;
+
+/// <summary>
+/// Log levels, least severe first. App.Timing2.LogState holds the minimum level (Error by default).
+/// </summary>
+[CompilationMapping(SourceConstructFlags.Module)]
+public static class Log
+{
+    public enum Level
+    {
+        Debug = 0,
+        Info = 1,
+        Warning = 2,
+        Error = 3
+    }
+}
