@@ -37,6 +37,13 @@ public static class BasicTypes {
     return PrintfModule.PrintFormatToStringThen<FSharpFunc<Symbol, string>>(new PrintfFormat<FSharpFunc<Symbol, string>, Unit, string, string, Symbol>("%A")).Invoke(sym);
   }
 
+  /// <summary>
+  /// A whole term in TeX, through FormatTerm: the outermost application is not bracketed.
+  /// </summary>
+  public static string symbolTermCaseToTex(TermCase t) {
+    return FormatTerm(false, t);
+  }
+
   [Serializable]
   [StructuredFormatDisplay("{show}")]
   [System.Diagnostics.DebuggerDisplay("{__DebugDisplay(),nq}")]

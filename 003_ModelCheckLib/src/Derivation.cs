@@ -33,6 +33,12 @@ public static class Derivation {
                 parent.Value.prev, ListModule.Filter(FSharpFunc<RoseTree.TreeNode<Judgement<TT>>, bool>.FromConverter(y => !Equals(d, y)), parent.Value.next), parent.Value.root);
         }
     }
+    /// <summary>
+    /// The derivation below d as one bussproofs prooftree.
+    /// </summary>
+    public static string toTex<TT>(RoseTree.TreeNode<Judgement<TT>> d) {
+        return "\\begin{prooftree}\n" + RenderTex(d) + "\\end{prooftree}\n";
+    }
     internal static string RenderTex<b>(RoseTree.TreeNode<Judgement<b>> d) {
         var s = d.Value.toTex;
         // Children are reversed because Create prepends them, which restores the order in which
@@ -80,10 +86,10 @@ public static class Derivation {
         }
         public string show {
             get {
-                // Prints the choice path's px as the step number, then the term and its inferred
+                // Prints the choice path's Id as the step number, then the term and its inferred
                 // type.
                 var format = new PrintfFormat<FSharpFunc<int, FSharpFunc<TermCase, FSharpFunc<TvType.TvTypeExpr, string>>>, Unit, string, string>("|- (%d) %A : %A");
-                return FSharpFunc<int, TermCase>.InvokeFast(ExtraTopLevelOperators.PrintFormatToString(format), this.path.px, this.termCase, this.inferredType); }
+                return FSharpFunc<int, TermCase>.InvokeFast(ExtraTopLevelOperators.PrintFormatToString(format), this.path.Id, this.termCase, this.inferredType); }
         }
         public override string ToString() {
             return show;

@@ -2,7 +2,6 @@ using Microsoft.FSharp;
 using Microsoft.FSharp.Core;
 using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Control;
-using Utils;
 namespace ModelCheckLib
 {
 }

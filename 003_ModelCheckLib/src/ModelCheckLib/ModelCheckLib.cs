@@ -615,4 +615,58 @@ namespace ModelCheckLib
             
         }
     }
+    /// <summary>
+    /// Structural equality and comparer-based ordering of terms, case by case as in CompareTo.
+    /// </summary>
+    public abstract partial class TermCase
+    {
+        public bool Equals(TermCase obj) {
+            if (obj == null) {
+                return false;
+            }
+            if (this is Sym) {
+                Sym objSym = obj as Sym;
+                return objSym != null && ((Sym)this).item.Equals(objSym.item);
+            }
+            App thisApp = (App)this;
+            App objApp = obj as App;
+            return objApp != null && thisApp.item1.Equals(objApp.item1) && thisApp.item2.Equals(objApp.item2);
+        }
+
+        public bool Equals(object obj, IEqualityComparer comp) {
+            TermCase other = obj as TermCase;
+            if (other == null) {
+                return false;
+            }
+            if (this is Sym) {
+                Sym objSym = other as Sym;
+                return objSym != null && ((Sym)this).item.Equals((object)objSym.item, comp);
+            }
+            App thisApp = (App)this;
+            App objApp = other as App;
+            return objApp != null && thisApp.item1.Equals((object)objApp.item1, comp) && thisApp.item2.Equals((object)objApp.item2, comp);
+        }
+
+        public int CompareTo(object obj, IComparer comp) {
+            TermCase other = (TermCase)obj;
+            if (other == null) {
+                return 1;
+            }
+            int thisTag = this.Tag;
+            int objTag = other.Tag;
+            if (thisTag != objTag) {
+                return thisTag - objTag;
+            }
+            if (this is Sym) {
+                return ((Sym)this).item.CompareTo((object)((Sym)other).item, comp);
+            }
+            App thisApp = (App)this;
+            App objApp = (App)other;
+            int result = thisApp.item1.CompareTo((object)objApp.item1, comp);
+            if (result != 0) {
+                return result;
+            }
+            return thisApp.item2.CompareTo((object)objApp.item2, comp);
+        }
+    }
 }

@@ -6,7 +6,7 @@ namespace ModelCheckLib {
     using System.Collections.Generic;
     using System.Diagnostics;
     using System.Runtime.CompilerServices;
-    using Inspect;
+    using static Inspect;
 
     /// <summary>
     /// Type variables and type terms, each printable as plain text or TeX.
@@ -163,7 +163,7 @@ namespace ModelCheckLib {
             public string show {
                 get {
                     // This is built even for an empty stem and is dropped below in that case.
-                    string str = ModelCheckLib.List.toStringWithDelims<TyVar>("", " -> ", " -> ", this.StemList);
+                    string str = List.toStringWithDelims<TyVar>("", " -> ", " -> ", this.StemList);
                     FSharpFunc<string, FSharpFunc<State, FSharpFunc<int, string>>> clo2 = PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<State, FSharpFunc<int, string>>>>((PrintfFormat<FSharpFunc<string, FSharpFunc<State, FSharpFunc<int, string>>>, Unit, string, string>)new PrintfFormat<FSharpFunc<string, FSharpFunc<State, FSharpFunc<int, string>>>, Unit, string, string, Tuple<string, State, int>>("(%s%A, %d)"));
                     StringStateFormatCurry curried = new StringStateFormatCurry(clo2);
                     string str1;
