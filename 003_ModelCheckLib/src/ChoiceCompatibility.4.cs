@@ -209,7 +209,7 @@ public static partial class ChoiceCompatibility
 
         public override string Invoke(NodeT x)
         {
-            return Project.Invoke(x.sb);
+            return Project.Invoke(x.Depth);
         }
     }
 
@@ -480,7 +480,7 @@ public static partial class ChoiceCompatibility
         /// </summary>
         public override int Invoke(RoseTree.TreeNode<NodeT> x)
         {
-            return x.Value.sb;
+            return x.Value.Depth;
         }
     }
 
@@ -527,7 +527,7 @@ public static partial class ChoiceCompatibility
 
         public override int Invoke(RoseTree.TreeNode<NodeT> x)
         {
-            return x.Value.sb;
+            return x.Value.Depth;
         }
     }
 

@@ -436,7 +436,7 @@ public static partial class ChoiceCompatibility
 
     public override int Invoke(NodeTree x)
     {
-      return x.Value.sb;
+      return x.Value.Depth;
     }
   }
 
@@ -482,7 +482,7 @@ public static partial class ChoiceCompatibility
 
     public override int Invoke(NodeTree x)
     {
-      return x.Value.sb;
+      return x.Value.Depth;
     }
   }
 

@@ -10,7 +10,7 @@ public static partial class ChoiceCompatibility {
   /// Maps one entry of a map keyed by ChoiceTree sets to its list of tree nodes, so that the lists
   /// can be gathered without their keys.
   /// </summary>
-  [Serializable]internal class ChildListFunc2 : FSharpFunc<KeyValuePair<FSharpSet<ChoiceTree>, FSharpList<RoseTree.TreeNode<NodeT>>>, FSharpList<RoseTree.TreeNode<NodeT>>> {
+  internal partial class ChildListFunc2 : FSharpFunc<KeyValuePair<FSharpSet<ChoiceTree>, FSharpList<RoseTree.TreeNode<NodeT>>>, FSharpList<RoseTree.TreeNode<NodeT>>> {
     public override FSharpList<RoseTree.TreeNode<NodeT>> Invoke(KeyValuePair<FSharpSet<ChoiceTree>, FSharpList<RoseTree.TreeNode<NodeT>>> entry) {
       var a = entry;
       // Only the value list is kept, and the ChoiceTree set key is discarded. Building the tuple
@@ -80,7 +80,7 @@ public static partial class ChoiceCompatibility {
       // Formats one step as "$D_{sb} ry$", a blank line, then the LaTeX of the tree in rx. For
       // example, sb = 3 gives a header that starts with "$D_{3} ". The printer is curried: it
       // takes the int, then the map, then the string.
-      string header = FSharpFunc<int, FSharpMap<Variable, TvType.TyVar>>.InvokeFast<string, string>(new IndexedTyVarClosure(printer), x.sb, x.ry, Derivation.toTex<RoseTree.TreeNode<NodeT>>(x.rx));
+      string header = FSharpFunc<int, FSharpMap<Variable, TvType.TyVar>>.InvokeFast<string, string>(new IndexedTyVarClosure(printer), x.Depth, x.TypeVariables, Derivation.toTex<RoseTree.TreeNode<NodeT>>(x.Judgement));
       // The header is returned unjoined. The caller supplies the remaining rows, and the header
       // always becomes the first block.
       return new LatexRowJoiner(header);
@@ -187,7 +187,7 @@ public static partial class ChoiceCompatibility {
       this.IndexLabel = indexLabel;
     }
     public override string Invoke(NodeT x) {
-      return this.IndexLabel.Invoke(x.sb);
+      return this.IndexLabel.Invoke(x.Depth);
     }
   }
   /// <summary>

@@ -4,9 +4,8 @@ using System.Collections.Generic;
 using Microsoft.FSharp.Core;
 using Microsoft.FSharp.Collections;
 
-using BasicTypes;
+using static BasicTypes;
 using ModelCheckLib;
-using Utils;
 
 
 [CompilationMapping(SourceConstructFlags.Module)]
@@ -43,7 +42,7 @@ public static partial class ChoiceCompatibility {
   public static void setClosed(RoseTree.TreeNode<NodeT> n) {
     var _n = n.Value;
     NodeStatus ns = _n.Status;
-    if (ns is NodeStatus._Closed) {
+    if (ns is NodeStatus.ClosedCase) {
       n.Value = new NodeT(_n.Assignment, _n.Reifications, _n.Judgement, _n.TypeVariables, NodeStatus.Closed, _n.Children, _n.Depth);
       return;
     }
@@ -91,7 +90,7 @@ public static partial class ChoiceCompatibility {
     // and open is red.
     string color = (!SetModule.Contains(calD.Value.Judgement.Value.choicePath, pi)
        ? "orange"
-       : ((calD.Value.Status is NodeStatus._Closed) ? "black"
+       : ((calD.Value.Status is NodeStatus.ClosedCase) ? "black"
           : "red"));
     FSharpFunc<int, FSharpFunc<int, FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>>> f =
       PrintfModule.PrintFormatToStringThen<FSharpFunc<int, FSharpFunc<int, FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>>>>(
@@ -213,7 +212,7 @@ public static partial class ChoiceCompatibility {
       calD.Value.Assignment.termValue,
       calD.Value.Assignment.tyValue);
     // There is no choice-path check here, so only black (closed) and red (open) appear.
-    string color = (calD.Value.Status is NodeStatus._Closed) ? "black" : "red";
+    string color = (calD.Value.Status is NodeStatus.ClosedCase) ? "black" : "red";
     FSharpFunc<int, FSharpFunc<int, FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>>> f =
       PrintfModule.PrintFormatToStringThen<FSharpFunc<int, FSharpFunc<int, FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>>>>(
         new PrintfFormat<FSharpFunc<int, FSharpFunc<int, FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>>>, Unit, string, string, Tuple<int, int, string, string, string>>("\"%A\" [label=\"(D%d, %s)\" color=\"%s\" contents=\"%s\"];"));

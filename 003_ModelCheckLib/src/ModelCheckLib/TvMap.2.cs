@@ -88,10 +88,10 @@ namespace ModelCheckLib
         public static void add<a, b>(TvMap<a, b> m, TvType.TyVar c, ChoiceTree ct, TvType.TvTypeExpr t)
         {
             DebugLine("TvMap", "Adding {0} to {1}", t, c);
-            RightHandSide<a, b> rhs = m.rhsList[c.vi];
+            RightHandSide<a, b> rhs = m.rhsList[c.value];
             // The new entry is prepended, so openTypeList holds the most recently added guard
             // first; introType and dominatedTyVars are carried over unchanged.
-            m.rhsList[c.vi] = new RightHandSide<a, b>(FSharpList<Tuple<ChoiceTree, TvType.TvTypeExpr>>.Cons(new Tuple<ChoiceTree, TvType.TvTypeExpr>(ct, t), m.rhsList[c.vi].openTypeList), rhs.introType, rhs.dominatedTyVars);
+            m.rhsList[c.value] = new RightHandSide<a, b>(FSharpList<Tuple<ChoiceTree, TvType.TvTypeExpr>>.Cons(new Tuple<ChoiceTree, TvType.TvTypeExpr>(ct, t), m.rhsList[c.value].openTypeList), rhs.introType, rhs.dominatedTyVars);
         }
 
         /// <summary>Find all type variables reachable from another in Theta (not using substitution from Theta).
@@ -103,10 +103,10 @@ namespace ModelCheckLib
             // Collect assumes that the dominated type variables are not reified: it only works when applied
             // to linear theta.
             return FSharpList<Tuple<TvType.TyVar, a, ChoiceTree>>.Cons(
-                new Tuple<TvType.TyVar, a, ChoiceTree>(b, m.rhsList[b.vi].introType, ct),
+                new Tuple<TvType.TyVar, a, ChoiceTree>(b, m.rhsList[b.value].introType, ct),
                 ListModule.Collect(
                     FSharpFunc<TvType.TyVar, FSharpList<Tuple<TvType.TyVar, a, ChoiceTree>>>.FromConverter(x => CollectIntros(m, cts, ct, x)),
-                    m.rhsList[b.vi].dominatedTyVars));
+                    m.rhsList[b.value].dominatedTyVars));
         }
 
         /// <summary>
@@ -118,29 +118,29 @@ namespace ModelCheckLib
             // Every dominated variable reached from ct is looked up under the same root ct, not
             // under the choice found for its parent; a missing ct or b key throws
             // KeyNotFoundException.
-            ChoiceTree choice = cts.qa[ct][b];
+            ChoiceTree choice = cts.pathDomination[ct][b];
             return FSharpList<Tuple<TvType.TyVar, a, ChoiceTree>>.Cons(
-                new Tuple<TvType.TyVar, a, ChoiceTree>(b, m.rhsList[b.vi].introType, choice),
+                new Tuple<TvType.TyVar, a, ChoiceTree>(b, m.rhsList[b.value].introType, choice),
                 ListModule.Collect(
                     FSharpFunc<TvType.TyVar, FSharpList<Tuple<TvType.TyVar, a, ChoiceTree>>>.FromConverter(x => CollectIntros(m, cts, ct, x)),
-                    m.rhsList[b.vi].dominatedTyVars));
+                    m.rhsList[b.value].dominatedTyVars));
         }
 
         /// <summary>Record that d dominates c</summary>
         [CompilationArgumentCounts(new int[] { 1, 1, 1 })]
         public static void dominateBy<a, b>(TvMap<a, b> m, TvType.TyVar c, TvType.TyVar d)
         {
-            DebugLine("Order1", "{0} ({1}) dominates {2} ({3})", d, m.rhsList[d.vi].openTypeList, c, m.rhsList[c.vi].openTypeList);
+            DebugLine("Order1", "{0} ({1}) dominates {2} ({3})", d, m.rhsList[d.value].openTypeList, c, m.rhsList[c.value].openTypeList);
             // A variable listed among its own dominated variables would make findIntro and
             // CollectIntros recurse forever.
             if (c.Equals((object)d, LanguagePrimitives.GenericEqualityComparer))
             {
                 throw new Exception(string.Format("Error: aliasing {0} to itself in {1}", Show(c), Show(m)));
             }
-            RightHandSide<a, b> rhs = m.rhsList[d.vi];
+            RightHandSide<a, b> rhs = m.rhsList[d.value];
             // New dominated variables are prepended, so the list is in reverse order of recording
             // and can hold duplicates.
-            m.rhsList[d.vi] = new RightHandSide<a, b>(rhs.openTypeList, rhs.introType, FSharpList<TvType.TyVar>.Cons(c, m.rhsList[d.vi].dominatedTyVars));
+            m.rhsList[d.value] = new RightHandSide<a, b>(rhs.openTypeList, rhs.introType, FSharpList<TvType.TyVar>.Cons(c, m.rhsList[d.value].dominatedTyVars));
         }
 
         private static bool IsDebugCategoryOn(string category)

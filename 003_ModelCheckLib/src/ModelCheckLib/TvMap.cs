@@ -7,7 +7,6 @@ using Microsoft.FSharp;
 using Microsoft.FSharp.Core;
 using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Control;
-using Utils;
 namespace ModelCheckLib {
 /// <summary>
 /// Immutable record of one entry: open types keyed by choice tree, the introduced value and the
@@ -349,7 +348,7 @@ public sealed class TvMap<TIntro,TTag> : IEquatable<TvMap<TIntro,TTag>>, System.
     {
 	    FSharpList<RightHandSide<TIntro, TTag>> tvmaps = SeqModule.ToList<RightHandSide<TIntro, TTag>>(rhsList);
 	    FSharpList<string> maprows = ListModule.MapIndexed<RightHandSide<TIntro, TTag>, string>(
-	        new Formatting.TraceFormat.RhsFormatter<TIntro, TTag>(), tvmaps);
+	        new App.Timing2.TraceFormat.RhsFormatter<TIntro, TTag>(), tvmaps);
 	    FSharpFunc<string, string> format = PrintfModule.PrintFormatToStringThen<FSharpFunc<string, string>>(
 	        new Microsoft.FSharp.Core.PrintfFormat<FSharpFunc<string, string>, Unit, string, string, string>("[%s]\n"));
 	    return format.Invoke(string.Join("\n", 
