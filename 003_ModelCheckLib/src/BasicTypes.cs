@@ -221,11 +221,11 @@ public static class BasicTypes {
         if (this is GroundNonTerminal) {
           var ng = (GroundNonTerminal)this;
 
-          return ng.item.ph;
+          return ng.item.name;
         } else {
           var tg = (GroundTerminal)this;
 
-          return tg.item.pf;
+          return tg.item.name;
         }
       }
     }

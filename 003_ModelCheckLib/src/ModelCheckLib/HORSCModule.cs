@@ -4,8 +4,6 @@ using System.Linq;
 using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
 using HORSSyntax;
-using Ident;
-using Utils;
 
 namespace ModelCheckLib
 {
@@ -77,7 +75,7 @@ namespace ModelCheckLib
         {
             FSharpFunc<FSharpMap<SynIdent, Variable>, FSharpFunc<SynIdent, FSharpMap<SynIdent, Variable>>> mkv =
               FSharpFunc<FSharpMap<SynIdent, Variable>, FSharpFunc<SynIdent, FSharpMap<SynIdent, Variable>>>.FromConverter(
-              (m => FSharpFunc<SynIdent, FSharpMap<SynIdent, Variable>>.FromConverter((i => ClassificationModule.mkSym(FSharpFunc<Identifier.Ident, Variable>.FromConverter((id => new Variable(id))), FSharpFunc<Variable, Identifier.Ident>.FromConverter((nt => nt.pg)), m, i)))));
+              (m => FSharpFunc<SynIdent, FSharpMap<SynIdent, Variable>>.FromConverter((i => ClassificationModule.mkSym(FSharpFunc<Identifier.Ident, Variable>.FromConverter((id => new Variable(id))), FSharpFunc<Variable, Identifier.Ident>.FromConverter((nt => nt.name)), m, i)))));
 
             FSharpFunc<SynRule, RewriteRuleCase> mk = FSharpFunc<SynRule, RewriteRuleCase>.FromConverter(r =>
             {
@@ -100,7 +98,7 @@ namespace ModelCheckLib
             FSharpList<FSharpList<RewriteRuleCase>> xs = List.groupBy<RewriteRuleCase>(
               FSharpFunc<RewriteRuleCase, FSharpFunc<RewriteRuleCase, bool>>.FromConverter(
               (r1 => FSharpFunc<RewriteRuleCase, bool>.FromConverter(
-                  (r2 => r1.pk.Equals(r2.pk, LanguagePrimitives.GenericEqualityComparer)
+                  (r2 => r1.LeftHandSide.Equals(r2.LeftHandSide, LanguagePrimitives.GenericEqualityComparer)
                     )
                 )
               )),
@@ -113,7 +111,7 @@ namespace ModelCheckLib
                 (m => 
                     FSharpFunc<FSharpList<RewriteRuleCase>, FSharpMap<NonTerminal, FSharpList<RewriteRuleCase>>>.FromConverter(
                         (group => {
-                            NonTerminal nt = group.Head.pk;
+                            NonTerminal nt = group.Head.LeftHandSide;
                             return m.Add(nt, group);
                         })
                     )
@@ -161,7 +159,7 @@ namespace ModelCheckLib
                     {
                         SynIdent i = r.Head;
                         return new Tuple<FSharpList<Variable>, Sort>(
-                          rs[OptionModule.GetValue<NonTerminal>(_arg1_0.Invoke(i))].Head.pl,
+                          rs[OptionModule.GetValue<NonTerminal>(_arg1_0.Invoke(i))].Head.Variables,
                           s.Cxt.Env[r.Head]);
                     }),
                     s.Rules));
@@ -199,27 +197,27 @@ namespace ModelCheckLib
         public static TermCase reduce(HORSC h, TermCase t)
         {
             Tuple<Symbol, FSharpList<TermCase>> tuple = TermCaseModule.@long(t);
-            if (tuple.Item1 is Symbol.N)
+            if (tuple.Item1 is Symbol.NonTerminalSymbol)
             {
-                Symbol.N snt = (Symbol.N) tuple.Item1;
+                Symbol.NonTerminalSymbol snt = (Symbol.NonTerminalSymbol) tuple.Item1;
                 FSharpList<TermCase> tcs = tuple.Item2;
                 NonTerminal nt = snt.item;
                 // Only the first rule of the group is used; ofSyntax has already rejected any
                 // nonterminal whose group does not hold exactly one rule, so for a HORSC built
                 // there this is the nonterminal's single rule.
-                RewriteRuleCase r = h.pq[nt].Head;
+                RewriteRuleCase r = h.rules[nt].Head;
                 // Zip pairs the rule's parameters with the arguments in order, so the term must
                 // supply exactly as many arguments as the rule has variables. For example, a rule
                 // F x y applied to two arguments a and b maps x to a and y to b before the body is
                 // substituted.
-                FSharpMap<Variable,TermCase> m = MapModule.OfList(ListModule.Zip(r.pl,tcs));
-                return TermCaseModule.substitute(r.pm,m);
+                FSharpMap<Variable,TermCase> m = MapModule.OfList(ListModule.Zip(r.Variables,tcs));
+                return TermCaseModule.substitute(r.RightHandSide,m);
             }
-            else if (tuple.Item1 is Symbol.V)
+            else if (tuple.Item1 is Symbol.VariableSymbol)
                 throw new Exception("reduce only handles ground terms");
             else
             {
-                Symbol.T st = (Symbol.T)tuple.Item1;
+                Symbol.TerminalSymbol st = (Symbol.TerminalSymbol)tuple.Item1;
                 FSharpList<TermCase> tcs = tuple.Item2;
                 Terminal s = st.item;
                 return ListModule.Fold<TermCase, TermCase>(

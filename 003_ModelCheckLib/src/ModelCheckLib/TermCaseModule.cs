@@ -32,18 +32,46 @@ namespace ModelCheckLib
             return new Tuple<Symbol, FSharpList<TermCase>>(item2, item3);
         }
 
+        /// <summary>The head symbol of t and its arguments in order: f a b gives f with [a; b].</summary>
+        public static Tuple<Symbol, FSharpList<TermCase>> @long(TermCase t)
+        {
+            return TermCaseModule.SplitApplication(FSharpList<TermCase>.Empty, t);
+        }
+
+        /// <summary>
+        /// Turns a term of the input into a term of the checker. An identifier is a variable if the
+        /// rule binds it, else a non-terminal or a terminal as the classifiers say; each symbol
+        /// carries the place where it is written.
+        /// </summary>
+        public static TermCase ofSyntax(FSharpFunc<HORSSyntax.SynIdent, FSharpOption<Variable>> vmap, FSharpFunc<HORSSyntax.SynIdent, FSharpOption<NonTerminal>> ntmap, FSharpFunc<HORSSyntax.SynIdent, FSharpOption<Terminal>> tmap, FSharpFunc<HORSSyntax.SynIdent, FSharpOption<State>> smap, HORSSyntax.SynTerm t)
+        {
+            if (t is HORSSyntax.SynTerm.App)
+            {
+                HORSSyntax.SynTerm.App a = (HORSSyntax.SynTerm.App)t;
+                return TermCase.NewApp(ofSyntax(vmap, ntmap, tmap, smap, a.Item1), ofSyntax(vmap, ntmap, tmap, smap, a.Item2));
+            }
+            HORSSyntax.SynIdent i = ((HORSSyntax.SynTerm.Sym)t).Item;
+            FSharpOption<Variable> v = vmap.Invoke(i);
+            FSharpOption<NonTerminal> n = v == null ? ntmap.Invoke(i) : null;
+            FSharpOption<Terminal> c = v == null && n == null ? tmap.Invoke(i) : null;
+            if (v == null && n == null && c == null)
+                throw new Exception(string.Format("{0}({1},{2}): '{3}' is neither a variable, a non-terminal nor a terminal", i.Pos.Item1, i.Pos.Item2, i.Pos.Item3, i.Name));
+            Symbol s = v != null ? Symbol.NewV(v.Value) : n != null ? Symbol.NewN(n.Value) : Symbol.NewT(c.Value);
+            return TermCase.NewSym(SymbolModule.RebuildSymbol(s, i));
+        }
+
         [CompilationArgumentCounts(new int[] { 1, 1 })]
         public static TermCase substitute(TermCase t, FSharpMap<Variable, TermCase> sub)
         {
             Symbol item;
             // Only a variable bound in sub is replaced; unbound variables, terminals and
             // non-terminals are returned unchanged.
-            if (t is TermCase.Sym && (item = ((TermCase.Sym)t).item) is Symbol.V)
+            if (t is TermCase.Sym && (item = ((TermCase.Sym)t).item) is Symbol.VariableSymbol)
             {
-                Variable item2 = ((Symbol.V)item).item;
+                Variable item2 = ((Symbol.VariableSymbol)item).item;
                 if (MapModule.ContainsKey<Variable, TermCase>(item2, sub))
                 {
-                    Variable key = ((Symbol.V)item).item;
+                    Variable key = ((Symbol.VariableSymbol)item).item;
                     // The bound term is inserted as is, with no further substitution inside it, so
                     // a binding that mentions other variables is not resolved again.
                     return sub[key];
@@ -63,19 +91,19 @@ namespace ModelCheckLib
         public static bool isVariable(TermCase t)
         {
             Symbol item;
-            return t is TermCase.Sym && (item = ((TermCase.Sym)t).item) is Symbol.V;
+            return t is TermCase.Sym && (item = ((TermCase.Sym)t).item) is Symbol.VariableSymbol;
         }
 
         public static bool isTerminal(TermCase t)
         {
             Symbol item;
-            return t is TermCase.Sym && (item = ((TermCase.Sym)t).item) is Symbol.T;
+            return t is TermCase.Sym && (item = ((TermCase.Sym)t).item) is Symbol.TerminalSymbol;
         }
 
         public static bool isNonTerminal(TermCase t)
         {
             Symbol item;
-            return t is TermCase.Sym && (item = ((TermCase.Sym)t).item) is Symbol.N;
+            return t is TermCase.Sym && (item = ((TermCase.Sym)t).item) is Symbol.NonTerminalSymbol;
         }
 
         public static bool isApp(TermCase t)
@@ -119,9 +147,9 @@ namespace ModelCheckLib
             Symbol symbol;
             // Only a terminal head is expanded into a subtree; any other head produces a single
             // node labelled with the whole term.
-            if ((symbol = item) is Symbol.T)
+            if ((symbol = item) is Symbol.TerminalSymbol)
             {
-                Terminal item3 = ((Symbol.T)symbol).item;
+                Terminal item3 = ((Symbol.TerminalSymbol)symbol).item;
                 string first = FSharpFunc<string, Terminal>.InvokeFast<string>(new CurriedTerminalWrapper(PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<Terminal, string>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<Terminal, string>>, Unit, string, string, Tuple<string, Terminal>>("node%s [label=\"%A\"];"))), id, item3);
                 // The edge list is built from the range 0 to Length - 1, which is empty when there
                 // are no arguments, so a bare terminal yields just its node line.

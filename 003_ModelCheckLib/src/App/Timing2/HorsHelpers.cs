@@ -21,27 +21,27 @@ namespace App.Timing2
             if (n > 0) return n;
             int nonTerminalResult;
             IComparer genericComparer = LanguagePrimitives.GenericComparer;
-            HORSSyntax.SortEnv<ModelCheckLib.NonTerminal> thisNonTerminals = @this.po;
-            HORSSyntax.SortEnv<ModelCheckLib.NonTerminal> otherNonTerminals = obj.po;
+            HORSSyntax.SortEnv<ModelCheckLib.NonTerminal> thisNonTerminals = @this.nonTerminals;
+            HORSSyntax.SortEnv<ModelCheckLib.NonTerminal> otherNonTerminals = obj.nonTerminals;
             nonTerminalResult = thisNonTerminals.CompareTo(otherNonTerminals, genericComparer);
             if (nonTerminalResult < 0) return nonTerminalResult;
             if (nonTerminalResult > 0) return nonTerminalResult;
             genericComparer = LanguagePrimitives.GenericComparer;
             int variableResult;
-            HORSSyntax.SortEnv<ModelCheckLib.Variable> thisVariables = @this.pp;
-            HORSSyntax.SortEnv<ModelCheckLib.Variable> otherVariables = obj.pp;
+            HORSSyntax.SortEnv<ModelCheckLib.Variable> thisVariables = @this.variables;
+            HORSSyntax.SortEnv<ModelCheckLib.Variable> otherVariables = obj.variables;
             variableResult = thisVariables.CompareTo(otherVariables, genericComparer);
             if (variableResult < 0) return variableResult;
             if (variableResult > 0) return variableResult;
             // The rule table is a map from non-terminal to its list of rule cases; maps compare by
             // their ordered key/value sequences, so two tables with the same keys are ordered by
             // their first differing rule list.
-            int ruleResult = LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic<FSharpMap<ModelCheckLib.NonTerminal, FSharpList<ModelCheckLib.RewriteRuleCase>>>(LanguagePrimitives.GenericComparer, @this.pq, obj.pq);
+            int ruleResult = LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic<FSharpMap<ModelCheckLib.NonTerminal, FSharpList<ModelCheckLib.RewriteRuleCase>>>(LanguagePrimitives.GenericComparer, @this.rules, obj.rules);
             if (ruleResult < 0) return ruleResult;
             if (ruleResult > 0) return ruleResult;
             genericComparer = LanguagePrimitives.GenericComparer;
-            ModelCheckLib.NonTerminal thisStart = @this.pr;
-            ModelCheckLib.NonTerminal otherStart = obj.pr;
+            ModelCheckLib.NonTerminal thisStart = @this.start;
+            ModelCheckLib.NonTerminal otherStart = obj.start;
             // Reached only when every earlier field is equal, so the start symbol breaks the final
             // tie and two records compare as zero only if all four fields match.
             return thisStart.CompareTo(otherStart, genericComparer);
@@ -59,24 +59,24 @@ namespace App.Timing2
             // so only a positive value short-circuits.
             if (n > 0) return n;
             int nonTerminalResult;
-            HORSSyntax.SortEnv<ModelCheckLib.NonTerminal> thisNonTerminals = @this.po;
-            HORSSyntax.SortEnv<ModelCheckLib.NonTerminal> otherNonTerminals = objTemp.po;
+            HORSSyntax.SortEnv<ModelCheckLib.NonTerminal> thisNonTerminals = @this.nonTerminals;
+            HORSSyntax.SortEnv<ModelCheckLib.NonTerminal> otherNonTerminals = objTemp.nonTerminals;
             nonTerminalResult = thisNonTerminals.CompareTo(otherNonTerminals, comp);
             if (nonTerminalResult < 0) return nonTerminalResult;
             if (nonTerminalResult > 0) return nonTerminalResult;
             int variableResult;
-            HORSSyntax.SortEnv<ModelCheckLib.Variable> thisVariables = @this.pp;
-            HORSSyntax.SortEnv<ModelCheckLib.Variable> otherVariables = objTemp.pp;
+            HORSSyntax.SortEnv<ModelCheckLib.Variable> thisVariables = @this.variables;
+            HORSSyntax.SortEnv<ModelCheckLib.Variable> otherVariables = objTemp.variables;
             variableResult = thisVariables.CompareTo(otherVariables, comp);
             if (variableResult < 0) return variableResult;
             if (variableResult > 0) return variableResult;
             // Passing comp here rather than the generic comparer keeps the rule-table step
             // consistent with the other three fields.
-            int ruleResult = LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic<FSharpMap<ModelCheckLib.NonTerminal, FSharpList<ModelCheckLib.RewriteRuleCase>>>(comp, @this.pq, objTemp.pq);
+            int ruleResult = LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic<FSharpMap<ModelCheckLib.NonTerminal, FSharpList<ModelCheckLib.RewriteRuleCase>>>(comp, @this.rules, objTemp.rules);
             if (ruleResult < 0) return ruleResult;
             if (ruleResult > 0) return ruleResult;
-            ModelCheckLib.NonTerminal thisStart = @this.pr;
-            ModelCheckLib.NonTerminal otherStart = objTemp.pr;
+            ModelCheckLib.NonTerminal thisStart = @this.start;
+            ModelCheckLib.NonTerminal otherStart = objTemp.start;
             return thisStart.CompareTo(otherStart, comp);
         }
 
