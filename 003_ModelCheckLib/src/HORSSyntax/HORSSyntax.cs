@@ -8,12 +8,13 @@ using Ident = Identifier.Ident;
 namespace HORSSyntax
 {
     /// <summary>
+    /// (An F# union, but without the union's reflection attributes: F#'s %A printing then goes
+    /// through show.)
     /// A sort: the base sort o of trees, or an arrow from a domain sort to a codomain sort.
     /// Equality and ordering are structural (tag first, then the parts).
     /// </summary>
     [Serializable]
     [StructuredFormatDisplay("{show}")]
-    [CompilationMapping(SourceConstructFlags.SumType)]
     public abstract class Sort : IEquatable<Sort>, IStructuralEquatable, IComparable<Sort>, IComparable, IStructuralComparable
     {
         internal static readonly Sort _unique_O = new _O();
@@ -21,11 +22,7 @@ namespace HORSSyntax
         internal Sort()
         {
         }
-
-        [CompilationMapping(SourceConstructFlags.UnionCase, 0)]
         public static Sort O => _unique_O;
-
-        [CompilationMapping(SourceConstructFlags.UnionCase, 1)]
         public static Sort NewSArrow(Sort item1, Sort item2) => new SArrow(item1, item2);
 
         public bool IsO => this is _O;
@@ -105,11 +102,7 @@ namespace HORSSyntax
                 this.item1 = item1;
                 this.item2 = item2;
             }
-
-            [CompilationMapping(SourceConstructFlags.Field, 1, 0)]
             public Sort Item1 => this.item1;
-
-            [CompilationMapping(SourceConstructFlags.Field, 1, 1)]
             public Sort Item2 => this.item2;
         }
     }
@@ -218,17 +211,12 @@ namespace HORSSyntax
 
     /// <summary>A term: an identifier, or an application of a term to an argument term.</summary>
     [Serializable]
-    [CompilationMapping(SourceConstructFlags.SumType)]
     public abstract class SynTerm
     {
         internal SynTerm()
         {
         }
-
-        [CompilationMapping(SourceConstructFlags.UnionCase, 0)]
         public static SynTerm NewSym(SynIdent item) => new Sym(item);
-
-        [CompilationMapping(SourceConstructFlags.UnionCase, 1)]
         public static SynTerm NewApp(SynTerm item1, SynTerm item2) => new App(item1, item2);
 
         [Serializable]
@@ -240,8 +228,6 @@ namespace HORSSyntax
             {
                 this.item = item;
             }
-
-            [CompilationMapping(SourceConstructFlags.Field, 0, 0)]
             public SynIdent Item => this.item;
         }
 
@@ -256,11 +242,7 @@ namespace HORSSyntax
                 this.item1 = item1;
                 this.item2 = item2;
             }
-
-            [CompilationMapping(SourceConstructFlags.Field, 1, 0)]
             public SynTerm Item1 => this.item1;
-
-            [CompilationMapping(SourceConstructFlags.Field, 1, 1)]
             public SynTerm Item2 => this.item2;
         }
     }
