@@ -14,6 +14,20 @@ public static partial class Program {
             return Cli.CommandLineSettings.ExitCode;
         }
         string file = files.Head;
+        Tuple<ModelCheckLib.HORSC, ModelCheckLib.Automaton> input = ReadInput(file);
+        if (input == null) {
+            return 1;
+        }
+        if (Options.info.contents) {
+            PrintInfo(file, input.Item1, input.Item2);
+            return 0;
+        }
+        if (Options.valtree.contents > 0) {
+            WriteValTree(input.Item1, Options.valtree.contents);
+        }
+        if (ModelCheckLib.Cfg.verbose.contents) {
+            PrintVerbose(input.Item1, input.Item2);
+        }
         return Cli.CommandLineSettings.ExitCode;
     }
 }

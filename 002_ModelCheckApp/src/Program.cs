@@ -30,6 +30,67 @@ public static partial class Program {
     }
 
     /// <summary>
+    /// Reads FILE and builds the scheme and the automaton from it, the identifiers classified by
+    /// the naming convention. Bad input prints its message on the error stream and gives null: a
+    /// syntax error as file(line,col): what was expected.
+    /// </summary>
+    internal static Tuple<HORSC, ModelCheckLib.Automaton> ReadInput(string file) {
+        try {
+            FParsec.CharParsers.ParserResult<Tuple<SynScheme, SynPAutomaton>, Unit> r = HORSSyntax.Parser.parseFile(file);
+            var failure = r as FParsec.CharParsers.ParserResult<Tuple<SynScheme, SynPAutomaton>, Unit>.Failure;
+            if (failure != null) {
+                // The text of an FParsec error starts with a line giving the place; the rest
+                // says what was expected.
+                FParsec.Error.ParserError error = HORSSyntax.Parser.furthest(failure.Item2);
+                string text = error.ToString();
+                FParsec.Position pos = error.Position;
+                FSharpFunc<string, FSharpFunc<int, FSharpFunc<int, FSharpFunc<string, Unit>>>> print = PrintfModule.PrintFormatLineToTextWriter(Console.Error, new PrintfFormat<FSharpFunc<string, FSharpFunc<int, FSharpFunc<int, FSharpFunc<string, Unit>>>>, System.IO.TextWriter, Unit, Unit>("%s(%d,%d): %s"));
+                FSharpFunc<string, int>.InvokeFast(new Program.StringIntIntStringSinkFunc(print), pos.StreamName, (int)pos.Line, (int)pos.Column, text.Substring(text.IndexOf('\n') + 1).Trim().Replace("\n", " "));
+                return null;
+            }
+            Tuple<SynScheme, SynPAutomaton> syn = ((FParsec.CharParsers.ParserResult<Tuple<SynScheme, SynPAutomaton>, Unit>.Success)r).Item1;
+            var classify = App.Timing2.SymbolMaps.ClassifierTuple;
+            HORSC horsc = HORSCModule.ofSyntax(syn.Item1, classify.Item1, classify.Item2, classify.Item3);
+            ModelCheckLib.Automaton calA = AutomatonModule.ofSyntax(syn.Item2, Map.domain(horsc.terminals.Env), classify.Item1, classify.Item2, classify.Item3);
+            return new Tuple<HORSC, ModelCheckLib.Automaton>(horsc, calA);
+        } catch (Exception e) {
+            Console.Error.WriteLine(e.Message);
+            return null;
+        }
+    }
+
+    /// <summary>
+    /// -i: one line with FILE and the seven figures rules, order, arity, size, states,
+    /// transitions and priorities. Order and arity are the largest over the non-terminals' sorts,
+    /// the arity also over the terminals'; size counts the symbols of the right-hand sides;
+    /// transitions counts (state, terminal) pairs; priorities counts distinct priorities.
+    /// </summary>
+    internal static void PrintInfo(string file, HORSC horsc, ModelCheckLib.Automaton calA) {
+        FSharpList<RewriteRuleCase> rules = ListModule.Concat(ListModule.Map(new Program.NonTerminalRulesSecondFunc(), MapModule.ToList(horsc.rules)));
+        Tuple<uint, uint> arityOrder = MapModule.Fold(new Program.PairToCurriedArityOrderFunc(), new Tuple<uint, uint>(0u, 0u), horsc.nonTerminals.Env);
+        uint arity = MapModule.Fold(new Program.MaxArityFoldFunc(), arityOrder.Item1, horsc.terminals.Env);
+        int size = 0;
+        foreach (RewriteRuleCase r in rules)
+            size += TermCaseModule.size(r.RightHandSide);
+        int priorities = SetModule.Count(SetModule.OfList(ListModule.Map(new Program.StateCountItem2Func(), MapModule.ToList(calA.states))));
+        var print = PrintfModule.PrintFormatLineToTextWriter(Console.Out, new PrintfFormat<FSharpFunc<string, FSharpFunc<int, FSharpFunc<uint, FSharpFunc<uint, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, Unit>>>>>>>>, System.IO.TextWriter, Unit, Unit>("%s %d %d %d %d %d %d %d"));
+        FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, Unit>>> rest = FSharpFunc<string, int>.InvokeFast(new Program.StringIntUintUintIntActionFunc(print), file, rules.Length, arityOrder.Item2, arity, size);
+        FSharpFunc<int, int>.InvokeFast(new Program.IntIntIntActionFunc(rest), calA.states.Count, calA.transitions.Count, priorities);
+    }
+
+    /// <summary>--valtree=N: the term after N parallel head reductions of the start symbol, as a graph in valtree.gv.</summary>
+    internal static void WriteValTree(HORSC horsc, int n) {
+        TermCase t = ReduceTimes(horsc, n, TermCase.NewSym(Symbol.NewN(horsc.start)));
+        System.IO.File.WriteAllText("valtree.gv", "digraph valtree {\n" + TermCaseModule.ToDotNodes(t, "0") + "\n}\n");
+    }
+
+    /// <summary>-v: the scheme and the automaton, each through its own show.</summary>
+    internal static void PrintVerbose(HORSC horsc, ModelCheckLib.Automaton calA) {
+        var print = PrintfModule.PrintFormatLineToTextWriter(Console.Out, new PrintfFormat<FSharpFunc<HORSC, FSharpFunc<ModelCheckLib.Automaton, Unit>>, System.IO.TextWriter, Unit, Unit>("%A\n%A"));
+        FSharpFunc<HORSC, ModelCheckLib.Automaton>.InvokeFast(new Program.HorscAutomatonSinkFunc(print), horsc, calA);
+    }
+
+    /// <summary>
     /// The classes from here on wrap a curried F# function and rewrap each partial result. Every
     /// argument is forwarded unchanged to Inner in the order given, so the call behaves exactly
     /// like calling Inner directly.
