@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using BasicTypes;
+using static BasicTypes;
 using ModelCheckLib;
 using HORSSyntax;
 using Microsoft.FSharp.Core;
