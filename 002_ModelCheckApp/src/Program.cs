@@ -73,9 +73,10 @@ public static partial class Program {
         foreach (RewriteRuleCase r in rules)
             size += TermCaseModule.size(r.RightHandSide);
         int priorities = SetModule.Count(SetModule.OfList(ListModule.Map(new Program.StateCountItem2Func(), MapModule.ToList(calA.states))));
-        var print = PrintfModule.PrintFormatLineToTextWriter(Console.Out, new PrintfFormat<FSharpFunc<string, FSharpFunc<int, FSharpFunc<uint, FSharpFunc<uint, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, Unit>>>>>>>>, System.IO.TextWriter, Unit, Unit>("%s %d %d %d %d %d %d %d"));
-        FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, Unit>>> rest = FSharpFunc<string, int>.InvokeFast(new Program.StringIntUintUintIntActionFunc(print), file, rules.Length, arityOrder.Item2, arity, size);
-        FSharpFunc<int, int>.InvokeFast(new Program.IntIntIntActionFunc(rest), calA.states.Count, calA.transitions.Count, priorities);
+        var print = PrintfModule.PrintFormatToTextWriter(Console.Out, new PrintfFormat<FSharpFunc<string, FSharpFunc<int, FSharpFunc<uint, FSharpFunc<uint, FSharpFunc<int, Unit>>>>>, System.IO.TextWriter, Unit, Unit>("%s %d %d %d %d "));
+        FSharpFunc<string, int>.InvokeFast(new Program.StringIntUintUintIntActionFunc(print), file, rules.Length, arityOrder.Item2, arity, size);
+        var printAutomaton = PrintfModule.PrintFormatLineToTextWriter(Console.Out, new PrintfFormat<FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, Unit>>>, System.IO.TextWriter, Unit, Unit>("%d %d %d"));
+        FSharpFunc<int, int>.InvokeFast(new Program.IntIntIntActionFunc(printAutomaton), calA.states.Count, calA.transitions.Count, priorities);
     }
 
     /// <summary>--valtree=N: the term after N parallel head reductions of the start symbol, as a graph in valtree.gv.</summary>
