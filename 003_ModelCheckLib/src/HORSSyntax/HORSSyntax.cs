@@ -8,10 +8,9 @@ using Ident = Identifier.Ident;
 namespace HORSSyntax
 {
     /// <summary>
-    /// (An F# union, but without the union's reflection attributes: F#'s %A printing then goes
-    /// through show.)
     /// A sort: the base sort o of trees, or an arrow from a domain sort to a codomain sort.
-    /// Equality and ordering are structural (tag first, then the parts).
+    /// Equality and ordering are structural (tag first, then the parts). It carries no F# union
+    /// attributes, so that F#'s %A printing goes through show.
     /// </summary>
     [Serializable]
     [StructuredFormatDisplay("{show}")]
@@ -22,7 +21,9 @@ namespace HORSSyntax
         internal Sort()
         {
         }
+
         public static Sort O => _unique_O;
+
         public static Sort NewSArrow(Sort item1, Sort item2) => new SArrow(item1, item2);
 
         public bool IsO => this is _O;
@@ -216,7 +217,9 @@ namespace HORSSyntax
         internal SynTerm()
         {
         }
+
         public static SynTerm NewSym(SynIdent item) => new Sym(item);
+
         public static SynTerm NewApp(SynTerm item1, SynTerm item2) => new App(item1, item2);
 
         [Serializable]
