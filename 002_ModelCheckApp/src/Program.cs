@@ -625,6 +625,44 @@ public static partial class Program {
         }
     }
 
+    /// <summary>
+    /// A verdict of the check on the dual automaton, counted for the automaton itself: the dual
+    /// accepts exactly the trees the automaton rejects. An error stays an error.
+    /// </summary>
+    internal static BasicTypes.Result DualVerdict(BasicTypes.Result r) {
+        if (r.IsYes) {
+            return BasicTypes.Result.No;
+        }
+        if (r.IsNo) {
+            return BasicTypes.Result.NewYes(MapModule.Empty<ModelCheckLib.NonTerminal, FSharpSet<ModelCheckLib.IntTypeADT.IntType>>());
+        }
+        return r;
+    }
+
+    /// <summary>
+    /// Runs the checks CheckTaskSequence starts (the semi-algorithm on calA, its dual on
+    /// IncrementPriorities calA, as runsemi and rundual ask) and returns the first verdict, the
+    /// dual's counted the other way round. With a timeout set, no verdict in time is an error.
+    /// </summary>
+    internal static BasicTypes.Result Check(HORSC horsc, ModelCheckLib.Automaton calA) {
+        ModelCheckLib.Automaton calAop = AutomatonModule.IncrementPriorities(calA);
+        List<Microsoft.FSharp.Control.FSharpAsync<BasicTypes.Result>> checks = new List<Microsoft.FSharp.Control.FSharpAsync<BasicTypes.Result>>();
+        foreach (Task t in new CheckTaskSequence(horsc, calA, calAop, 0, null)) {
+            Task<BasicTypes.Result> task = (Task<BasicTypes.Result>)t;
+            // The semi-algorithm's task, when it runs, comes first.
+            if (!(ModelCheckApp.Options.runsemi.contents && checks.Count == 0)) {
+                task = task.ContinueWith<BasicTypes.Result>(d => DualVerdict(d.Result));
+            }
+            checks.Add(Microsoft.FSharp.Control.FSharpAsync.AwaitTask(task));
+        }
+        try {
+            return Microsoft.FSharp.Control.FSharpAsync.RunSynchronously(AsyncChoice.Choose(checks),
+                ModelCheckApp.Options.timeout.contents < 0 ? null : FSharpOption<int>.Some(ModelCheckApp.Options.timeout.contents), null);
+        } catch (TimeoutException) {
+            return BasicTypes.Result.NewError("Timeout");
+        }
+    }
+
     internal partial class IntTypeAutomatonPredicate : FSharpFunc<ModelCheckLib.IntTypeADT.IntType, bool> {
         public ModelCheckLib.Automaton calA;
         internal IntTypeAutomatonPredicate(ModelCheckLib.Automaton calA) {

@@ -149,6 +149,89 @@ public static partial class Algorithm
             TvMap.findIntro (tvMap, choiceStore, tv, ct));
     }
 
+    /// <summary>
+    /// Expands one judgement j of the derivation by the shape of its term and returns the choice
+    /// tree nodes found to clash. An application gets a fresh type variable for its argument,
+    /// introduced by j, and its function part is judged with that variable in front of the stem.
+    /// A non-terminal head becomes a new open node of the calD tree, expanded in a later round. A
+    /// variable head records the type it is used at for the variable's argument and judges that
+    /// argument where it was introduced (ExpandChoices). A terminal head at state q asks, for each
+    /// disjunct of the transition of (q, a), the argument in each direction i for the successor
+    /// state; with several disjuncts each gets its own child of a new Or node of the choice tree.
+    /// No transition at all makes the judgement's choice path clash.
+    /// </summary>
+    public static FSharpList<ChoiceTree>
+    expand (HORSC r, Automaton calA, FSharpMap<Terminal, State> b0, FSharpMap<State, Terminal> b1,
+            JudgementTvMap m, ChoiceTreeStore cts, int badness, JudgementNode j)
+    {
+        Expander expander = Expander.FromConverter (
+            bad => FSharpFunc<JudgementNode, FSharpList<ChoiceTree>>.FromConverter (
+                j2 => expand (r, calA, b0, b1, m, cts, bad, j2)));
+        TermCase term = j.Value.termCase;
+        TvType.TvTypeExpr theta = j.Value.inferredType;
+        ChoiceTree ct = j.Value.choicePath;
+        if (term is TermCase.App) {
+            TermCase.App app = (TermCase.App)term;
+            TvType.TyVar a = new TvType.TyVar (m.maxIndex);
+            m.maxIndex = m.maxIndex + 1;
+            m.rhsList.Add (new RightHandSide<JudgementNode, CalNode> (
+                FSharpList<Tuple<ChoiceTree, TvType.TvTypeExpr>>.Empty, j, FSharpList<TvType.TyVar>.Empty));
+            JudgementNode j1 = Derivation.Create (app.item1,
+                new TvType.TvTypeExpr (FSharpList<TvType.TyVar>.Cons (a, theta.StemList), theta.StateValue, theta.PriorityValue),
+                ct, FSharpOption<JudgementNode>.Some (j), j.Value.rootValue);
+            RoseTree.@add (j, j1);
+            return expand (r, calA, b0, b1, m, cts, badness, j1);
+        }
+        Symbol sym = ((TermCase.Sym)term).item;
+        if (sym is Symbol.NonTerminalSymbol) {
+            NonTerminal nt = ((Symbol.NonTerminalSymbol)sym).Item;
+            RewriteRuleCase rule = r.ruleMap[nt].Head;
+            ChoiceCompatibility.mk<int> (calA, FSharpOption<JudgementNode>.Some (j), nt, rule.ruleVariables,
+                                         rule.ruleRightHandSide, ct, badness, theta, 0);
+            return FSharpList<ChoiceTree>.Empty;
+        }
+        if (sym is Symbol.VariableSymbol) {
+            TvType.TyVar b = j.Value.rootValue.Value.TypeVariables[((Symbol.VariableSymbol)sym).Item];
+            return ExpandChoices (expander, m, cts, j, b, ct, badness, theta);
+        }
+        Terminal t = ((Symbol.TerminalSymbol)sym).Item;
+        FSharpOption<FSharpList<FSharpList<Tuple<int, State>>>> tr =
+            MapModule.TryFind (new Tuple<State, Terminal> (theta.StateValue, t), calA.transitionMap);
+        if (tr == null || tr.Value.IsEmpty) {
+            ChoiceTreeModule.markBadTransition (cts, ct);
+            return FSharpList<ChoiceTree>.Cons (ct, FSharpList<ChoiceTree>.Empty);
+        }
+        FSharpList<FSharpList<Tuple<int, State>>> disjuncts = tr.Value;
+        FSharpList<ChoiceTree> clashes = FSharpList<ChoiceTree>.Empty;
+        ChoiceTree or = null;
+        if (disjuncts.Length > 1) {
+            ChoiceTreeModule.nextId.contents = ChoiceTreeModule.nextId.contents + 1;
+            or = new ChoiceTree (ct, false, FSharpList<ChoiceTree>.Empty, false, null, ChoiceTreeModule.nextId.contents);
+            ct.Children = FSharpList<ChoiceTree>.Cons (or, ct.Children);
+            cts.newChildren.Add (or);
+        }
+        int k = 0;
+        foreach (FSharpList<Tuple<int, State>> disjunct in disjuncts) {
+            ChoiceTree choice = ct;
+            if (or != null) {
+                ChoiceTreeModule.nextId.contents = ChoiceTreeModule.nextId.contents + 1;
+                choice = new ChoiceTree (or, true, FSharpList<ChoiceTree>.Empty, false,
+                    FSharpOption<Tuple<State, Terminal, int>>.Some (new Tuple<State, Terminal, int> (theta.StateValue, t, k)),
+                    ChoiceTreeModule.nextId.contents);
+                or.Children = FSharpList<ChoiceTree>.Cons (choice, or.Children);
+                cts.newChildren.Add (choice);
+            }
+            k = k + 1;
+            // Directions count from 1; the successor is asked for its state at that state's
+            // own priority.
+            foreach (Tuple<int, State> succ in disjunct)
+                clashes = Operators.op_Append (clashes,
+                    ExpandChoices (expander, m, cts, j, GetNthTyVar (theta, succ.Item1 - 1), choice, badness,
+                        new TvType.TvTypeExpr (FSharpList<TvType.TyVar>.Empty, succ.Item2, calA.stateIndices[succ.Item2])));
+        }
+        return clashes;
+    }
+
     internal static TvType.TyVar
     GetNthTyVar (TvType.TvTypeExpr theta, int n)
     {

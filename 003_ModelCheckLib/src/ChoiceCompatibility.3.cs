@@ -358,6 +358,14 @@ public static partial class ChoiceCompatibility
         internal VariableBindingAdder()
         {
         }
+
+        /// <summary>
+        /// One fold step building a node's environment: the variable is bound to its type variable.
+        /// </summary>
+        public override FSharpMap<Variable, TyVar> Invoke(FSharpMap<Variable, TyVar> env, Variable v, TyVar t)
+        {
+            return env.Add(v, t);
+        }
     }
 
     [Serializable]
@@ -365,6 +373,14 @@ public static partial class ChoiceCompatibility
     {
         internal NodeIndexScorer()
         {
+        }
+
+        /// <summary>
+        /// Counts the node itself and every node below it.
+        /// </summary>
+        public override int Invoke(ChoiceCompatibility.NodeT n, FSharpList<int> childResults)
+        {
+            return 1 + ListModule.Sum(childResults);
         }
     }
 }

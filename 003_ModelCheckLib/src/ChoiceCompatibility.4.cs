@@ -18,12 +18,12 @@ public static partial class ChoiceCompatibility
         }
 
         /// <summary>
-        /// The captured Children list goes to rn together with the node being visited; the list is
-        /// shared by every call.
+        /// The captured Children list goes to NextNodes together with the node being visited; the
+        /// list is shared by every call.
         /// </summary>
         public override FSharpList<RoseTree.TreeNode<NodeT>> Invoke(RoseTree.TreeNode<NodeT> calD)
         {
-            return rn(Children, calD);
+            return NextNodes(Children, calD);
         }
     }
 
@@ -45,7 +45,7 @@ public static partial class ChoiceCompatibility
         /// </summary>
         public override FSharpList<string> Invoke(RoseTree.TreeNode<NodeT> calD)
         {
-            return ro(Map, Choices, calD);
+            return NodeLabels(Map, Choices, calD);
         }
     }
 

@@ -90,8 +90,8 @@ public static partial class ChoiceCompatibility {
     internal TreeToLatexRows() {
     }
     public override FSharpList<string> Invoke(RoseTree.TreeNode<NodeT> calD) {
-      // Delegates to ru, so the row order and content are whatever ru produces for this tree.
-      return ru(calD);
+      // Delegates to TexNodeLabels, so the rows are whatever it produces for this tree.
+      return TexNodeLabels(calD);
     }
   }
   [Serializable]internal class TypeStringClosure : FSharpFunc<TvType.TvTypeExpr, string> {

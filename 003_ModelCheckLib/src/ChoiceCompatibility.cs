@@ -249,6 +249,127 @@ public static partial class ChoiceCompatibility {
     return graph.Invoke(string.Join("\n", SeqModule.ToArray<string>(labels)));
   }
 
+  /// <summary>
+  /// Makes an open node binding nt to theta, with its variables bound to theta's stem, and the
+  /// judgement for the right-hand side at theta's state and that state's own priority as the root
+  /// of its derivation. A node made from a judgement of a parent derivation becomes a child of that
+  /// derivation's node.
+  /// </summary>
+  public static RoseTree.TreeNode<NodeT> mk<T>(Automaton calA, FSharpOption<RoseTree.TreeNode<Derivation.Judgement<RoseTree.TreeNode<NodeT>>>> parent, NonTerminal nt,
+                                               FSharpList<Variable> vars, TermCase rhs, ChoiceTree ct, int badness, TvType.TvTypeExpr theta, T _arg) {
+    FSharpMap<Variable, TvType.TyVar> env =
+      ListModule.Fold2(new VariableBindingAdder(), MapModule.Empty<Variable, TvType.TyVar>(), vars, theta.StemList);
+    NextId.contents = NextId.contents + 1;
+    var node = new RoseTree.TreeNode<NodeT>(
+      new NodeT(new Binding<NonTerminal, TvType.TvTypeExpr>(nt, theta), null, null, env, NodeStatus.NewOpen(badness),
+                FSharpList<RoseTree.TreeNode<NodeT>>.Empty, NextId.contents),
+      FSharpList<RoseTree.TreeNode<NodeT>>.Empty, null);
+    node.Value.Judgement = Derivation.Create(rhs,
+      new TvType.TvTypeExpr(FSharpList<TvType.TyVar>.Empty, theta.StateValue, calA.stateIndices[theta.StateValue]),
+      ct, parent, node);
+    if (parent != null) {
+      RoseTree.add(parent.Value.Value.rootValue, node);
+    }
+    return node;
+  }
+
+  /// <summary>
+  /// The node's binding with its type reified under pi, or None when the node's choice path is
+  /// not in pi.
+  /// </summary>
+  public static FSharpOption<Binding<NonTerminal, Tuple<IntTypeADT.IntType, int>>> tryReify<A, B>(TvMap<A, B> m, RoseTree.TreeNode<NodeT> calD, FSharpSet<ChoiceTree> pi) {
+    if (!SetModule.Contains(calD.Value.Judgement.Value.choicePath, pi)) {
+      return null;
+    }
+    return FSharpOption<Binding<NonTerminal, Tuple<IntTypeADT.IntType, int>>>.Some(
+      new Binding<NonTerminal, Tuple<IntTypeADT.IntType, int>>(calD.Value.Assignment.termValue, TvMap.reify(m, calD.Value.Assignment.tyValue, pi)));
+  }
+
+  /// <summary>
+  /// Walks calD once for every maximal compatible set pi that holds the root's choice path. Under
+  /// pi a node carries the bindings of its ancestors that may still close a cycle
+  /// (BindingCombinations): a node whose even binding is among them is dormant and its subtree is
+  /// not walked. The open nodes reached are collected per pi. A pi with no open node left gives a
+  /// complete type environment; otherwise every open node found is to be checked now.
+  /// </summary>
+  public static OpenNodes nonDormantNodes(TvMap<RoseTree.TreeNode<Derivation.Judgement<RoseTree.TreeNode<NodeT>>>, RoseTree.TreeNode<NodeT>> m, RoseTree.TreeNode<NodeT> calD, FSharpSet<FSharpSet<ChoiceTree>> maxCompats) {
+    var extra = new Dictionary<FSharpSet<ChoiceTree>, HashSet<Binding<NonTerminal, Tuple<IntTypeADT.IntType, int>>>>();
+    var opens = new Dictionary<FSharpSet<ChoiceTree>, FSharpList<RoseTree.TreeNode<NodeT>>>();
+    foreach (FSharpSet<ChoiceTree> pi in maxCompats) {
+      extra[pi] = new HashSet<Binding<NonTerminal, Tuple<IntTypeADT.IntType, int>>>();
+      if (SetModule.Contains(calD.Value.Judgement.Value.choicePath, pi)) {
+        opens[pi] = FSharpList<RoseTree.TreeNode<NodeT>>.Empty;
+      }
+    }
+    var todo = new Stack<Tuple<RoseTree.TreeNode<NodeT>, FSharpMap<FSharpSet<ChoiceTree>, FSharpSet<Binding<NonTerminal, Tuple<IntTypeADT.IntType, int>>>>>>();
+    todo.Push(Tuple.Create(calD, MapModule.OfSeq(new MaxCompatPairs(maxCompats, null, null, 0, null))));
+    while (todo.Count > 0) {
+      var item = todo.Pop();
+      RoseTree.TreeNode<NodeT> n = item.Item1;
+      FSharpMap<FSharpSet<ChoiceTree>, FSharpSet<Binding<NonTerminal, Tuple<IntTypeADT.IntType, int>>>> next =
+        MapModule.OfSeq(new BindingCombinations(m, extra, n, item.Item2, default(KeyValuePair<FSharpSet<ChoiceTree>, FSharpSet<Binding<NonTerminal, Tuple<IntTypeADT.IntType, int>>>>),
+                                                null, null, null, null, null, 0, false, null, null, null, 0, null));
+      if (n.Value.Status is NodeStatus.Open) {
+        foreach (var kv in next) {
+          opens[kv.Key] = FSharpList<RoseTree.TreeNode<NodeT>>.Cons(n, opens[kv.Key]);
+        }
+      }
+      else if (!next.IsEmpty) {
+        foreach (var child in new ChildBindingsSequence(n, next, null, null, 0, null)) {
+          todo.Push(child);
+        }
+      }
+    }
+    return Verdict(m, calD, opens);
+  }
+
+  /// <summary>
+  /// The same walk for a weak automaton, where a repeated even binding anywhere under pi closes a
+  /// cycle: the even bindings met are kept in one set per pi (BindingCollector), not per path.
+  /// </summary>
+  public static OpenNodes nonDormantNodesWeak(TvMap<RoseTree.TreeNode<Derivation.Judgement<RoseTree.TreeNode<NodeT>>>, RoseTree.TreeNode<NodeT>> m, RoseTree.TreeNode<NodeT> calD, FSharpSet<FSharpSet<ChoiceTree>> maxCompats) {
+    var bindings = new Dictionary<FSharpSet<ChoiceTree>, HashSet<Binding<NonTerminal, IntTypeADT.IntType>>>();
+    var opens = new Dictionary<FSharpSet<ChoiceTree>, FSharpList<RoseTree.TreeNode<NodeT>>>();
+    foreach (FSharpSet<ChoiceTree> pi in maxCompats) {
+      bindings[pi] = new HashSet<Binding<NonTerminal, IntTypeADT.IntType>>();
+      if (SetModule.Contains(calD.Value.Judgement.Value.choicePath, pi)) {
+        opens[pi] = FSharpList<RoseTree.TreeNode<NodeT>>.Empty;
+      }
+    }
+    var todo = new Stack<Tuple<RoseTree.TreeNode<NodeT>, FSharpSet<FSharpSet<ChoiceTree>>>>();
+    todo.Push(Tuple.Create(calD, maxCompats));
+    while (todo.Count > 0) {
+      var item = todo.Pop();
+      RoseTree.TreeNode<NodeT> n = item.Item1;
+      FSharpSet<FSharpSet<ChoiceTree>> active = SetModule.Filter(new BindingCollector(m, bindings, n), item.Item2);
+      if (n.Value.Status is NodeStatus.Open) {
+        foreach (FSharpSet<ChoiceTree> pi in active) {
+          opens[pi] = FSharpList<RoseTree.TreeNode<NodeT>>.Cons(n, opens[pi]);
+        }
+      }
+      else if (!active.IsEmpty) {
+        foreach (var child in new ChildStateSequence(n, active, null, null, 0, null)) {
+          todo.Push(child);
+        }
+      }
+    }
+    return Verdict(m, calD, opens);
+  }
+
+  /// <summary>
+  /// Complete with the type environment of the first pi left without open nodes, else NowCheck
+  /// with the open nodes of every pi, each node once.
+  /// </summary>
+  internal static OpenNodes Verdict(TvMap<RoseTree.TreeNode<Derivation.Judgement<RoseTree.TreeNode<NodeT>>>, RoseTree.TreeNode<NodeT>> m, RoseTree.TreeNode<NodeT> calD, Dictionary<FSharpSet<ChoiceTree>, FSharpList<RoseTree.TreeNode<NodeT>>> opens) {
+    FSharpOption<FSharpSet<ChoiceTree>> complete = SeqModule.TryPick(new SingleSetOption(), opens);
+    if (complete != null) {
+      return OpenNodes.NewComplete(CollectWitness(m, complete.Value, new HashSet<Binding<NonTerminal, Tuple<IntTypeADT.IntType, int>>>(),
+        FSharpList<RoseTree.TreeNode<NodeT>>.Cons(calD, FSharpList<RoseTree.TreeNode<NodeT>>.Empty), MapModule.Empty<NonTerminal, FSharpSet<IntTypeADT.IntType>>()));
+    }
+    return OpenNodes.NewNowCheck(SeqModule.ToList(new DistinctBySize(new TreeSize()).Invoke(
+      ListModule.Concat(SeqModule.Map(new SecondOfPair(), opens)))));
+  }
+
   [Serializable]
   [StructuredFormatDisplay("{show}")]
   [ReferenceEquality]

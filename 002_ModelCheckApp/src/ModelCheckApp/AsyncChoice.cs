@@ -36,6 +36,15 @@ namespace ModelCheckApp
             }
         }
         /// <summary>
+        /// Runs f while holding the lock on lockObj.
+        /// </summary>
+        internal static T RunLocked<T>(object lockObj, FSharpFunc<Unit, T> f)
+        {
+            lock (lockObj) {
+                return f.Invoke(null);
+            }
+        }
+        /// <summary>
         /// Invokes the continuation only if this result won the race. Results from workflows that
         /// finish later are dropped without a trace.
         /// </summary>
@@ -124,6 +133,20 @@ namespace ModelCheckApp
             internal ChoiceWorkflows(IEnumerable<FSharpAsync<T>> workflows)
             {
                 this.workflows = workflows;
+            }
+            /// <summary>
+            /// Starts every workflow under one token source, one completion flag and one lock, so
+            /// the first to finish delivers its result through cont and cancels the others.
+            /// </summary>
+            public override Unit Invoke(Tuple<FSharpFunc<T, Unit>, FSharpFunc<Exception, Unit>, FSharpFunc<System.OperationCanceledException, Unit>> conts)
+            {
+                CancellationTokenSource cts = new CancellationTokenSource();
+                FSharpRef<bool> completed = new FSharpRef<bool>(false);
+                object lockObj = new object();
+                foreach (FSharpAsync<T> w in workflows) {
+                    FSharpAsync.Start(CreateChoiceWorkflow<T>(conts.Item1, cts, completed, lockObj, w), FSharpOption<CancellationToken>.Some(cts.Token));
+                }
+                return null;
             }
         }
         /// <summary>

@@ -83,6 +83,33 @@ namespace ModelCheckLib
             return res;
         }
 
+        /// <summary>The uncached reification of c under cs: every type guarded by a path in cs is
+        /// reified, and the results form the set of argument types of c.</summary>
+        internal static FSharpSet<Tuple<IntTypeADT.IntType, int>> sk<a, b>(TvMap<a, b> m, FSharpSet<ChoiceTree> cs, FSharpFunc<TvType.TvTypeExpr, Tuple<IntTypeADT.IntType, int>> reify, TvType.TyVar c)
+        {
+            return SetModule.OfList(ListModule.Map(reify, FilterByChoices(cs, m.rhsList[c.value].openTypeList)));
+        }
+
+        /// <summary>Reify a type under the set of paths pi: each stem variable becomes the set of the
+        /// types it is used at under pi, the state becomes an atom, and the priority is kept.</summary>
+        [CompilationArgumentCounts(new int[] { 1, 1, 1 })]
+        public static Tuple<IntTypeADT.IntType, int> reify<a, b>(TvMap<a, b> m, TvType.TvTypeExpr t, FSharpSet<ChoiceTree> pi)
+        {
+            FSharpFunc<TvType.TvTypeExpr, Tuple<IntTypeADT.IntType, int>> r =
+                FSharpFunc<TvType.TvTypeExpr, Tuple<IntTypeADT.IntType, int>>.FromConverter(x => reify(m, x, pi));
+            IntTypeADT.IntType res = IntTypeADT.IntTypeModule.Intern(IntTypeADT.IntTypeImpl.NewAtom(t.StateValue), null);
+            foreach (TvType.TyVar c in ListModule.Reverse(t.StemList))
+                res = IntTypeADT.IntTypeModule.Intern(IntTypeADT.IntTypeImpl.NewArrow(ReifyWithCache(m, pi, r, c), res), null);
+            return new Tuple<IntTypeADT.IntType, int>(res, t.PriorityValue);
+        }
+
+        /// <summary>Forget every cached reification; the types guarded by the paths change between
+        /// rounds.</summary>
+        public static void clearCache<a, b>(TvMap<a, b> m)
+        {
+            m.reifyCacheMap.Clear();
+        }
+
         /// <summary>Add a formula to theta</summary>
         [CompilationArgumentCounts(new int[] { 1, 1, 1, 1 })]
         public static void add<a, b>(TvMap<a, b> m, TvType.TyVar c, ChoiceTree ct, TvType.TvTypeExpr t)
