@@ -158,7 +158,8 @@ public static partial class Algorithm
     /// argument where it was introduced (ExpandChoices). A terminal head at state q asks, for each
     /// disjunct of the transition of (q, a), the argument in each direction i for the successor
     /// state; with several disjuncts each gets its own child of a new Or node of the choice tree.
-    /// No transition at all makes the judgement's choice path clash.
+    /// No transition at all makes the judgement's choice path clash; it is flagged and returned for
+    /// propagateClashes.
     /// </summary>
     public static FSharpList<ChoiceTree>
     expand (HORSC r, Automaton calA, FSharpMap<Terminal, State> b0, FSharpMap<State, Terminal> b1,
@@ -198,6 +199,7 @@ public static partial class Algorithm
         FSharpOption<FSharpList<FSharpList<Tuple<int, State>>>> tr =
             MapModule.TryFind (new Tuple<State, Terminal> (theta.StateValue, t), calA.transitionMap);
         if (tr == null || tr.Value.IsEmpty) {
+            ct.Clash = true;
             ChoiceTreeModule.markBadTransition (cts, ct);
             return FSharpList<ChoiceTree>.Cons (ct, FSharpList<ChoiceTree>.Empty);
         }
@@ -208,7 +210,6 @@ public static partial class Algorithm
             ChoiceTreeModule.nextId.contents = ChoiceTreeModule.nextId.contents + 1;
             or = new ChoiceTree (ct, false, FSharpList<ChoiceTree>.Empty, false, null, ChoiceTreeModule.nextId.contents);
             ct.Children = FSharpList<ChoiceTree>.Cons (or, ct.Children);
-            cts.newChildren.Add (or);
         }
         int k = 0;
         foreach (FSharpList<Tuple<int, State>> disjunct in disjuncts) {
@@ -219,7 +220,6 @@ public static partial class Algorithm
                     FSharpOption<Tuple<State, Terminal, int>>.Some (new Tuple<State, Terminal, int> (theta.StateValue, t, k)),
                     ChoiceTreeModule.nextId.contents);
                 or.Children = FSharpList<ChoiceTree>.Cons (choice, or.Children);
-                cts.newChildren.Add (choice);
             }
             k = k + 1;
             // Directions count from 1; the successor is asked for its state at that state's
