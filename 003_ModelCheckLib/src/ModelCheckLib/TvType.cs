@@ -13,7 +13,7 @@ namespace ModelCheckLib {
     /// </summary>
     [CompilationMapping(SourceConstructFlags.Module)]
     public static class TvType {
-        [Serializable, CompilationMapping(SourceConstructFlags.SumType), PrimitivePrint, StructuredFormatDisplay("{show}")]
+        [Serializable, CompilationMapping(SourceConstructFlags.RecordType), PrimitivePrint, StructuredFormatDisplay("{show}")]
         public sealed class TvTypeExpr : IEquatable<TvTypeExpr>, IComparable<TvTypeExpr>, IComparable, IStructuralEquatable, IStructuralComparable {
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
             internal FSharpList<TyVar> StemList;
@@ -223,7 +223,7 @@ namespace ModelCheckLib {
                 return false;
             }
         }
-        [Serializable, CompilationMapping(SourceConstructFlags.SumType), StructuredFormatDisplay("{show}")]
+        [Serializable, CompilationMapping(SourceConstructFlags.RecordType), StructuredFormatDisplay("{show}")]
         public sealed class TyVar : IEquatable<TyVar>, IComparable<TyVar>, IComparable, IStructuralEquatable, IStructuralComparable {
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
             internal int Index;
