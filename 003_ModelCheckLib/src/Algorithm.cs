@@ -207,18 +207,16 @@ public static partial class Algorithm
         FSharpList<ChoiceTree> clashes = FSharpList<ChoiceTree>.Empty;
         ChoiceTree or = null;
         if (disjuncts.Length > 1) {
-            ChoiceTreeModule.nextId.contents = ChoiceTreeModule.nextId.contents + 1;
-            or = new ChoiceTree (ct, false, FSharpList<ChoiceTree>.Empty, false, null, ChoiceTreeModule.nextId.contents);
+            or = new ChoiceTree (ct, false, FSharpList<ChoiceTree>.Empty, false, null, NextChoiceId ());
             ct.Children = FSharpList<ChoiceTree>.Cons (or, ct.Children);
         }
         int k = 0;
         foreach (FSharpList<Tuple<int, State>> disjunct in disjuncts) {
             ChoiceTree choice = ct;
             if (or != null) {
-                ChoiceTreeModule.nextId.contents = ChoiceTreeModule.nextId.contents + 1;
                 choice = new ChoiceTree (or, true, FSharpList<ChoiceTree>.Empty, false,
                     FSharpOption<Tuple<State, Terminal, int>>.Some (new Tuple<State, Terminal, int> (theta.StateValue, t, k)),
-                    ChoiceTreeModule.nextId.contents);
+                    NextChoiceId ());
                 or.Children = FSharpList<ChoiceTree>.Cons (choice, or.Children);
             }
             k = k + 1;
@@ -230,6 +228,19 @@ public static partial class Algorithm
                         new TvType.TvTypeExpr (FSharpList<TvType.TyVar>.Empty, succ.Item2, calA.stateIndices[succ.Item2])));
         }
         return clashes;
+    }
+
+    /// <summary>
+    /// A fresh choice tree id. The counter is shared by the checks that run at once, so it is
+    /// advanced under a lock.
+    /// </summary>
+    internal static int
+    NextChoiceId ()
+    {
+        lock (ChoiceTreeModule.nextId) {
+            ChoiceTreeModule.nextId.contents = ChoiceTreeModule.nextId.contents + 1;
+            return ChoiceTreeModule.nextId.contents;
+        }
     }
 
     internal static TvType.TyVar

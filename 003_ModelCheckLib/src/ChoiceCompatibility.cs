@@ -259,10 +259,15 @@ public static partial class ChoiceCompatibility {
                                                FSharpList<Variable> vars, TermCase rhs, ChoiceTree ct, int badness, TvType.TvTypeExpr theta, T _arg) {
     FSharpMap<Variable, TvType.TyVar> env =
       ListModule.Fold2(new VariableBindingAdder(), MapModule.Empty<Variable, TvType.TyVar>(), vars, theta.StemList);
-    NextId.contents = NextId.contents + 1;
+    int id;
+    // The counter is shared by the checks that run at once.
+    lock (NextId) {
+      NextId.contents = NextId.contents + 1;
+      id = NextId.contents;
+    }
     var node = new RoseTree.TreeNode<NodeT>(
       new NodeT(new Binding<NonTerminal, TvType.TvTypeExpr>(nt, theta), null, null, env, NodeStatus.NewOpen(badness),
-                FSharpList<RoseTree.TreeNode<NodeT>>.Empty, NextId.contents),
+                FSharpList<RoseTree.TreeNode<NodeT>>.Empty, id),
       FSharpList<RoseTree.TreeNode<NodeT>>.Empty, null);
     node.Value.Judgement = Derivation.Create(rhs,
       new TvType.TvTypeExpr(FSharpList<TvType.TyVar>.Empty, theta.StateValue, calA.stateIndices[theta.StateValue]),

@@ -97,10 +97,20 @@ namespace ModelCheckLib
         {
             FSharpFunc<TvType.TvTypeExpr, Tuple<IntTypeADT.IntType, int>> r =
                 FSharpFunc<TvType.TvTypeExpr, Tuple<IntTypeADT.IntType, int>>.FromConverter(x => reify(m, x, pi));
-            IntTypeADT.IntType res = IntTypeADT.IntTypeModule.Intern(IntTypeADT.IntTypeImpl.NewAtom(t.StateValue), null);
+            IntTypeADT.IntType res = Intern(IntTypeADT.IntTypeImpl.NewAtom(t.StateValue));
             foreach (TvType.TyVar c in ListModule.Reverse(t.StemList))
-                res = IntTypeADT.IntTypeModule.Intern(IntTypeADT.IntTypeImpl.NewArrow(ReifyWithCache(m, pi, r, c), res), null);
+                res = Intern(IntTypeADT.IntTypeImpl.NewArrow(ReifyWithCache(m, pi, r, c), res));
             return new Tuple<IntTypeADT.IntType, int>(res, t.PriorityValue);
+        }
+
+        /// <summary>The table of interned types is shared by the checks that run at once (the
+        /// semi-algorithm and its dual), so it is used under a lock.</summary>
+        private static IntTypeADT.IntType Intern(IntTypeADT.IntTypeImpl t)
+        {
+            lock (IntTypeADT.IntTypeModule.hashedTypes)
+            {
+                return IntTypeADT.IntTypeModule.Intern(t, null);
+            }
         }
 
         /// <summary>Forget every cached reification; the types guarded by the paths change between
