@@ -28,6 +28,8 @@ public static partial class Program {
         if (ModelCheckLib.Cfg.verbose.contents) {
             PrintVerbose(input.Item1, input.Item2);
         }
+        BasicTypes.Result result = Check(input.Item1, input.Item2);
+        Console.WriteLine(result.IsYes ? "Result: Yes" : result.IsNo ? "Result: No" : result.show);
         return Cli.CommandLineSettings.ExitCode;
     }
 }
