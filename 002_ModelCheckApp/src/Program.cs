@@ -655,12 +655,11 @@ public static partial class Program {
             }
             checks.Add(Microsoft.FSharp.Control.FSharpAsync.AwaitTask(task));
         }
-        try {
-            return Microsoft.FSharp.Control.FSharpAsync.RunSynchronously(AsyncChoice.Choose(checks),
-                ModelCheckApp.Options.timeout.contents < 0 ? null : FSharpOption<int>.Some(ModelCheckApp.Options.timeout.contents), null);
-        } catch (TimeoutException) {
-            return BasicTypes.Result.NewError("Timeout");
-        }
+        // The checks cannot be cancelled, so the first answer is waited for as a task, which a
+        // timeout can leave behind.
+        Task<BasicTypes.Result> first = Microsoft.FSharp.Control.FSharpAsync.StartAsTask(AsyncChoice.Choose(checks), null, null);
+        return first.Wait(ModelCheckApp.Options.timeout.contents < 0 ? -1 : ModelCheckApp.Options.timeout.contents)
+            ? first.Result : BasicTypes.Result.NewError("Timeout");
     }
 
     internal partial class IntTypeAutomatonPredicate : FSharpFunc<ModelCheckLib.IntTypeADT.IntType, bool> {
