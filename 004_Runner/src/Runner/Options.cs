@@ -262,6 +262,11 @@ namespace Runner
             /// </summary>
             public override Unit Invoke(string ts)
             {
+                // The token "regression" stands for the released and the development build.
+                if (string.Equals(ts.ToLower(), "regression"))
+                {
+                    ts = "travmc,travmc_dev";
+                }
                 string[] names = ts.Split(new char[] { ',' });
                 Tool[] tools = new Tool[names.Length];
                 for (int i = 0; i < names.Length; i++)

@@ -51,18 +51,19 @@ namespace Runner
             // terminator, both taken from the configured format. Each call appends exactly one
             // row, and the file is created if it does not exist.
             File.AppendAllText(resultsFile,
-                string.Concat(List.intersperse<string>(ls, Options.format.contents.cd)) + Options.format.contents.ce);
+                string.Concat(List.intersperse<string>(ls, Options.format.contents.colsep)) + Options.format.contents.rowsep);
         }
 
         public static Tuple<String, String, String, String, String, String, String> doSorting(String bmark)
         {
             var spec = new ProcessStartInfo();
+            // The released build, started as the travmc tool starts it (through mono under Mono).
             // The path is relative, so it resolves against the process working directory, not the
             // location of the executable.
-            spec.FileName = @"tools\TravMC\ModelCheckApp.exe";
+            spec.FileName = Tools.travmc.exe.Invoke(Instance.Yes);
             // The benchmark path is wrapped in double quotes so paths containing spaces reach the
             // tool as a single argument. A path that itself holds a quote would break this.
-            spec.Arguments = "-i \"" + bmark + "\"";
+            spec.Arguments = Tools.travmc.args.Invoke(Instance.Yes).Invoke(" -i \"" + bmark + "\"");
             // Both streams must be redirected, and UseShellExecute turned off, before
             // StandardOutput can be read in ProcessRunAsync. Standard error is redirected but
             // never read there.
@@ -676,10 +677,8 @@ namespace Runner
             }
             
             /// <summary>
-            /// Mixed cases order neither way: StrV against IntV gives -1 and IntV against StrV also
-            /// gives -1, so both orders report "less". A sort over lists holding both kinds can
-            /// place them inconsistently. Within one case, strings compare by ordinal and ints by
-            /// numeric value.
+            /// Mixed cases order by case: every IntV comes before every StrV. Within one case,
+            /// strings compare by ordinal and ints by numeric value.
             /// </summary>
             int System.IComparable.CompareTo(object o) {
                 var other = Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.UnboxGeneric<Runner.Program.IntOrString>(o);
@@ -690,7 +689,7 @@ namespace Runner
                         return System.String.CompareOrdinal(self.item, otherStr.item);
                     }
                     else {
-                        return -1;
+                        return 1;
                     }
                 }
                 else {
@@ -745,7 +744,7 @@ namespace Runner
         }
 
         /// <summary>
-        /// Selects the tool's bu field, for example for header columns.
+        /// Selects the tool's name, for example for header columns.
         /// </summary>
         internal class ToolNameSelector : FSharpFunc<Tool, string>
         {
@@ -753,7 +752,7 @@ namespace Runner
 
             public override string Invoke(Tool t)
             {
-                return t.bu;
+                return t.name;
             }
         }
 

@@ -134,9 +134,8 @@ namespace Runner
             {
                 if (isRunningOnMono)
                 {
-                    // No space separates the "%s" placeholder from the appended options, so opt is
-                    // joined directly to it.
-                    return "tools/TravMC/ModelCheckApp.exe %s" + opt;
+                    // opt begins with its own separating space.
+                    return "tools/TravMC/ModelCheckApp.exe" + opt;
                 }
                 return opt;
             }
@@ -197,7 +196,7 @@ namespace Runner
             {
                 if (isRunningOnMono)
                 {
-                    return "../ModelCheckApp/ModelCheckApp/bin/Release/ModelCheckApp.exe %s" + opt;
+                    return "../ModelCheckApp/ModelCheckApp/bin/Release/ModelCheckApp.exe" + opt;
                 }
                 return opt;
             }
@@ -258,7 +257,7 @@ namespace Runner
                 string options = string.Format("--opts=order1,weak,trivial {0}", opt);
                 if (isRunningOnMono)
                 {
-                    return "tools/TravMC/ModelCheckApp.exe %s" + options;
+                    return "tools/TravMC/ModelCheckApp.exe " + options;
                 }
                 return options;
             }
@@ -314,9 +313,12 @@ namespace Runner
 
             public override string Invoke(TInput input, TOption opt)
             {
-                // Unlike the other tools, the Mono case is not distinguished here even though the
-                // path provider returns "mono", so on Mono the assembly path is not part of the
-                // arguments.
+                // As for the other tools, under Mono the path provider returns "mono" and the
+                // assembly path leads the arguments.
+                if (isRunningOnMono)
+                {
+                    return "tools/TRecS-APT-v5_1c/TRecS-APT.exe --opts=tresapt" + opt;
+                }
                 return "--opts=tresapt" + opt;
             }
         }
