@@ -30,6 +30,12 @@ public static partial class Program {
         }
         BasicTypes.Result result = Check(input.Item1, input.Item2);
         Console.WriteLine(result.IsYes ? "Result: Yes" : result.IsNo ? "Result: No" : result.show);
+        if (ModelCheckLib.Cfg.certificate.contents && result.IsYes) {
+            PrintCertificate(input.Item1, input.Item2, result);
+        }
+        if (ModelCheckLib.Cfg.timing.contents || Options.latex.contents) {
+            PrintTiming(file);
+        }
         return Cli.CommandLineSettings.ExitCode;
     }
 }

@@ -92,6 +92,31 @@ public static partial class Program {
     }
 
     /// <summary>
+    /// --certificate: the type environment of a Yes, when it types the start symbol at the initial
+    /// state. A Yes of the dual check (its No counted the other way round) comes with no type
+    /// environment, which is said instead.
+    /// </summary>
+    internal static void PrintCertificate(HORSC horsc, ModelCheckLib.Automaton calA, BasicTypes.Result result) {
+        FSharpOption<FSharpSet<ModelCheckLib.IntTypeADT.IntType>> types = MapModule.TryFind(horsc.start, ((BasicTypes.Result.Yes)result).Item);
+        Console.WriteLine(types != null && SetModule.Exists(new Program.IntTypeAutomatonPredicate(calA), types.Value)
+            ? result.show : "No type environment: the dual check answered (-1 runs the check that finds one)");
+    }
+
+    /// <summary>
+    /// --timing: the time of the model check (Algorithm.totalTimer, restarted as a check starts);
+    /// --latex: the same as a LaTeX table row after FILE.
+    /// </summary>
+    internal static void PrintTiming(string file) {
+        string seconds = Algorithm.totalTimer.Elapsed.TotalSeconds.ToString("0.000", System.Globalization.CultureInfo.InvariantCulture);
+        if (ModelCheckApp.Options.latex.contents) {
+            var print = PrintfModule.PrintFormatLineToTextWriter(Console.Out, new PrintfFormat<FSharpFunc<string, FSharpFunc<string, Unit>>, System.IO.TextWriter, Unit, Unit>("%s & %s \\\\"));
+            FSharpFunc<string, string>.InvokeFast(new Program.StringCurriedSink(print), file, seconds);
+        } else {
+            Console.WriteLine("Time: " + seconds + "s");
+        }
+    }
+
+    /// <summary>
     /// The classes from here on wrap a curried F# function and rewrap each partial result. Every
     /// argument is forwarded unchanged to Inner in the order given, so the call behaves exactly
     /// like calling Inner directly.
@@ -666,6 +691,13 @@ public static partial class Program {
         public ModelCheckLib.Automaton calA;
         internal IntTypeAutomatonPredicate(ModelCheckLib.Automaton calA) {
             this.calA = calA;
+        }
+        /// <summary>
+        /// Whether t ends in the automaton's initial state: a type environment is a certificate
+        /// when it gives the start symbol such a type.
+        /// </summary>
+        public override bool Invoke(ModelCheckLib.IntTypeADT.IntType t) {
+            return LanguagePrimitives.HashCompare.GenericEqualityIntrinsic<ModelCheckLib.State>(ModelCheckLib.IntTypeADT.IntTypeModule.state(t), calA.initial);
         }
     }
 

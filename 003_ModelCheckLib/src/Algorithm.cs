@@ -312,9 +312,11 @@ public static partial class Algorithm
             FSharpList<ChoiceTree> clauses =
                 ListModule.Collect (expander.Invoke (0), derivGoals);
             ChoiceTreeModule.propagateClashes (clauses);
+            // The checks that run at once write under the same names: one file at a time.
             if (Cfg.printGraph.contents)
-                File.WriteAllText (string.Format ("choice-{0}.gv", round.contents),
-                                   ChoiceTreeModule.toDot (cts.RootTree));
+                lock (Cfg.printGraph)
+                    File.WriteAllText (string.Format ("choice-{0}.gv", round.contents),
+                                       ChoiceTreeModule.toDot (cts.RootTree));
             // For a trivial automaton, with trivialopt set, one set is used: the root tree with
             // clashes removed. This replaces the full maximal-compatible-set computation.
             cts.MaxCompatSets.contents = Cfg.trivialopt.contents && AutomatonModule.isTrivial (calA)
@@ -354,7 +356,7 @@ public static partial class Algorithm
         } finally {
             // This runs on every exit path, errors included, so the debug files always show the
             // state when the search stopped. The cald graph is cut to depth 10.
-            if (Cfg.printGraph.contents) {
+            if (Cfg.printGraph.contents) lock (Cfg.printGraph) {
                 File.WriteAllText ("cald.gv", ChoiceCompatibility.toDot (RoseTree.prefix (10, d), m));
                 File.WriteAllText ("choice.gv", ChoiceTreeModule.toDot (cts.RootTree));
                 File.WriteAllText ("cald.tex", ChoiceCompatibility.ToTex (d));
