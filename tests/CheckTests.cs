@@ -4,42 +4,12 @@ using Xunit;
 
 public class CheckTests
 {
-    static string Example(string name)
-    {
-        string dir = AppContext.BaseDirectory;
-        while (!Directory.Exists(Path.Combine(dir, "examples")))
-            dir = Path.GetDirectoryName(dir);
-        return Path.Combine(dir, "examples", name);
-    }
+    static string Example(string name) => ProgramRun.Example(name);
 
-    static string Input(string text)
-    {
-        string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".hrs");
-        File.WriteAllText(file, text);
-        return file;
-    }
+    static string Input(string text) => ProgramRun.Input(text);
 
-    /// <summary>Runs the program from default settings and gives its first line of output. A
-    /// check that cannot answer is cut off by the round limit, so no test leaves one running.</summary>
-    static string Run(params string[] args)
-    {
-        ModelCheckApp.Options.runsemi.contents = true;
-        ModelCheckApp.Options.rundual.contents = true;
-        ModelCheckApp.Options.timeout.contents = -1;
-        ModelCheckLib.Cfg.maxrounds.contents = -1;
-        TextWriter stdout = Console.Out;
-        StringWriter output = new StringWriter();
-        Console.SetOut(output);
-        try
-        {
-            Program.Main(args);
-        }
-        finally
-        {
-            Console.SetOut(stdout);
-        }
-        return output.ToString().Split('\n')[0].Trim();
-    }
+    /// <summary>Runs the program and gives its first line of output.</summary>
+    static string Run(params string[] args) => ProgramRun.Run(args).Item2.Split('\n')[0].Trim();
 
     // Order 1, one state of priority p: the tree a a a ... is accepted exactly when p is even.
     static string Loop(int p)

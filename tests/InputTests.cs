@@ -7,40 +7,11 @@ using Xunit;
 
 public class InputTests
 {
-    static string Example(string name)
-    {
-        string dir = AppContext.BaseDirectory;
-        while (!Directory.Exists(Path.Combine(dir, "examples")))
-            dir = Path.GetDirectoryName(dir);
-        return Path.Combine(dir, "examples", name);
-    }
+    static string Example(string name) => ProgramRun.Example(name);
 
-    /// <summary>Runs the program; gives its exit code, standard output and error output.</summary>
-    static Tuple<int, string, string> Run(params string[] args)
-    {
-        TextWriter stdout = Console.Out, stderr = Console.Error;
-        StringWriter output = new StringWriter(), errors = new StringWriter();
-        Console.SetOut(output);
-        Console.SetError(errors);
-        try
-        {
-            return Tuple.Create(Program.Main(args), output.ToString(), errors.ToString());
-        }
-        finally
-        {
-            Console.SetOut(stdout);
-            Console.SetError(stderr);
-            ModelCheckApp.Options.info.contents = false;
-            ModelCheckApp.Options.valtree.contents = 0;
-        }
-    }
+    static Tuple<int, string, string> Run(params string[] args) => ProgramRun.Run(args);
 
-    static string Input(string text)
-    {
-        string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".hrs");
-        File.WriteAllText(file, text);
-        return file;
-    }
+    static string Input(string text) => ProgramRun.Input(text);
 
     [Fact]
     public void InfoPrintsTheFiguresCountedByHand()

@@ -5,36 +5,9 @@ using Xunit;
 
 public class OptionsTests
 {
-    static string Example(string name)
-    {
-        string dir = AppContext.BaseDirectory;
-        while (!Directory.Exists(Path.Combine(dir, "examples")))
-            dir = Path.GetDirectoryName(dir);
-        return Path.Combine(dir, "examples", name);
-    }
+    static string Example(string name) => ProgramRun.Example(name);
 
-    /// <summary>Runs the program from default settings and gives its output; the options it sets
-    /// are put back after.</summary>
-    static string Run(params string[] args)
-    {
-        ModelCheckApp.Options.runsemi.contents = true;
-        ModelCheckApp.Options.rundual.contents = true;
-        TextWriter stdout = Console.Out;
-        StringWriter output = new StringWriter();
-        Console.SetOut(output);
-        try
-        {
-            Program.Main(args);
-        }
-        finally
-        {
-            Console.SetOut(stdout);
-            ModelCheckLib.Cfg.certificate.contents = false;
-            ModelCheckLib.Cfg.timing.contents = false;
-            ModelCheckApp.Options.latex.contents = false;
-        }
-        return output.ToString().Replace("\r", "");
-    }
+    static string Run(params string[] args) => ProgramRun.Run(args).Item2;
 
     [Fact]
     public void CertificateIsTheTypeEnvironmentOfTheYes()
