@@ -99,8 +99,16 @@ public class RunnerTests
     public void RegressionRunsReleasedAndDevelopmentBuild()
     {
         var rows = Rows("--tools=regression", "results.csv", ", ");
-        Assert.Equal(new[] { "TravMC", "TravMC" }, rows[0].Skip(9));
+        Assert.Equal(new[] { "TravMC", "TravMC-dev" }, rows[0].Skip(9));
         Assert.All(rows.Skip(1), row => { Assert.StartsWith(row[8] + " (", row[9]); Assert.StartsWith(row[8] + " (", row[10]); });
+    }
+
+    [Fact]
+    public void NoTrivialVariantAnswersUnderItsOwnName()
+    {
+        var rows = Rows("--tools=travmc_notrivial", "results.csv", ", ");
+        Assert.Equal("TravMC-notrivial", rows[0][9]);
+        Assert.All(rows.Skip(1), row => Assert.StartsWith(row[8] + " (", row[9]));
     }
 
     [Fact]

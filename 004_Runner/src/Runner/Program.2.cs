@@ -45,7 +45,7 @@ namespace Runner
             var format = new PrintfFormat<FSharpFunc<string, FSharpFunc<string, Unit>>, TextWriter, Unit, Unit, Tuple<string, string>>("Running %s %s");
             var print = PrintfModule.PrintFormatLineToTextWriter<FSharpFunc<string, FSharpFunc<string, Unit>>>(Console.Out, format);
             FSharpFunc<string, string>.InvokeFast<Unit>(new CurriedStringActionFactory(print), spec.FileName, spec.Arguments);
-            var proc = new Process();
+            using var proc = new Process();
             proc.StartInfo = spec;
             proc.EnableRaisingEvents = true;
             var @out = new FSharpRef<string>("");

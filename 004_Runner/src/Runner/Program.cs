@@ -65,8 +65,8 @@ namespace Runner
             // tool as a single argument. A path that itself holds a quote would break this.
             spec.Arguments = Tools.travmc.args.Invoke(Instance.Yes).Invoke(" -i \"" + bmark + "\"");
             // Both streams must be redirected, and UseShellExecute turned off, before
-            // StandardOutput can be read in ProcessRunAsync. Standard error is redirected but
-            // never read there.
+            // StandardOutput can be read in ProcessRunAsync. Standard error is read there too,
+            // and dropped.
             spec.RedirectStandardOutput = true;
             spec.RedirectStandardError = true;
             spec.UseShellExecute = false;
@@ -470,10 +470,11 @@ namespace Runner
                 var format = new PrintfFormat<FSharpFunc<string, FSharpFunc<string, Unit>>, TextWriter, Unit, Unit, Tuple<string, string>>("Running %s %s");
                 var print = PrintfModule.PrintFormatLineToTextWriter<FSharpFunc<string, FSharpFunc<string, Unit>>>(Console.Out, format);
                 FSharpFunc<string, string>.InvokeFast<Unit>(new StringCallbackCurrier(print), spec.FileName, spec.Arguments);
-                var proc = Process.Start(spec);
-                // Standard output is read to the end before WaitForExit. Waiting first could
-                // deadlock once the child fills the pipe buffer. The whole output is parsed as one
-                // string.
+                using var proc = Process.Start(spec);
+                // Standard output is read to the end before WaitForExit, and standard error is
+                // drained meanwhile. Waiting first, or leaving either unread, could deadlock once
+                // the child fills a pipe buffer. The whole output is parsed as one string.
+                proc.BeginErrorReadLine();
                 var line = proc.StandardOutput.ReadToEnd();
                 proc.WaitForExit();
                 return ExtraTopLevelOperators.DefaultAsyncBuilder.Return(parseSort(line));
