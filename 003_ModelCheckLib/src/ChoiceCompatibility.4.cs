@@ -264,9 +264,10 @@ public static partial class ChoiceCompatibility
         }
 
         /// <summary>
-        /// Returns false only when tryReify gives None for this choice set. An odd second component
-        /// still counts as reifiable (true) but records nothing. An even one, including 0, stores
-        /// the binding without its count. For example, (t, 4) stores t and (t, 3) is skipped.
+        /// Returns false when tryReify gives None for this choice set, or when an even binding is
+        /// already recorded for it (a cycle closed under pi). An odd second component still counts
+        /// as reifiable (true) but records nothing. An even one, including 0, stores the binding
+        /// without its count. For example, (t, 4) stores t and (t, 3) is skipped.
         /// </summary>
         public override bool Invoke(FSharpSet<ChoiceTree> pi)
         {
