@@ -42,14 +42,14 @@ public static class Inspect
     [Serializable, CompilationMapping(SourceConstructFlags.RecordType)]
     public sealed class RecRec
     {
-        public int gd;
-        public RecRec ge;
-        public RecRec(int gd, RecRec ge) { this.gd = gd; this.ge = ge; }
+        public int value;
+        public RecRec next;
+        public RecRec(int value, RecRec next) { this.value = value; this.next = next; }
     }
 
     public static readonly RecRec recrec = new RecRec(5, null);
 
-    public static readonly Type gy = typeof(Tree<int>);
+    public static readonly Type treeType = typeof(Tree<int>);
 
     /// <summary>
     /// True for a value whose type carries PrimitivePrint.

@@ -23,18 +23,18 @@ namespace Fixtures
             // of nesting on the right.
             IntTree = Inspect.Tree<int>.NewNode(Inspect.Tree<int>.NewLeaf(1), Inspect.Tree<int>.NewNode(Inspect.Tree<int>.NewLeaf(5), Inspect.Tree<int>.NewLeaf(2)));
             RecordWithSelf = new Inspect.RecRec(6, Inspect.recrec);
-            // Links Inspect.recrec's ge field back to itself, so printing it meets a cycle.
-            Inspect.recrec.ge = Inspect.recrec;
+            // Links Inspect.recrec's next field back to itself, so printing it meets a cycle.
+            Inspect.recrec.next = Inspect.recrec;
             ListType = typeof(FSharpList<object>);
             System.Type definition;
-            // A non-generic gy is used unchanged; a generic one is reduced to its open definition.
-            if (Inspect.gy.IsGenericType)
+            // A non-generic treeType is used unchanged; a generic one is reduced to its open definition.
+            if (Inspect.treeType.IsGenericType)
             {
-                definition = Inspect.gy.GetGenericTypeDefinition();
+                definition = Inspect.treeType.GetGenericTypeDefinition();
             }
             else
             {
-                definition = Inspect.gy;
+                definition = Inspect.treeType;
             }
             GenericDefinitionType = definition;
             ObjectPredicate = new Inspect.PredicateFunction();
