@@ -129,13 +129,13 @@ public static class Debug
         {
             if (Microsoft.FSharp.Reflection.FSharpType.IsFunction(ty))
             {
-                System.Tuple<System.Type, System.Type> a = Microsoft.FSharp.Reflection.FSharpType.GetFunctionElements(ty);
-                System.Type b = a.Item2;
-                object c = Debug.Format<T>.MakeFunctionStub(b);
+                System.Tuple<System.Type, System.Type> elements = Microsoft.FSharp.Reflection.FSharpType.GetFunctionElements(ty);
+                System.Type resultType = elements.Item2;
+                object resultStub = Debug.Format<T>.MakeFunctionStub(resultType);
                 // FSharpValue.MakeFunction wraps the untyped object-to-object closure in an
                 // instance of the exact function type ty. This is what allows the UnboxGeneric
                 // cast in the field initialiser to succeed for a precise curried signature.
-                return Microsoft.FSharp.Reflection.FSharpValue.MakeFunction(ty, (new Debug.ConstantFunction(c)));
+                return Microsoft.FSharp.Reflection.FSharpValue.MakeFunction(ty, (new Debug.ConstantFunction(resultStub)));
             }
             else
                 return null;
