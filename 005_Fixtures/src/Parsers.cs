@@ -200,19 +200,19 @@ public static partial class Parsers   {
 
     /// <summary>
     /// The Unit slots hold the results of "(", "," and ")". first is
-    /// tupledArg.Item1.Item1.Item1.Item2 and second is tupledArg.Item1.Item2. The trailing spaces
+    /// nested.Item1.Item1.Item1.Item2 and second is nested.Item1.Item2. The trailing spaces
     /// were already dropped by .&gt;&gt;.
     /// </summary>
-    public override Tuple<TFirst,TSecond> Invoke(Tuple<Tuple<Tuple<Tuple<Unit,TFirst>,Unit>,TSecond>,Unit> tupledArg) { 
-      Tuple<Tuple<Tuple<Unit,TFirst>,Unit>,TSecond> parsed = tupledArg.Item1;
+    public override Tuple<TFirst,TSecond> Invoke(Tuple<Tuple<Tuple<Tuple<Unit,TFirst>,Unit>,TSecond>,Unit> nested) { 
+      Tuple<Tuple<Tuple<Unit,TFirst>,Unit>,TSecond> parsed = nested.Item1;
       return new Tuple<TFirst,TSecond>(parsed.Item1.Item1.Item2, parsed.Item2); } }
 
   [Serializable]
   internal class PairSelectorAlt<TFirst,TSecond> : FSharpFunc<Tuple<Tuple<Tuple<Tuple<Unit,TFirst>,Unit>,TSecond>,Unit>,Tuple<TFirst,TSecond>> { 
     internal PairSelectorAlt() { }
 
-    public override Tuple<TFirst,TSecond> Invoke(Tuple<Tuple<Tuple<Tuple<Unit,TFirst>,Unit>,TSecond>,Unit> tupledArg) { 
-      Tuple<Tuple<Tuple<Unit,TFirst>,Unit>,TSecond> parsed = tupledArg.Item1;
+    public override Tuple<TFirst,TSecond> Invoke(Tuple<Tuple<Tuple<Tuple<Unit,TFirst>,Unit>,TSecond>,Unit> nested) { 
+      Tuple<Tuple<Tuple<Unit,TFirst>,Unit>,TSecond> parsed = nested.Item1;
       return new Tuple<TFirst,TSecond>(parsed.Item1.Item1.Item2, parsed.Item2); } }
 
   [Serializable]
