@@ -184,7 +184,7 @@ public static partial class Parsers   {
   /// Routes through Equals(Exception), so a non-Exception obj arrives as null and yields false.
   /// </summary>
   public          override Boolean Equals(Object obj)                             { 
-                                                    Parsers.ParseError _this = this;return _this.Equals(obj as Exception); } }
+                                                    return this.Equals(obj as Exception); } }
 
   [Serializable]
   internal partial class ParserRunner<T> : OptimizedClosures.FSharpFunc<FSharpFunc<CharStream<Unit>,Reply<T>>,string,CharParsers.ParserResult<T,Unit>> { 
