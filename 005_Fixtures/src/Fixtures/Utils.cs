@@ -41,7 +41,7 @@ namespace Fixtures
         [System.Diagnostics.DebuggerBrowsableAttribute(System.Diagnostics.DebuggerBrowsableState.Never)]
         internal static readonly Microsoft.FSharp.Core.FSharpFunc<FParsec.CharStream<Microsoft.FSharp.Core.Unit>,FParsec.Reply<Microsoft.FSharp.Core.Unit>> Dot = FParsec.Primitives.op_GreaterGreaterDot((FParsec.CharParsers.pchar<Microsoft.FSharp.Core.Unit>('.')), (FParsec.Primitives.preturn<Microsoft.FSharp.Core.Unit,Unit>(null)));
         /// <summary>
-        /// In the same way, the Minus-free Arrow needs "-&gt;" in full. A lone '-' fails with
+        /// Arrow needs "-&gt;" in full. A lone '-' fails with
         /// nothing consumed, so a choice can move on to the next alternative.
         /// </summary>
         [System.Diagnostics.DebuggerBrowsableAttribute(System.Diagnostics.DebuggerBrowsableState.Never)]
