@@ -44,13 +44,13 @@ namespace Identifier {
     public static class Parsers
     {
       [CompilationMapping(SourceConstructFlags.Value)]
-      public static Dictionary<string, Ident> idTransTbl => App.Parsing.IdentifierParsers.IdentCache;
+      public static Dictionary<string, Ident> idTransTbl => App.Parsing.IdentifierParsers.IdTransTbl;
       
       [CompilationMapping(SourceConstructFlags.Value)]
       internal static FSharpFunc<FParsec.Position, FSharpFunc<string, Ident>> mkIdent => App.Parsing.IdentifierParsers.MakeIdent;
 
       [CompilationMapping(SourceConstructFlags.Value)]
-      internal static Dictionary<string, Ident> IdentCache => App.Parsing.IdentifierParsers.KeywordCache;
+      internal static Dictionary<string, Ident> IdentCache => App.Parsing.IdentifierParsers.IdentCache;
 
       /// <summary>
       /// ASCII letters and digits are tested by range first. Above 127 any char.IsLower or
@@ -62,16 +62,16 @@ namespace Identifier {
       public static bool isIdChar(char c) => c >= 'a' && c <= 'z' ? true : ((c > 127 ? char.IsLower(c) : false) ? true : ((c >= 'A' && c <= 'Z' ? true : ((c > 127 ? char.IsUpper(c) : false) ? true : (c >= '0' && c <= '9' ? true : c == '_' ? true : (c == '-' ? true : c == '\''))))));
 
       [CompilationMapping(SourceConstructFlags.Value)]
-      public static FSharpFunc<FParsec.CharStream<Unit>, FParsec.Reply<Ident>> pIdentU => App.Parsing.IdentifierParsers.SpacedIdent;
+      public static FSharpFunc<FParsec.CharStream<Unit>, FParsec.Reply<Ident>> pIdentU => App.Parsing.IdentifierParsers.SpacedUpperIdent;
 
       [CompilationMapping(SourceConstructFlags.Value)]
-      internal static FSharpFunc<FParsec.CharStream<Unit>, FParsec.Reply<Tuple<Tuple<FParsec.Position, Tuple<char, string>>, FParsec.Position>>> UpperIdentWithSpan => App.Parsing.IdentifierParsers.SpacedIdentEnd;
+      internal static FSharpFunc<FParsec.CharStream<Unit>, FParsec.Reply<Tuple<Tuple<FParsec.Position, Tuple<char, string>>, FParsec.Position>>> UpperIdentWithSpan => App.Parsing.IdentifierParsers.UpperIdentWithSpan;
 
       [CompilationMapping(SourceConstructFlags.Value)]
-      internal static FSharpFunc<FParsec.CharStream<Unit>, FParsec.Reply<Tuple<FParsec.Position, Tuple<char, string>>>> UpperIdentHeadTail => App.Parsing.IdentifierParsers.SpacedTokenWithPosition;
+      internal static FSharpFunc<FParsec.CharStream<Unit>, FParsec.Reply<Tuple<FParsec.Position, Tuple<char, string>>>> UpperIdentHeadTail => App.Parsing.IdentifierParsers.UpperIdentHeadTail;
 
       [CompilationMapping(SourceConstructFlags.Value)]
-      internal static FSharpFunc<FParsec.CharStream<Unit>, FParsec.Reply<FParsec.Position>> UpperIdentStartPosition => App.Parsing.IdentifierParsers.CurrentPosition;
+      internal static FSharpFunc<FParsec.CharStream<Unit>, FParsec.Reply<FParsec.Position>> UpperIdentStartPosition => App.Parsing.IdentifierParsers.UpperIdentStartPosition;
 
       [CompilationMapping(SourceConstructFlags.Value)]
       internal static FSharpFunc<FParsec.CharStream<Unit>, FParsec.Reply<Tuple<char, string>>> UpperIdentStartAndRest => App.Parsing.IdentifierParsers.UpperCaseWord;
@@ -80,22 +80,22 @@ namespace Identifier {
       internal static FSharpFunc<FParsec.CharStream<Unit>, FParsec.Reply<char>> UpperIdentStartChar => App.Parsing.IdentifierParsers.UpperLetter;
 
       [CompilationMapping(SourceConstructFlags.Value)]
-      internal static FSharpFunc<FParsec.CharStream<Unit>, FParsec.Reply<FParsec.Position>> UpperIdentEndPosition => App.Parsing.IdentifierParsers.StartPosition;
+      internal static FSharpFunc<FParsec.CharStream<Unit>, FParsec.Reply<FParsec.Position>> UpperIdentEndPosition => App.Parsing.IdentifierParsers.UpperIdentEndPosition;
 
       [CompilationMapping(SourceConstructFlags.Value)]
-      internal static FSharpFunc<Tuple<Tuple<FParsec.Position, Tuple<char, string>>, FParsec.Position>, Ident> MakeUpperIdent => App.Parsing.IdentifierParsers.SpanToIdent;
+      internal static FSharpFunc<Tuple<Tuple<FParsec.Position, Tuple<char, string>>, FParsec.Position>, Ident> MakeUpperIdent => App.Parsing.IdentifierParsers.MakeUpperIdent;
 
       [CompilationMapping(SourceConstructFlags.Value)]
-      public static FSharpFunc<FParsec.CharStream<Unit>, FParsec.Reply<Ident>> pIdentL => App.Parsing.IdentifierParsers.SpacedIdentAlt;
+      public static FSharpFunc<FParsec.CharStream<Unit>, FParsec.Reply<Ident>> pIdentL => App.Parsing.IdentifierParsers.SpacedLowerIdent;
 
       [CompilationMapping(SourceConstructFlags.Value)]
-      internal static FSharpFunc<FParsec.CharStream<Unit>, FParsec.Reply<Tuple<Tuple<FParsec.Position, Tuple<char, string>>, FParsec.Position>>> LowerIdentWithSpan => App.Parsing.IdentifierParsers.SpacedIdentAltEnd;
+      internal static FSharpFunc<FParsec.CharStream<Unit>, FParsec.Reply<Tuple<Tuple<FParsec.Position, Tuple<char, string>>, FParsec.Position>>> LowerIdentWithSpan => App.Parsing.IdentifierParsers.LowerIdentWithSpan;
 
       [CompilationMapping(SourceConstructFlags.Value)]
-      internal static FSharpFunc<FParsec.CharStream<Unit>, FParsec.Reply<Tuple<FParsec.Position, Tuple<char, string>>>> LowerIdentHeadTail => App.Parsing.IdentifierParsers.LowerStartToken;
+      internal static FSharpFunc<FParsec.CharStream<Unit>, FParsec.Reply<Tuple<FParsec.Position, Tuple<char, string>>>> LowerIdentHeadTail => App.Parsing.IdentifierParsers.LowerIdentHeadTail;
 
       [CompilationMapping(SourceConstructFlags.Value)]
-      internal static FSharpFunc<FParsec.CharStream<Unit>, FParsec.Reply<FParsec.Position>> LowerIdentStartPosition => App.Parsing.IdentifierParsers.LeftPosition;
+      internal static FSharpFunc<FParsec.CharStream<Unit>, FParsec.Reply<FParsec.Position>> LowerIdentStartPosition => App.Parsing.IdentifierParsers.LowerIdentStartPosition;
 
       [CompilationMapping(SourceConstructFlags.Value)]
       internal static FSharpFunc<FParsec.CharStream<Unit>, FParsec.Reply<Tuple<char, string>>> LowerIdentStartAndRest => App.Parsing.IdentifierParsers.LowerCaseWord;
@@ -104,52 +104,52 @@ namespace Identifier {
       internal static FSharpFunc<FParsec.CharStream<Unit>, FParsec.Reply<char>> LowerIdentStartChar => App.Parsing.IdentifierParsers.LowerLetter;
 
       [CompilationMapping(SourceConstructFlags.Value)]
-      internal static FSharpFunc<FParsec.CharStream<Unit>, FParsec.Reply<FParsec.Position>> LowerIdentEndPosition => App.Parsing.IdentifierParsers.TailPosition;
+      internal static FSharpFunc<FParsec.CharStream<Unit>, FParsec.Reply<FParsec.Position>> LowerIdentEndPosition => App.Parsing.IdentifierParsers.LowerIdentEndPosition;
 
       [CompilationMapping(SourceConstructFlags.Value)]
-      internal static FSharpFunc<Tuple<Tuple<FParsec.Position, Tuple<char, string>>, FParsec.Position>, Ident> MakeLowerIdent => App.Parsing.IdentifierParsers.ToIdentFromSpan;
+      internal static FSharpFunc<Tuple<Tuple<FParsec.Position, Tuple<char, string>>, FParsec.Position>, Ident> MakeLowerIdent => App.Parsing.IdentifierParsers.MakeLowerIdent;
 
       [CompilationMapping(SourceConstructFlags.Value)]
       public static FSharpFunc<FParsec.CharStream<Unit>, FParsec.Reply<Ident>> PlainIdent => App.Parsing.IdentifierParsers.PlainIdent;
 
       [CompilationMapping(SourceConstructFlags.Value)]
-      internal static FSharpFunc<FParsec.CharStream<Unit>, FParsec.Reply<Tuple<Tuple<FParsec.Position, Tuple<char, string>>, FParsec.Position>>> PlainIdentWithSpan => App.Parsing.IdentifierParsers.SpacedPlainIdentEnd;
+      internal static FSharpFunc<FParsec.CharStream<Unit>, FParsec.Reply<Tuple<Tuple<FParsec.Position, Tuple<char, string>>, FParsec.Position>>> PlainIdentWithSpan => App.Parsing.IdentifierParsers.PlainIdentWithSpan;
 
       [CompilationMapping(SourceConstructFlags.Value)]
-      internal static FSharpFunc<FParsec.CharStream<Unit>, FParsec.Reply<Tuple<FParsec.Position, Tuple<char, string>>>> PlainIdentHeadTail => App.Parsing.IdentifierParsers.QuotedTokenWithPosition;
+      internal static FSharpFunc<FParsec.CharStream<Unit>, FParsec.Reply<Tuple<FParsec.Position, Tuple<char, string>>>> PlainIdentHeadTail => App.Parsing.IdentifierParsers.PlainIdentHeadTail;
 
       [CompilationMapping(SourceConstructFlags.Value)]
-      internal static FSharpFunc<FParsec.CharStream<Unit>, FParsec.Reply<FParsec.Position>> PlainIdentStartPosition => App.Parsing.IdentifierParsers.QuotePosition;
+      internal static FSharpFunc<FParsec.CharStream<Unit>, FParsec.Reply<FParsec.Position>> PlainIdentStartPosition => App.Parsing.IdentifierParsers.PlainIdentStartPosition;
 
       [CompilationMapping(SourceConstructFlags.Value)]
-      internal static FSharpFunc<FParsec.CharStream<Unit>, FParsec.Reply<Tuple<char, string>>> PlainIdentStartAndRest => App.Parsing.IdentifierParsers.QuotedBody;
+      internal static FSharpFunc<FParsec.CharStream<Unit>, FParsec.Reply<Tuple<char, string>>> PlainIdentStartAndRest => App.Parsing.IdentifierParsers.PlainIdentStartAndRest;
 
       [CompilationMapping(SourceConstructFlags.Value)]
-      internal static FSharpFunc<FParsec.CharStream<Unit>, FParsec.Reply<FParsec.Position>> PlainIdentEndPosition => App.Parsing.IdentifierParsers.EndPosition;
+      internal static FSharpFunc<FParsec.CharStream<Unit>, FParsec.Reply<FParsec.Position>> PlainIdentEndPosition => App.Parsing.IdentifierParsers.PlainIdentEndPosition;
 
       [CompilationMapping(SourceConstructFlags.Value)]
-      internal static FSharpFunc<Tuple<Tuple<FParsec.Position, Tuple<char, string>>, FParsec.Position>, Ident> MakePlainIdent => App.Parsing.IdentifierParsers.QuotedSpanToIdent;
+      internal static FSharpFunc<Tuple<Tuple<FParsec.Position, Tuple<char, string>>, FParsec.Position>, Ident> MakePlainIdent => App.Parsing.IdentifierParsers.MakePlainIdent;
 
       [CompilationMapping(SourceConstructFlags.Value)]
-      public static FSharpFunc<FParsec.CharStream<Unit>, FParsec.Reply<Ident>> pIdent => App.Parsing.IdentifierParsers.PlainIdentSpaced;
+      public static FSharpFunc<FParsec.CharStream<Unit>, FParsec.Reply<Ident>> pIdent => App.Parsing.IdentifierParsers.SpacedRawIdent;
 
       [CompilationMapping(SourceConstructFlags.Value)]
-      internal static FSharpFunc<FParsec.CharStream<Unit>, FParsec.Reply<Tuple<Tuple<FParsec.Position, string>, FParsec.Position>>> RawIdentWithSpan => App.Parsing.IdentifierParsers.StringSpanEnd;
+      internal static FSharpFunc<FParsec.CharStream<Unit>, FParsec.Reply<Tuple<Tuple<FParsec.Position, string>, FParsec.Position>>> RawIdentWithSpan => App.Parsing.IdentifierParsers.RawIdentWithSpan;
 
       [CompilationMapping(SourceConstructFlags.Value)]
-      internal static FSharpFunc<FParsec.CharStream<Unit>, FParsec.Reply<Tuple<FParsec.Position, string>>> RawIdentText => App.Parsing.IdentifierParsers.DottedWord;
+      internal static FSharpFunc<FParsec.CharStream<Unit>, FParsec.Reply<Tuple<FParsec.Position, string>>> RawIdentText => App.Parsing.IdentifierParsers.RawIdentText;
 
       [CompilationMapping(SourceConstructFlags.Value)]
-      internal static FSharpFunc<FParsec.CharStream<Unit>, FParsec.Reply<FParsec.Position>> RawIdentEndPosition => App.Parsing.IdentifierParsers.StartPos;
+      internal static FSharpFunc<FParsec.CharStream<Unit>, FParsec.Reply<FParsec.Position>> RawIdentEndPosition => App.Parsing.IdentifierParsers.RawIdentEndPosition;
 
       [CompilationMapping(SourceConstructFlags.Value)]
-      internal static FSharpFunc<FParsec.CharStream<Unit>, FParsec.Reply<string>> RawIdentString => App.Parsing.IdentifierParsers.IdentTail;
+      internal static FSharpFunc<FParsec.CharStream<Unit>, FParsec.Reply<string>> RawIdentString => App.Parsing.IdentifierParsers.RawIdentString;
 
       [CompilationMapping(SourceConstructFlags.Value)]
-      internal static FSharpFunc<FParsec.CharStream<Unit>, FParsec.Reply<FParsec.Position>> RawIdentStartPosition => App.Parsing.IdentifierParsers.FinalPosition;
+      internal static FSharpFunc<FParsec.CharStream<Unit>, FParsec.Reply<FParsec.Position>> RawIdentStartPosition => App.Parsing.IdentifierParsers.RawIdentStartPosition;
 
       [CompilationMapping(SourceConstructFlags.Value)]
-      internal static FSharpFunc<Tuple<Tuple<FParsec.Position, string>, FParsec.Position>, Ident> MakeRawIdent => App.Parsing.IdentifierParsers.StringToIdent;
+      internal static FSharpFunc<Tuple<Tuple<FParsec.Position, string>, FParsec.Position>, Ident> MakeRawIdent => App.Parsing.IdentifierParsers.MakeRawIdent;
 
       /// <summary>
       /// Backs mkIdent. Takes the start position and the full name text, and returns one Ident per
