@@ -186,15 +186,15 @@ namespace Identifier {
       /// parser.
       /// </summary>
       [Serializable]
-      internal class IdCharMatcherOne : FSharpFunc<char, bool>
+      internal class UpperIdentCharMatcher : FSharpFunc<char, bool>
       {
-        internal IdCharMatcherOne() { }
+        internal UpperIdentCharMatcher() { }
         public override bool Invoke(char c) => Identifier.IdentModule.Parsers.isIdChar(c);
       }
       [Serializable]
-      internal class IdentFromSpannedHead : FSharpFunc<Tuple<Tuple<FParsec.Position, Tuple<char, string>>, FParsec.Position>, Ident>
+      internal class UpperIdentFromSpan : FSharpFunc<Tuple<Tuple<FParsec.Position, Tuple<char, string>>, FParsec.Position>, Ident>
       {
-        internal IdentFromSpannedHead() { }
+        internal UpperIdentFromSpan() { }
         public override Ident Invoke(Tuple<Tuple<FParsec.Position, Tuple<char, string>>, FParsec.Position> tupledArg) {
           // The head char and the tail are joined before lookup, so 'F' with "oo" and 'F' with
           // "oo" parsed elsewhere reach the cache as the same key "Foo". The end position in Item2
@@ -203,15 +203,15 @@ namespace Identifier {
         }
       }
       [Serializable]
-      internal class IdCharMatcherTwo : FSharpFunc<char, bool>
+      internal class LowerIdentCharMatcher : FSharpFunc<char, bool>
       {
-        internal IdCharMatcherTwo() { }
+        internal LowerIdentCharMatcher() { }
         public override bool Invoke(char c) => Identifier.IdentModule.Parsers.isIdChar(c);
       }
       [Serializable]
-      internal class IdentFromSpannedHeadAlt : FSharpFunc<Tuple<Tuple<FParsec.Position, Tuple<char, string>>, FParsec.Position>, Ident>
+      internal class LowerIdentFromSpan : FSharpFunc<Tuple<Tuple<FParsec.Position, Tuple<char, string>>, FParsec.Position>, Ident>
       {
-        internal IdentFromSpannedHeadAlt() { }
+        internal LowerIdentFromSpan() { }
         public override Ident Invoke(Tuple<Tuple<FParsec.Position, Tuple<char, string>>, FParsec.Position> tupledArg) {
           // Same joining as the upper-case form; a lower-case name and an upper-case name differ
           // only by their first char in the cache key.
@@ -219,15 +219,15 @@ namespace Identifier {
         }
       }
       [Serializable]
-      internal class IdCharMatcherThree : FSharpFunc<char, bool>
+      internal class PlainIdentCharMatcher : FSharpFunc<char, bool>
       {
-        internal IdCharMatcherThree() { }
+        internal PlainIdentCharMatcher() { }
         public override bool Invoke(char c) => Identifier.IdentModule.Parsers.isIdChar(c);
       }
       [Serializable]
-      internal class IdentFromSpannedChars : FSharpFunc<Tuple<Tuple<FParsec.Position, Tuple<char, string>>, FParsec.Position>, Ident>
+      internal class PlainIdentFromSpan : FSharpFunc<Tuple<Tuple<FParsec.Position, Tuple<char, string>>, FParsec.Position>, Ident>
       {
-        internal IdentFromSpannedChars() { }
+        internal PlainIdentFromSpan() { }
         public override Ident Invoke(Tuple<Tuple<FParsec.Position, Tuple<char, string>>, FParsec.Position> tupledArg) {
           // The cache key does not record which parser read the name, so the same text read by
           // different parsers gives one shared Ident.
@@ -235,9 +235,9 @@ namespace Identifier {
         }
       }
       [Serializable]
-      internal class IdCharMatcherFour : FSharpFunc<char, bool>
+      internal class RawIdentCharMatcher : FSharpFunc<char, bool>
       {
-        internal IdCharMatcherFour() { }
+        internal RawIdentCharMatcher() { }
         public override bool Invoke(char c) => Identifier.IdentModule.Parsers.isIdChar(c);
       }
       [Serializable]
