@@ -195,11 +195,11 @@ namespace Identifier {
       internal class UpperIdentFromSpan : FSharpFunc<Tuple<Tuple<FParsec.Position, Tuple<char, string>>, FParsec.Position>, Ident>
       {
         internal UpperIdentFromSpan() { }
-        public override Ident Invoke(Tuple<Tuple<FParsec.Position, Tuple<char, string>>, FParsec.Position> tupledArg) {
+        public override Ident Invoke(Tuple<Tuple<FParsec.Position, Tuple<char, string>>, FParsec.Position> parsed) {
           // The head char and the tail are joined before lookup, so 'F' with "oo" and 'F' with
           // "oo" parsed elsewhere reach the cache as the same key "Foo". The end position in Item2
           // is dropped, and only the start position reaches mkIdent.
-          return Microsoft.FSharp.Core.FSharpFunc<FParsec.Position, string>.InvokeFast<Ident>(IdentModule.Parsers.mkIdent, tupledArg.Item1.Item1, tupledArg.Item1.Item2.Item1.ToString() + tupledArg.Item1.Item2.Item2);
+          return Microsoft.FSharp.Core.FSharpFunc<FParsec.Position, string>.InvokeFast<Ident>(IdentModule.Parsers.mkIdent, parsed.Item1.Item1, parsed.Item1.Item2.Item1.ToString() + parsed.Item1.Item2.Item2);
         }
       }
       [Serializable]
@@ -212,10 +212,10 @@ namespace Identifier {
       internal class LowerIdentFromSpan : FSharpFunc<Tuple<Tuple<FParsec.Position, Tuple<char, string>>, FParsec.Position>, Ident>
       {
         internal LowerIdentFromSpan() { }
-        public override Ident Invoke(Tuple<Tuple<FParsec.Position, Tuple<char, string>>, FParsec.Position> tupledArg) {
+        public override Ident Invoke(Tuple<Tuple<FParsec.Position, Tuple<char, string>>, FParsec.Position> parsed) {
           // Same joining as the upper-case form; a lower-case name and an upper-case name differ
           // only by their first char in the cache key.
-          return Microsoft.FSharp.Core.FSharpFunc<FParsec.Position, string>.InvokeFast<Ident>(IdentModule.Parsers.mkIdent, tupledArg.Item1.Item1, tupledArg.Item1.Item2.Item1.ToString() + tupledArg.Item1.Item2.Item2);
+          return Microsoft.FSharp.Core.FSharpFunc<FParsec.Position, string>.InvokeFast<Ident>(IdentModule.Parsers.mkIdent, parsed.Item1.Item1, parsed.Item1.Item2.Item1.ToString() + parsed.Item1.Item2.Item2);
         }
       }
       [Serializable]
@@ -228,10 +228,10 @@ namespace Identifier {
       internal class PlainIdentFromSpan : FSharpFunc<Tuple<Tuple<FParsec.Position, Tuple<char, string>>, FParsec.Position>, Ident>
       {
         internal PlainIdentFromSpan() { }
-        public override Ident Invoke(Tuple<Tuple<FParsec.Position, Tuple<char, string>>, FParsec.Position> tupledArg) {
+        public override Ident Invoke(Tuple<Tuple<FParsec.Position, Tuple<char, string>>, FParsec.Position> parsed) {
           // The cache key does not record which parser read the name, so the same text read by
           // different parsers gives one shared Ident.
-          return Microsoft.FSharp.Core.FSharpFunc<FParsec.Position, string>.InvokeFast<Ident>(IdentModule.Parsers.mkIdent, tupledArg.Item1.Item1, tupledArg.Item1.Item2.Item1.ToString() + tupledArg.Item1.Item2.Item2);
+          return Microsoft.FSharp.Core.FSharpFunc<FParsec.Position, string>.InvokeFast<Ident>(IdentModule.Parsers.mkIdent, parsed.Item1.Item1, parsed.Item1.Item2.Item1.ToString() + parsed.Item1.Item2.Item2);
         }
       }
       [Serializable]
@@ -244,10 +244,10 @@ namespace Identifier {
       internal class IdentFromRawPair : FSharpFunc<Tuple<Tuple<FParsec.Position, string>, FParsec.Position>, Ident>
       {
         internal IdentFromRawPair() { }
-        public override Ident Invoke(Tuple<Tuple<FParsec.Position, string>, FParsec.Position> tupledArg) {
+        public override Ident Invoke(Tuple<Tuple<FParsec.Position, string>, FParsec.Position> parsed) {
           // The raw text goes to mkIdent as is, with no head char split off, and the end position
           // is dropped.
-          return Microsoft.FSharp.Core.FSharpFunc<FParsec.Position, string>.InvokeFast<Ident>(IdentModule.Parsers.mkIdent, tupledArg.Item1.Item1, tupledArg.Item1.Item2);
+          return Microsoft.FSharp.Core.FSharpFunc<FParsec.Position, string>.InvokeFast<Ident>(IdentModule.Parsers.mkIdent, parsed.Item1.Item1, parsed.Item1.Item2);
         }
       }
     }
