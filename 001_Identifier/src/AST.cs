@@ -448,9 +448,7 @@ namespace Identifier
                             // overload passes its caller's comp through. SpanData's comparer
                             // overload does not read comp, so both give the same order.
                             IComparer comp = LanguagePrimitives.GenericComparer;
-                            SpanData spanData = thisSourced.item;
-                            SpanData spanData2 = otherSourced.item;
-                            return spanData.CompareTo(spanData2, comp);
+                            return thisSourced.item.CompareTo(otherSourced.item, comp);
                         }
                         else
                         {
@@ -504,9 +502,7 @@ namespace Identifier
                         {
                             Span.Sourced thisSourced = (Span.Sourced)this;
                             Span.Sourced otherSourced = (Span.Sourced)span;
-                            SpanData spanData = thisSourced.item;
-                            SpanData spanData2 = otherSourced.item;
-                            return spanData.CompareTo(spanData2, comp);
+                            return thisSourced.item.CompareTo(otherSourced.item, comp);
                         }
                         else
                         {
@@ -580,9 +576,7 @@ namespace Identifier
                         {
                             Span.Sourced thisSourced = (Span.Sourced)this;
                             Span.Sourced otherSourced = (Span.Sourced)span;
-                            SpanData spanData = thisSourced.item;
-                            SpanData spanData2 = otherSourced.item;
-                            return spanData.Equals(spanData2, comp);
+                            return thisSourced.item.Equals(otherSourced.item, comp);
                         }
                         else
                         {
