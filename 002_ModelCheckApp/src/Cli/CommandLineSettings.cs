@@ -19,11 +19,11 @@ namespace Cli
     /// </summary>
     internal static readonly FSharpRef<bool> DebugEnabled;
     internal static readonly FSharpRef<int> TimeoutMs;
-    internal static readonly FSharpRef<int> SemiAlgorithmMode;
-    internal static readonly FSharpRef<bool> OrderOneOptimisation;
-    internal static readonly FSharpRef<bool> WeakOptimisation;
-    internal static readonly FSharpRef<bool> VerboseMode;
-    internal static readonly FSharpRef<bool> TimingEnabled;
+    internal static readonly FSharpRef<int> ValTree;
+    internal static readonly FSharpRef<bool> RunSemi;
+    internal static readonly FSharpRef<bool> RunDual;
+    internal static readonly FSharpRef<bool> Info;
+    internal static readonly FSharpRef<bool> Latex;
     internal static readonly FSharpRef<int> RoundLimit;
     internal static readonly FSharpRef<FSharpOption<FSharpSet<string>>> DebugFilter;
     internal static readonly OptionSet CommandOptions;
@@ -42,17 +42,16 @@ namespace Cli
       DebugEnabled = new FSharpRef<bool>(false);
       // A negative value stands for no limit; the "timeout=" switch is the only way to set one.
       TimeoutMs = new FSharpRef<int>(-1); // No default - timeout "infinite"
-      // Zero is the starting mode; the "1" and "2" switches select just the semi-algorithm or just
-      // its dual.
-      SemiAlgorithmMode = new FSharpRef<int>(0);
+      // Zero writes no value tree; "valtree=" gives the number of head reductions.
+      ValTree = new FSharpRef<int>(0);
 
-      // Optimisations
-      OrderOneOptimisation = new FSharpRef<bool>(true);
-      WeakOptimisation = new FSharpRef<bool>(true);
+      // Both checks run; the "1" and "2" switches leave just one of them.
+      RunSemi = new FSharpRef<bool>(true);
+      RunDual = new FSharpRef<bool>(true);
 
-      VerboseMode = new FSharpRef<bool>(false);
-      TimingEnabled = new FSharpRef<bool>(false);
-      // As with the timeout, -1 means the round count is unbounded until "rounds=" sets it.
+      Info = new FSharpRef<bool>(false);
+      Latex = new FSharpRef<bool>(false);
+      // As with the timeout, -1 means the round count is unbounded ("rounds=" sets Cfg.maxrounds).
       RoundLimit = new FSharpRef<int>(-1); // default is infinity
       // A null option is F# None: no debug filter applies until "dfilter=" is given.
       DebugFilter = new FSharpRef<FSharpOption<FSharpSet<string>>>(null);

@@ -42,7 +42,7 @@ namespace ModelCheckApp
             [CompilationMapping(SourceConstructFlags.Value)]
             get
             {
-                return Cli.CommandLineSettings.SemiAlgorithmMode;
+                return Cli.CommandLineSettings.ValTree;
             }
         }
         public static FSharpRef<bool> runsemi
@@ -50,7 +50,7 @@ namespace ModelCheckApp
             [CompilationMapping(SourceConstructFlags.Value)]
             get
             {
-                return Cli.CommandLineSettings.OrderOneOptimisation;
+                return Cli.CommandLineSettings.RunSemi;
             }
         }
         public static FSharpRef<bool> rundual
@@ -58,7 +58,7 @@ namespace ModelCheckApp
             [CompilationMapping(SourceConstructFlags.Value)]
             get
             {
-                return Cli.CommandLineSettings.WeakOptimisation;
+                return Cli.CommandLineSettings.RunDual;
             }
         }
         public static FSharpRef<bool> info
@@ -66,7 +66,7 @@ namespace ModelCheckApp
             [CompilationMapping(SourceConstructFlags.Value)]
             get
             {
-                return Cli.CommandLineSettings.VerboseMode;
+                return Cli.CommandLineSettings.Info;
             }
         }
         public static FSharpRef<bool> latex
@@ -74,7 +74,7 @@ namespace ModelCheckApp
             [CompilationMapping(SourceConstructFlags.Value)]
             get
             {
-                return Cli.CommandLineSettings.TimingEnabled;
+                return Cli.CommandLineSettings.Latex;
             }
         }
         public static FSharpRef<int> maxrounds
@@ -359,8 +359,7 @@ namespace ModelCheckApp
             {
             }
             /// <summary>
-            /// The latex property is backed by the timing setting, so this flag and that cell are
-            /// the same reference.
+            /// The latex cell is apart from Cfg.timing; either one makes Main print the time.
             /// </summary>
             public override Unit Invoke(string value)
             {
