@@ -81,7 +81,7 @@ namespace Cli
       });
 
       // Registering runs inside the static constructor, so every switch is in CommandOptions
-      // before any caller can reach the class; each tuple supplies the NDesk prototype, its help
+      // before any caller can reach the class; each tuple supplies the Mono.Options prototype, its help
       // text and the handler called with the option value.
       SeqModule.Iterate<OptionEntry>(new ModelCheckApp.Options.AddOptionHandler(), options);
     }

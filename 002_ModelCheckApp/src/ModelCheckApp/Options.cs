@@ -102,7 +102,7 @@ namespace ModelCheckApp
             }
         }
         /// <summary>
-        /// Adapts an F# string function to the System.Action delegate that NDesk.Options expects.
+        /// Adapts an F# string function to the System.Action delegate that Mono.Options expects.
         /// </summary>
         [Serializable]
         [CompilationMapping(SourceConstructFlags.Closure)]
