@@ -115,7 +115,7 @@ namespace ModelCheckApp
             }
             public override FSharpAsync<Unit> Invoke(Unit unit)
             {
-                return ExtraTopLevelOperators.DefaultAsyncBuilder.Bind<T, Unit>(this.workflow, (FSharpFunc<T, FSharpAsync<Unit>>)(new AsyncChoice.CancelOthersContinuation<T>(cont, cts, completed, lockObj)));
+                return ExtraTopLevelOperators.DefaultAsyncBuilder.Bind<T, Unit>(this.workflow, new AsyncChoice.CancelOthersContinuation<T>(cont, cts, completed, lockObj));
             }
         }
         /// <summary>
@@ -124,7 +124,7 @@ namespace ModelCheckApp
         /// </summary>
         internal static FSharpAsync<Unit> CreateChoiceWorkflow<T>(FSharpFunc<T, Unit> cont, CancellationTokenSource cts, FSharpRef<bool> completed, object lockObj, FSharpAsync<T> workflow)
         {
-            return ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Unit>((FSharpFunc<Unit, FSharpAsync<Unit>>)(new AsyncChoice.ChoiceWorkflowStarter<T>(cont, cts, completed, lockObj, workflow)));
+            return ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Unit>(new AsyncChoice.ChoiceWorkflowStarter<T>(cont, cts, completed, lockObj, workflow));
         }
         [Serializable]
         internal partial class ChoiceWorkflows<T> : FSharpFunc<Tuple<FSharpFunc<T, Unit>, FSharpFunc<Exception, Unit>, FSharpFunc<System.OperationCanceledException, Unit>>, Unit>
@@ -156,7 +156,7 @@ namespace ModelCheckApp
         /// </summary>
         public static FSharpAsync<T> Choose<T>(IEnumerable<FSharpAsync<T>> workflows)
         {
-            return FSharpAsync.FromContinuations<T>((FSharpFunc<Tuple<FSharpFunc<T, Unit>, FSharpFunc<Exception, Unit>, FSharpFunc<System.OperationCanceledException, Unit>>, Unit>)(new AsyncChoice.ChoiceWorkflows<T>(workflows)));
+            return FSharpAsync.FromContinuations<T>(new AsyncChoice.ChoiceWorkflows<T>(workflows));
         }
     }
 }

@@ -190,7 +190,7 @@ namespace ModelCheckApp
                 // An empty value still yields one empty-string entry, so the filter becomes Some
                 // of a non-empty set.
                 string[] names = v.Split(new char[] { ',' });
-                categories.contents = FSharpOption<FSharpSet<string>>.Some(new FSharpSet<string>((System.Collections.Generic.IEnumerable<string>)(object)names));
+                categories.contents = FSharpOption<FSharpSet<string>>.Some(new FSharpSet<string>(names));
                 return null;
             }
         }
@@ -308,8 +308,8 @@ namespace ModelCheckApp
             {
                 FSharpSet<string> names;
                 string[] parts = v.Split(new char[] { ',' });
-                names = (new FSharpSet<string>((System.Collections.Generic.IEnumerable<string>)(object)parts));
-                ListModule.Iterate<Tuple<string, FSharpRef<bool>>>((FSharpFunc<Tuple<string, FSharpRef<bool>>, Unit>)new Options.FlagSetMembership(names), ListModule.OfArray<Tuple<string, FSharpRef<bool>>>(new Tuple<string, FSharpRef<bool>>[] { new Tuple<string, FSharpRef<bool>>("order1", Cfg.order1opt), new Tuple<string, FSharpRef<bool>>("reifycache", Cfg.reifyCacheOpt), new Tuple<string, FSharpRef<bool>>("trivial", Cfg.trivialopt), new Tuple<string, FSharpRef<bool>>("weak", Cfg.weakopt) }));
+                names = (new FSharpSet<string>(parts));
+                ListModule.Iterate<Tuple<string, FSharpRef<bool>>>(new Options.FlagSetMembership(names), ListModule.OfArray<Tuple<string, FSharpRef<bool>>>(new Tuple<string, FSharpRef<bool>>[] { new Tuple<string, FSharpRef<bool>>("order1", Cfg.order1opt), new Tuple<string, FSharpRef<bool>>("reifycache", Cfg.reifyCacheOpt), new Tuple<string, FSharpRef<bool>>("trivial", Cfg.trivialopt), new Tuple<string, FSharpRef<bool>>("weak", Cfg.weakopt) }));
                 return null;
             }
         }
@@ -393,7 +393,7 @@ namespace ModelCheckApp
             {
                 PrintfFormat<FSharpFunc<string, Unit>, TextWriter, Unit, Unit, string> format = new PrintfFormat<FSharpFunc<string, Unit>, TextWriter, Unit, Unit, string>("%s");
                 PrintfModule.PrintFormatLineToTextWriter<FSharpFunc<string, Unit>>(Console.Out, format).Invoke(Version.@string);
-                Options.Parser.WriteOptionDescriptions((System.IO.TextWriter)Console.Out);
+                Options.Parser.WriteOptionDescriptions(Console.Out);
                 return Operators.Exit<Unit>(0);
             }
         }
