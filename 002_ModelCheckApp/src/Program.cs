@@ -17,14 +17,10 @@ public static partial class Program {
     /// </summary>
     internal static TermCase ReduceTimes(HORSC horsc, int n, TermCase t) {
         while (n != 0) {
-            HORSC _horsc = horsc;
-
-            int n2 = n - 1;
             // The grammar is passed unchanged to each step and only the term is threaded through.
             // Each reduction sees the result of the previous one, so the order of steps matters.
             t = HORSCModule.reduce(horsc, t);
-            n = n2;
-            horsc = _horsc;
+            n = n - 1;
         }
         return t;
     }

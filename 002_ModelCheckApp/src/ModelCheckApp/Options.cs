@@ -133,7 +133,7 @@ namespace ModelCheckApp
                 string prototype =                        args.Item1;
                 string description =                        args.Item2;
                 FSharpFunc<string, Unit> handler =                        args.Item3;
-                Mono.Options.OptionSet result =                        (Options.Parser.Add(prototype, description, new System.Action<string>(new Options.ActionAdapter(handler).Invoke)));
+                Options.Parser.Add(prototype, description, new System.Action<string>(new Options.ActionAdapter(handler).Invoke));
                 return null;
             }
         }
@@ -186,11 +186,10 @@ namespace ModelCheckApp
             /// </summary>
             public override Unit Invoke(string v)
             {
-                FSharpRef<FSharpOption<FSharpSet<string>>> categories = Debug.categories;
                 // An empty value still yields one empty-string entry, so the filter becomes Some
                 // of a non-empty set.
                 string[] names = v.Split(new char[] { ',' });
-                categories.contents = FSharpOption<FSharpSet<string>>.Some(new FSharpSet<string>(names));
+                Debug.categories.contents = FSharpOption<FSharpSet<string>>.Some(new FSharpSet<string>(names));
                 return null;
             }
         }
@@ -306,9 +305,8 @@ namespace ModelCheckApp
             /// </summary>
             public override Unit Invoke(string v)
             {
-                FSharpSet<string> names;
                 string[] parts = v.Split(new char[] { ',' });
-                names = (new FSharpSet<string>(parts));
+                FSharpSet<string> names = new FSharpSet<string>(parts);
                 ListModule.Iterate<Tuple<string, FSharpRef<bool>>>(new Options.FlagSetMembership(names), ListModule.OfArray<Tuple<string, FSharpRef<bool>>>(new Tuple<string, FSharpRef<bool>>[] { new Tuple<string, FSharpRef<bool>>("order1", Cfg.order1opt), new Tuple<string, FSharpRef<bool>>("reifycache", Cfg.reifyCacheOpt), new Tuple<string, FSharpRef<bool>>("trivial", Cfg.trivialopt), new Tuple<string, FSharpRef<bool>>("weak", Cfg.weakopt) }));
                 return null;
             }
