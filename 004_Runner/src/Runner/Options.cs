@@ -55,7 +55,7 @@ namespace Runner
             }
             if (string.Equals(name, "csv"))
             {
-                // Must stay identical to the default built in c.j.Options so that choosing csv
+                // Must stay identical to the default built in Startup.Options so that choosing csv
                 // explicitly and omitting the option compare equal.
                 return new Format(", ", "\n", ".csv");
             }
@@ -69,27 +69,27 @@ namespace Runner
         /// </summary>
         public static FSharpRef<FSharpList<Tool>> toolFilter
         {
-            get { return c.j.Options.ToolFilter; }
+            get { return Startup.Options.ToolFilter; }
         }
 
         public static FSharpRef<int> timeout
         {
-            get { return c.j.Options.Timeout; }
+            get { return Startup.Options.Timeout; }
         }
 
         public static FSharpRef<Format> format
         {
-            get { return c.j.Options.OutputFormat; }
+            get { return Startup.Options.OutputFormat; }
         }
 
         public static FSharpRef<bool> abbrv
         {
-            get { return c.j.Options.Abbreviated; }
+            get { return Startup.Options.Abbreviated; }
         }
 
         public static OptionSet Parser
         {
-            get { return c.j.Options.OptionParser; }
+            get { return Startup.Options.OptionParser; }
         }
 
         /// <summary>

@@ -5,7 +5,7 @@ using Microsoft.FSharp.Core;
 using Mono.Options;
 using Runner;
 
-namespace c.j
+namespace Runner.Startup
 {
 	internal static class Options
 	{
