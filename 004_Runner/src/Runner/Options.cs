@@ -216,7 +216,7 @@ namespace Runner
 
         /// <summary>
         /// Adapts an F# string-to-unit function to a method that can back an Action&lt;string&gt;
-        /// for NDesk.Options.
+        /// for Mono.Options.
         /// </summary>
         [Serializable]
         internal sealed class OptionCallback
