@@ -15,7 +15,7 @@ namespace Runner
         /// <summary>
         /// The column of the expected answer.
         /// </summary>
-        public static string cb(Instance i)
+        public static string expected(Instance i)
         {
             return i.IsYes ? "Yes" : "No";
         }

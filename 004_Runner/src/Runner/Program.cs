@@ -27,15 +27,15 @@ namespace Runner
             // The agreement decision is computed here but is not written into the row.
             var a = agreement(results);
             // Column order is fixed, and the report's columns depend on it. Abbreviated mode
-            // writes name, size, order, priorities, cb(i), then one column per result. Full mode
-            // writes name, rules, order, arity, size, states, transitions, priorities, cb(i), then
+            // writes name, size, order, priorities, expected(i), then one column per result. Full mode
+            // writes name, rules, order, arity, size, states, transitions, priorities, expected(i), then
             // results. The number of result columns follows the length of results.
             var ls = Options.abbrv.contents ?
                         FSharpList<string>.Cons(Path.GetFileNameWithoutExtension(fn),
                         FSharpList<string>.Cons(size,
                         FSharpList<string>.Cons(order,
                         FSharpList<string>.Cons(priorities,
-                        FSharpList<string>.Cons(cb(i),
+                        FSharpList<string>.Cons(expected(i),
                         ListModule.Map<Result, string>(new ResultShowSelector(), results)))))) :
                         FSharpList<string>.Cons(Path.GetFileNameWithoutExtension(fn),
                         FSharpList<string>.Cons(rules,
@@ -45,7 +45,7 @@ namespace Runner
                         FSharpList<string>.Cons(states,
                         FSharpList<string>.Cons(transitions,
                         FSharpList<string>.Cons(priorities,
-                        FSharpList<string>.Cons(cb(i),
+                        FSharpList<string>.Cons(expected(i),
                         ListModule.Map<Result, string>(new ResultShowProjector(), results))))))))));
             // Fields are joined with the column delimiter and the row ends with the line
             // terminator, both taken from the configured format. Each call appends exactly one
