@@ -79,7 +79,7 @@ namespace Runner
                 // here on timeout.
                 return FSharpAsync.RunSynchronously(task, FSharpOption<int>.Some(10000), null);
             } 
-            catch (Exception e) {
+            catch (Exception) {
                 // Any failure, whether the timeout, a missing executable or a parse error,
                 // collapses to seven empty strings. Callers cannot tell a failure apart from a run
                 // that really produced empty output.
@@ -92,8 +92,7 @@ namespace Runner
             int k = 0;
             // A part that overflows int, or carries a sign or spaces that TryParse rejects, stays
             // a StrV.
-            var tp = new Tuple<bool, int>(int.TryParse(s, out k), k);
-            return tp.Item1 ? IntOrString.NewIntV(tp.Item2) : IntOrString.NewStrV(s);
+            return int.TryParse(s, out k) ? IntOrString.NewIntV(k) : IntOrString.NewStrV(s);
         }
 
         public static FSharpList<IntOrString> projection(string s)
@@ -180,8 +179,7 @@ namespace Runner
 
             public override FSharpFunc<string, Unit> Invoke(string value)
             {
-                var next = Inner.Invoke(value);
-                return new CurriedStringAction(next);
+                return new CurriedStringAction(Inner.Invoke(value));
             }
         }
 
@@ -447,8 +445,7 @@ namespace Runner
 
             public override FSharpFunc<string, Unit> Invoke(string value)
             {
-                var next = Inner.Invoke(value);
-                return new StringCallbackInvoker(next);
+                return new StringCallbackInvoker(Inner.Invoke(value));
             }
         }
 
@@ -601,8 +598,7 @@ namespace Runner
             public int Tag {
                 [System.Diagnostics.DebuggerNonUserCodeAttribute()]
                 get {
-                    Runner.Program.IntOrString _this = this;
-                    if (_this is Runner.Program.IntOrString.StrV) {
+                    if (this is Runner.Program.IntOrString.StrV) {
                         return 1;
                     }
                     else {
