@@ -68,9 +68,9 @@ namespace ModelCheckLib
 			return MapModule.ForAll<Pair, PrioritySequence>(new AutomatonModule.ConjunctivePredicate(), a.transitionMap);
 		}
 
-		internal static FSharpFunc<ModelCheckLib.Transition<T, U>, FSharpList<FSharpList<Tuple<int, T>>>> EmptySuccessorFunction<T, U>()
+		internal static FSharpFunc<ModelCheckLib.Transition<T, U>, FSharpList<FSharpList<Tuple<int, T>>>> TransitionRhs<T, U>()
 		{
-			return new AutomatonModule.EmptySuccessorFunction2<T, U>();
+			return new AutomatonModule.TransitionRhsFunction<T, U>();
 		}
 
 		[CompilationArgumentCounts(new int[] { 1, 1, 3 })]
@@ -310,9 +310,9 @@ namespace ModelCheckLib
 		}
 
 		[Serializable]
-		internal partial class EmptySuccessorFunction2<T, U> : FSharpFunc<ModelCheckLib.Transition<T, U>, FSharpList<FSharpList<Tuple<int, T>>>>
+		internal partial class TransitionRhsFunction<T, U> : FSharpFunc<ModelCheckLib.Transition<T, U>, FSharpList<FSharpList<Tuple<int, T>>>>
 		{
-			internal EmptySuccessorFunction2()
+			internal TransitionRhsFunction()
 			{
 			}
 			/// <summary>
@@ -359,7 +359,7 @@ namespace ModelCheckLib
 				// A group is never empty, so Head is defined, and all its members share this key.
 				Pair key = trs.Head.Lhs;
 				// Concatenates the alternatives of every transition in the group, in group order.
-				PrioritySequence value = ListModule.Collect<Transition, FSharpList<Tuple<int, State>>>(AutomatonModule.EmptySuccessorFunction<State, Terminal>(), trs);
+				PrioritySequence value = ListModule.Collect<Transition, FSharpList<Tuple<int, State>>>(AutomatonModule.TransitionRhs<State, Terminal>(), trs);
 				return m.Add(key, value);
 			}
 		}

@@ -248,7 +248,7 @@ namespace ModelCheckLib
         /// Answers are cached in compatTable under the ordered pair (ct1, ct2). A call with the pair the
         /// other way round does its own check and stores its own entry. The answer is true when one
         /// node is an ancestor of the other (their lowest common ancestor is one of them).
-        /// Otherwise it depends on which case ub gives for that ancestor: Choice2Of2 means the two
+        /// Otherwise it depends on which case AndOr gives for that ancestor: Choice2Of2 means the two
         /// cannot coexist.
         /// </summary>
         [CompilationArgumentCounts(new int[] { 1, 1, 1 })]
@@ -267,7 +267,7 @@ namespace ModelCheckLib
                 bool result;
                 bool b;
                 // When the lowest common ancestor equals either node, the two lie on the same path
-                // from the root. They count as compatible without asking ub.
+                // from the root. They count as compatible without asking AndOr.
                 if (LanguagePrimitives.HashCompare.GenericEqualityIntrinsic<ChoiceTree>(choiceTree, ct1))
                 {
                     b = true;
@@ -282,7 +282,7 @@ namespace ModelCheckLib
                 }
                 else
                 {
-                    FSharpChoice<FSharpList<ChoiceTree>, FSharpList<ChoiceTree>> p = ChoiceTreeActivePatterns.ub(choiceTree);
+                    FSharpChoice<FSharpList<ChoiceTree>, FSharpList<ChoiceTree>> p = ChoiceTreeActivePatterns.AndOr(choiceTree);
                     result = !(p is FSharpChoice<FSharpList<ChoiceTree>, FSharpList<ChoiceTree>>.Choice2Of2);
                 }
                 vs = result;
@@ -1437,7 +1437,7 @@ namespace ModelCheckLib
     [CompilationMapping(SourceConstructFlags.Module)]
     public static class ChoiceTreeActivePatterns
     {
-        public static FSharpChoice<FSharpList<ChoiceTree>, FSharpList<ChoiceTree>> ub(ChoiceTree ct)
+        public static FSharpChoice<FSharpList<ChoiceTree>, FSharpList<ChoiceTree>> AndOr(ChoiceTree ct)
         {
             return ct.Conjunctive
                 ? FSharpChoice<FSharpList<ChoiceTree>, FSharpList<ChoiceTree>>.NewChoice1Of2(ct.Children)

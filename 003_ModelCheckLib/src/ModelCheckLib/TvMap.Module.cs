@@ -45,7 +45,7 @@ namespace ModelCheckLib
                         {
                             // With Cfg.checks on, every cache hit still runs the full computation,
                             // so caching saves no time in that mode.
-                            FSharpSet<Tuple<IntTypeADT.IntType, int>> fresh = sk(m, cs, reify, c);
+                            FSharpSet<Tuple<IntTypeADT.IntType, int>> fresh = ReifyUncached(m, cs, reify, c);
                             if (!hit.Equals(fresh))
                             {
                                 // Both results are printed with %A so the mismatch can be read
@@ -59,14 +59,14 @@ namespace ModelCheckLib
                     else
                     {
                         // Save the result to the cache
-                        res = sk(m, cs, reify, c);
+                        res = ReifyUncached(m, cs, reify, c);
                         cached.Add(c, res);
                     }
                 }
                 else
                 {
                     // Save the result to the cache
-                    res = sk(m, cs, reify, c);
+                    res = ReifyUncached(m, cs, reify, c);
                     Dictionary<TvType.TyVar, FSharpSet<Tuple<IntTypeADT.IntType, int>>> h = new Dictionary<TvType.TyVar, FSharpSet<Tuple<IntTypeADT.IntType, int>>>();
                     h.Add(c, res);
                     // The inner dictionary is created only on the first miss for this path set;
@@ -77,7 +77,7 @@ namespace ModelCheckLib
             else
             {
                 // If Cfg.reifyCacheOpt is false, don't perform any caching
-                res = sk(m, cs, reify, c);
+                res = ReifyUncached(m, cs, reify, c);
             }
             DebugLine("Reify", "Reifying: {0} under {1}, got {2}", c, cs, res);
             return res;
@@ -85,7 +85,7 @@ namespace ModelCheckLib
 
         /// <summary>The uncached reification of c under cs: every type guarded by a path in cs is
         /// reified, and the results form the set of argument types of c.</summary>
-        internal static FSharpSet<Tuple<IntTypeADT.IntType, int>> sk<a, b>(TvMap<a, b> m, FSharpSet<ChoiceTree> cs, FSharpFunc<TvType.TvTypeExpr, Tuple<IntTypeADT.IntType, int>> reify, TvType.TyVar c)
+        internal static FSharpSet<Tuple<IntTypeADT.IntType, int>> ReifyUncached<a, b>(TvMap<a, b> m, FSharpSet<ChoiceTree> cs, FSharpFunc<TvType.TvTypeExpr, Tuple<IntTypeADT.IntType, int>> reify, TvType.TyVar c)
         {
             return SetModule.OfList(ListModule.Map(reify, FilterByChoices(cs, m.rhsList[c.value].openTypeList)));
         }
