@@ -74,9 +74,9 @@ namespace ModelCheckLib
 		}
 
 		[CompilationArgumentCounts(new int[] { 1, 1, 3 })]
-		public static Automaton ofSyntax(HORS.SynPAutomaton a, FSharpSet<Terminal> ts, FSharpFunc<HORS.SynIdent, FSharpOption<NonTerminal>> _arg1_0, FSharpFunc<HORS.SynIdent, FSharpOption<Terminal>> _arg1_1, FSharpFunc<HORS.SynIdent, FSharpOption<State>> _arg1_2)
+		public static Automaton ofSyntax(HORS.SynPAutomaton a, FSharpSet<Terminal> ts, FSharpFunc<HORS.SynIdent, FSharpOption<NonTerminal>> ntmap, FSharpFunc<HORS.SynIdent, FSharpOption<Terminal>> tmap, FSharpFunc<HORS.SynIdent, FSharpOption<State>> smap)
 		{
-			FSharpFunc<HORS.SynTransition, Transition> converter = new AutomatonModule.SynTransitionConverter(_arg1_1, _arg1_2);
+			FSharpFunc<HORS.SynTransition, Transition> converter = new AutomatonModule.SynTransitionConverter(tmap, smap);
 			// Transitions with equal state and symbol are put in one group. Each group then
 			// becomes a single map entry.
 			FSharpList<FSharpList<Transition>> groups = List.groupBy<Transition>(new AutomatonModule.SameSourceComparer(), ListModule.Map<HORS.SynTransition, Transition>(converter, a.Transitions));
@@ -85,13 +85,13 @@ namespace ModelCheckLib
 			FSharpSet<Terminal> ts2 = ts;
 			// Resolves each priority's identifier to its state. A repeated identifier keeps its
 			// last priority.
-			FSharpMap<State, int> pr = ListModule.Fold<Tuple<HORS.SynIdent, int>, FSharpMap<State, int>>(new AutomatonModule.PriorityFolder(_arg1_2), MapModule.Empty<State, int>(), a.Priorities);
+			FSharpMap<State, int> pr = ListModule.Fold<Tuple<HORS.SynIdent, int>, FSharpMap<State, int>>(new AutomatonModule.PriorityFolder(smap), MapModule.Empty<State, int>(), a.Priorities);
 			// The initial state is the source state of the first transition. Head throws when the
 			// automaton has no transitions.
 			HORS.SynIdent state = a.Transitions.Head.State;
 			// GetValue throws when the state lookup returns None, and so do the other lookups in
 			// the converters.
-			return new Automaton(ts2, pr, m, OptionModule.GetValue<State>(_arg1_2.Invoke(state)));
+			return new Automaton(ts2, pr, m, OptionModule.GetValue<State>(smap.Invoke(state)));
 		}
 
 		[Serializable]
@@ -169,11 +169,11 @@ namespace ModelCheckLib
 			{
 				this.Source = a;
 			}
-			public override FSharpMap<Pair, PrioritySequence> Invoke(FSharpMap<Pair, PrioritySequence> ts, Pair tupledArg)
+			public override FSharpMap<Pair, PrioritySequence> Invoke(FSharpMap<Pair, PrioritySequence> ts, Pair pair)
 			{
-				State item = tupledArg.Item1;
-				Terminal item2 = tupledArg.Item2;
-				FSharpOption<PrioritySequence> fSharpOption = MapModule.TryFind<Pair, PrioritySequence>(new Pair(item, item2), this.Source.transitionMap);
+				State state = pair.Item1;
+				Terminal symbol = pair.Item2;
+				FSharpOption<PrioritySequence> fSharpOption = MapModule.TryFind<Pair, PrioritySequence>(new Pair(state, symbol), this.Source.transitionMap);
 				// FSharpOption uses null for None.
 				if (fSharpOption != null)
 				{
@@ -185,12 +185,12 @@ namespace ModelCheckLib
 					{
 						return ts;
 					}
-					Pair key = new Pair(item, item2);
+					Pair key = new Pair(state, symbol);
 					return ts.Add(key, pseqs);
 				}
 				else
 				{
-					Pair key2 = new Pair(item, item2);
+					Pair key2 = new Pair(state, symbol);
 					// A pair without transitions gets one alternative with no successors.
 					PrioritySequence pseqs2 = PrioritySequence.Cons(FSharpList<Tuple<int, State>>.Empty, PrioritySequence.Empty);
 					return ts.Add(key2, pseqs2);
@@ -260,7 +260,7 @@ namespace ModelCheckLib
 			internal ConjunctivePredicate()
 			{
 			}
-			public override FSharpFunc<PrioritySequence, bool> Invoke(Pair tupledArg)
+			public override FSharpFunc<PrioritySequence, bool> Invoke(Pair pair)
 			{
 				return new AutomatonModule.SingleSuccessorPredicate();
 			}
@@ -270,18 +270,18 @@ namespace ModelCheckLib
 		internal class SuccessorStateMapper : FSharpFunc<Tuple<int, HORS.SynIdent>, Tuple<int, State>>
 		{
 			[DebuggerBrowsable(DebuggerBrowsableState.Never)]
-			public FSharpFunc<HORS.SynIdent, FSharpOption<State>> _arg1_2;
-			internal SuccessorStateMapper(FSharpFunc<HORS.SynIdent, FSharpOption<State>> _arg1_2)
+			public FSharpFunc<HORS.SynIdent, FSharpOption<State>> smap;
+			internal SuccessorStateMapper(FSharpFunc<HORS.SynIdent, FSharpOption<State>> smap)
 			{
-				this._arg1_2 = _arg1_2;
+				this.smap = smap;
 			}
-			public override Tuple<int, State> Invoke(Tuple<int, HORS.SynIdent> tupledArg)
+			public override Tuple<int, State> Invoke(Tuple<int, HORS.SynIdent> succ)
 			{
-				int item = tupledArg.Item1;
-				HORS.SynIdent item2 = tupledArg.Item2;
+				int direction = succ.Item1;
+				HORS.SynIdent ident = succ.Item2;
 				// Keeps the integer paired with each successor and only resolves the identifier to
 				// a state.
-				return new Tuple<int, State>(item, OptionModule.GetValue<State>(this._arg1_2.Invoke(item2)));
+				return new Tuple<int, State>(direction, OptionModule.GetValue<State>(this.smap.Invoke(ident)));
 			}
 		}
 
@@ -289,21 +289,21 @@ namespace ModelCheckLib
 		internal class SynTransitionConverter : FSharpFunc<HORS.SynTransition, Transition>
 		{
 			[DebuggerBrowsable(DebuggerBrowsableState.Never)]
-			public FSharpFunc<HORS.SynIdent, FSharpOption<Terminal>> _arg1_1;
+			public FSharpFunc<HORS.SynIdent, FSharpOption<Terminal>> tmap;
 			[DebuggerBrowsable(DebuggerBrowsableState.Never)]
-			public FSharpFunc<HORS.SynIdent, FSharpOption<State>> _arg1_2;
-			internal SynTransitionConverter(FSharpFunc<HORS.SynIdent, FSharpOption<Terminal>> _arg1_1, FSharpFunc<HORS.SynIdent, FSharpOption<State>> _arg1_2)
+			public FSharpFunc<HORS.SynIdent, FSharpOption<State>> smap;
+			internal SynTransitionConverter(FSharpFunc<HORS.SynIdent, FSharpOption<Terminal>> tmap, FSharpFunc<HORS.SynIdent, FSharpOption<State>> smap)
 			{
-				this._arg1_1 = _arg1_1;
-				this._arg1_2 = _arg1_2;
+				this.tmap = tmap;
+				this.smap = smap;
 			}
 			public override Transition Invoke(HORS.SynTransition tr)
 			{
 				HORS.SynIdent ident = tr.State;
-				State state = OptionModule.GetValue<State>(this._arg1_2.Invoke(ident));
+				State state = OptionModule.GetValue<State>(this.smap.Invoke(ident));
 				ident = tr.Symbol;
-				Pair label = new Pair(state, OptionModule.GetValue<Terminal>(this._arg1_1.Invoke(ident)));
-				FSharpList<Tuple<int, State>> successors = ListModule.Map<Tuple<int, HORS.SynIdent>, Tuple<int, State>>(new AutomatonModule.SuccessorStateMapper(this._arg1_2), tr.Succs);
+				Pair label = new Pair(state, OptionModule.GetValue<Terminal>(this.tmap.Invoke(ident)));
+				FSharpList<Tuple<int, State>> successors = ListModule.Map<Tuple<int, HORS.SynIdent>, Tuple<int, State>>(new AutomatonModule.SuccessorStateMapper(this.smap), tr.Succs);
 				// Each syntactic transition contributes one alternative: its own successor list.
 				return new Transition(label, PrioritySequence.Cons(successors, PrioritySequence.Empty));
 			}
@@ -368,19 +368,19 @@ namespace ModelCheckLib
 		internal class PriorityFolder : OptimizedClosures.FSharpFunc<FSharpMap<State, int>, Tuple<HORS.SynIdent, int>, FSharpMap<State, int>>
 		{
 			[DebuggerBrowsable(DebuggerBrowsableState.Never)]
-			public FSharpFunc<HORS.SynIdent, FSharpOption<State>> _arg1_2;
-			internal PriorityFolder(FSharpFunc<HORS.SynIdent, FSharpOption<State>> _arg1_2)
+			public FSharpFunc<HORS.SynIdent, FSharpOption<State>> smap;
+			internal PriorityFolder(FSharpFunc<HORS.SynIdent, FSharpOption<State>> smap)
 			{
-				this._arg1_2 = _arg1_2;
+				this.smap = smap;
 			}
-			public override FSharpMap<State, int> Invoke(FSharpMap<State, int> m, Tuple<HORS.SynIdent, int> tupledArg)
+			public override FSharpMap<State, int> Invoke(FSharpMap<State, int> m, Tuple<HORS.SynIdent, int> entry)
 			{
-				HORS.SynIdent item = tupledArg.Item1;
-				int item2 = tupledArg.Item2;
-				State value = OptionModule.GetValue<State>(this._arg1_2.Invoke(item));
+				HORS.SynIdent ident = entry.Item1;
+				int priority = entry.Item2;
+				State value = OptionModule.GetValue<State>(this.smap.Invoke(ident));
 				State key = value;
 				// Add replaces any earlier priority for the same state.
-				return m.Add(key, item2);
+				return m.Add(key, priority);
 			}
 		}
 

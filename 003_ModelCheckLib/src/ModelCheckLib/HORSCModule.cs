@@ -29,32 +29,32 @@ namespace ModelCheckLib
                     MapModule.Empty<T, Sort>(), s.Cxt.Env));
         }
 
-        internal static FSharpList<Tuple<T, Sort>> PairArgsWithSorts<T>(Tuple<FSharpList<T>, Sort> tupledArg)
+        internal static FSharpList<Tuple<T, Sort>> PairArgsWithSorts<T>(Tuple<FSharpList<T>, Sort> varsAndSort)
         {
-            FSharpList<T> b = tupledArg.Item1;
-            Sort c = tupledArg.Item2;
+            FSharpList<T> vars = varsAndSort.Item1;
+            Sort sort = varsAndSort.Item2;
 
-            if (c is Sort.SArrow)
+            if (sort is Sort.SArrow)
             {
-                Sort.SArrow d = (Sort.SArrow)c;
+                Sort.SArrow arrow = (Sort.SArrow)sort;
                 // At each arrow one variable is paired with the domain sort and the rest recurse
                 // on the codomain. For example, the variables [x; y] against o -> (o -> o) -> o
                 // give [(x, o); (y, o -> o)].
-                if (b.TailOrNull != null)
+                if (vars.TailOrNull != null)
                 {
-                    FSharpList<T> e = b;
-                    FSharpList<T> f = e.TailOrNull;
-                    T g = e.HeadOrDefault;
-                    Sort h = d.Item2;
-                    Sort i = d.Item1;
-                    return FSharpList<Tuple<T, Sort>>.Cons(new Tuple<T, Sort>(g, i), PairArgsWithSorts<T>(new Tuple<FSharpList<T>, Sort>(f, h)));
+                    FSharpList<T> e = vars;
+                    FSharpList<T> rest = e.TailOrNull;
+                    T first = e.HeadOrDefault;
+                    Sort codomain = arrow.Item2;
+                    Sort domain = arrow.Item1;
+                    return FSharpList<Tuple<T, Sort>>.Cons(new Tuple<T, Sort>(first, domain), PairArgsWithSorts<T>(new Tuple<FSharpList<T>, Sort>(rest, codomain)));
                 }
             }
-            else if (b.TailOrNull == null)
+            else if (vars.TailOrNull == null)
             {
                 return FSharpList<Tuple<T, Sort>>.Empty;
             }
-            FSharpFunc<Sort, FSharpFunc<FSharpList<T>, FSharpList<Tuple<T, Sort>>>> j = Microsoft.FSharp.Core.PrintfModule.PrintFormatToStringThen<FSharpList<Tuple<T, Sort>>, FSharpFunc<Sort, FSharpFunc<FSharpList<T>, FSharpList<Tuple<T, Sort>>>>>(
+            FSharpFunc<Sort, FSharpFunc<FSharpList<T>, FSharpList<Tuple<T, Sort>>>> fail = Microsoft.FSharp.Core.PrintfModule.PrintFormatToStringThen<FSharpList<Tuple<T, Sort>>, FSharpFunc<Sort, FSharpFunc<FSharpList<T>, FSharpList<Tuple<T, Sort>>>>>(
               FSharpFunc<string, FSharpList<Tuple<T, Sort>>>.FromConverter(message => { throw new Exception(message); }),
               new Microsoft.FSharp.Core.PrintfFormat<FSharpFunc<Sort, FSharpFunc<FSharpList<T>, FSharpList<Tuple<T, Sort>>>>, Unit, string, FSharpList<Tuple<T, Sort>>, Tuple<Sort, FSharpList<T>>>("Bad arity for a nonterminal: '%A' '%A'")
                 );
@@ -64,14 +64,14 @@ namespace ModelCheckLib
             // normally.
             return FSharpFunc<Sort, FSharpList<T>>.InvokeFast(FSharpFunc<Sort, FSharpFunc<FSharpList<T>, FSharpList<Tuple<T, Sort>>>>.FromConverter(
               (arg10 => {
-                  FSharpFunc<FSharpList<T>, FSharpList<Tuple<T, Sort>>> clo2 = j.Invoke(arg10);
+                  FSharpFunc<FSharpList<T>, FSharpList<Tuple<T, Sort>>> clo2 = fail.Invoke(arg10);
                   return FSharpFunc<FSharpList<T>, FSharpList<Tuple<T, Sort>>>.FromConverter(
                     (arg20 => { return clo2.Invoke(arg20); })
                   );
-              })), c, b);
+              })), sort, vars);
         }
 
-        public static HORSC ofSyntax(SynScheme s, FSharpFunc<SynIdent, FSharpOption<NonTerminal>> _arg1_0, FSharpFunc<SynIdent, FSharpOption<Terminal>> _arg1_1, FSharpFunc<SynIdent, FSharpOption<State>> _arg1_2)
+        public static HORSC ofSyntax(SynScheme s, FSharpFunc<SynIdent, FSharpOption<NonTerminal>> ntmap, FSharpFunc<SynIdent, FSharpOption<Terminal>> tmap, FSharpFunc<SynIdent, FSharpOption<State>> smap)
         {
             FSharpFunc<FSharpMap<SynIdent, Variable>, FSharpFunc<SynIdent, FSharpMap<SynIdent, Variable>>> mkv =
               FSharpFunc<FSharpMap<SynIdent, Variable>, FSharpFunc<SynIdent, FSharpMap<SynIdent, Variable>>>.FromConverter(
@@ -87,9 +87,9 @@ namespace ModelCheckLib
 
                 SynIdent id1 = ((r.Head));
                 return new RewriteRuleCase(
-                    OptionModule.GetValue<NonTerminal>(_arg1_0.Invoke(id1)),
+                    OptionModule.GetValue<NonTerminal>(ntmap.Invoke(id1)),
                     ListModule.Map<SynIdent, Variable>(FSharpFunc<SynIdent, Variable>.FromConverter((x => OptionModule.GetValue<Variable>(vmap.Invoke(x)))), r.Vars),
-                    TermCaseModule.ofSyntax(vmap, _arg1_0, _arg1_1, _arg1_2, r.Rhs)
+                    TermCaseModule.ofSyntax(vmap, ntmap, tmap, smap, r.Rhs)
                 );
             });
 
@@ -121,17 +121,17 @@ namespace ModelCheckLib
               xs);
 
             FSharpFunc<Tuple<FSharpList<Variable>, Sort>, FSharpList<Tuple<Variable, Sort>>> specializedFunc = FSharpFunc<Tuple<FSharpList<Variable>, Sort>, FSharpList<Tuple<Variable, Sort>>>.FromConverter(
-                tupledArg =>
+                varsAndSort =>
                 {
-                    FSharpList<Variable> b = tupledArg.Item1;
-                    Sort c = tupledArg.Item2;
-                    return HORSCModule.PairArgsWithSorts<Variable>(new Tuple<FSharpList<Variable>, Sort>(b, c));
+                    FSharpList<Variable> vars = varsAndSort.Item1;
+                    Sort sort = varsAndSort.Item2;
+                    return HORSCModule.PairArgsWithSorts<Variable>(new Tuple<FSharpList<Variable>, Sort>(vars, sort));
                 });
 
              // Every nonterminal must have exactly one rewrite rule. Groups are keyed by their
              // first rule's head, so a nonterminal with two rules shows up here as a group of
              // length two, and the exception reports the nonterminal and all of its rules.
-             FSharpOption<NonTerminal> cp = MapModule.TryFindKey<NonTerminal, FSharpList<RewriteRuleCase>>(FSharpFunc<NonTerminal, FSharpFunc<FSharpList<RewriteRuleCase>, bool>>.FromConverter(_arg1 => FSharpFunc<FSharpList<RewriteRuleCase>, bool>.FromConverter(rules => !(rules.Length == 1))), rs);
+             FSharpOption<NonTerminal> cp = MapModule.TryFindKey<NonTerminal, FSharpList<RewriteRuleCase>>(FSharpFunc<NonTerminal, FSharpFunc<FSharpList<RewriteRuleCase>, bool>>.FromConverter(nt => FSharpFunc<FSharpList<RewriteRuleCase>, bool>.FromConverter(rules => !(rules.Length == 1))), rs);
 
              if (cp != null)
              {
@@ -159,7 +159,7 @@ namespace ModelCheckLib
                     {
                         SynIdent i = r.Head;
                         return new Tuple<FSharpList<Variable>, Sort>(
-                          rs[OptionModule.GetValue<NonTerminal>(_arg1_0.Invoke(i))].Head.Variables,
+                          rs[OptionModule.GetValue<NonTerminal>(ntmap.Invoke(i))].Head.Variables,
                           s.Cxt.Env[r.Head]);
                     }),
                     s.Rules));
@@ -182,11 +182,11 @@ namespace ModelCheckLib
             SynIdent id2 = s.Rules.Head.Head;
 
             return new HORSC(
-              MakeSortEnv(s, _arg1_1),
-              MakeSortEnv(s, _arg1_0),
+              MakeSortEnv(s, tmap),
+              MakeSortEnv(s, ntmap),
               env,
               rs,
-              OptionModule.GetValue(_arg1_0.Invoke(id2)));
+              OptionModule.GetValue(ntmap.Invoke(id2)));
         }
 
         /// <summary>

@@ -377,7 +377,7 @@ namespace ModelCheckLib
     {
       internal PairToString() { }
 
-      public override string Invoke(Tuple<IntType, int> tupledArg) { IntType x = (tupledArg).Item1; int m = (tupledArg).Item2; return FSharpFunc<string, int>.InvokeFast<string>(new StringIntFormatClosure(PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<int, string>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<int, string>>, Unit, string, string, Tuple<string, int>>("(%s,%d)"))), IntTypeADT.Format(x), m); }
+      public override string Invoke(Tuple<IntType, int> pair) { IntType x = pair.Item1; int m = pair.Item2; return FSharpFunc<string, int>.InvokeFast<string>(new StringIntFormatClosure(PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<int, string>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<int, string>>, Unit, string, string, Tuple<string, int>>("(%s,%d)"))), IntTypeADT.Format(x), m); }
     }
 
     [global::System.Serializable]
@@ -605,7 +605,7 @@ namespace ModelCheckLib
 
         internal SubtypeWithinPriority(IntType x, int m) { this.x = x; this.m = m; }
 
-        public override bool Invoke(Tuple<IntType, int> tupledArg) { IntType xix = tupledArg.Item1; int mix = tupledArg.Item2; return IntTypeModule.subpriority(m, mix) ? IntTypeModule.subtype(xix, x) : false; }
+        public override bool Invoke(Tuple<IntType, int> pair) { IntType s = pair.Item1; int n = pair.Item2; return IntTypeModule.subpriority(m, n) ? IntTypeModule.subtype(s, x) : false; }
       }
 
       /// <summary>
@@ -618,7 +618,7 @@ namespace ModelCheckLib
 
         internal ExistsSubtypeIn(FSharpSet<Tuple<IntType, int>> ss) { this.ss = ss; }
 
-        public override bool Invoke(Tuple<IntType, int> tupledArg) { IntType xix = tupledArg.Item1; int mix = tupledArg.Item2; return SeqModule.Exists<Tuple<IntType, int>>(new SubtypeWithinPriority(xix, mix), ss); }
+        public override bool Invoke(Tuple<IntType, int> pair) { IntType t = pair.Item1; int m = pair.Item2; return SeqModule.Exists<Tuple<IntType, int>>(new SubtypeWithinPriority(t, m), ss); }
       }
 
       [global::System.Serializable]
@@ -633,7 +633,7 @@ namespace ModelCheckLib
         /// The conditional binds last: the identity and priority tests together decide whether
         /// subtype is consulted at all.
         /// </summary>
-        public override bool Invoke(Tuple<IntType, int> tupledArg) { IntType xix = tupledArg.Item1; int mix = tupledArg.Item2; return !LanguagePrimitives.HashCompare.GenericEqualityIntrinsic<IntType>(t, xix) && IntTypeModule.subpriority(m, mix) ? IntTypeModule.subtype(xix, t) : false; }
+        public override bool Invoke(Tuple<IntType, int> pair) { IntType x = pair.Item1; int n = pair.Item2; return !LanguagePrimitives.HashCompare.GenericEqualityIntrinsic<IntType>(t, x) && IntTypeModule.subpriority(m, n) ? IntTypeModule.subtype(x, t) : false; }
       }
 
       [global::System.Serializable]
