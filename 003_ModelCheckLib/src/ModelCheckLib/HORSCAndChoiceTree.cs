@@ -266,16 +266,15 @@ public sealed class ChoiceTree : System.IComparable {
     // Null and non-ChoiceTree arguments throw instead of being ordered.
     if ((object)_tmp == null) throw new System.ArgumentException("Cannot compare elements of incompatible types", "yobj");
     else {
-      ChoiceTree ChoiceTree_T_3 = _tmp;
-      int expr_2D = this.NodeId;
-      int expr_2F = ChoiceTree_T_3.NodeId;
+      int thisId = this.NodeId;
+      int otherId = _tmp.NodeId;
       // Compares with < and > instead of subtracting. Subtraction would overflow for Ids far
       // apart, such as int.MinValue against 1.
-      if (expr_2D < expr_2F) {
+      if (thisId < otherId) {
         return -1;
       }
       else {
-        if (expr_2D > expr_2F) {
+        if (thisId > otherId) {
           return 1;
         }
         else {

@@ -10,20 +10,20 @@ namespace ModelCheckLib {
     public static class SymbolModule {
         [CompilationArgumentCounts(new int[] { 1, 1 })]
         public static Symbol RebuildSymbol(Symbol s, global::HORSSyntax.SynIdent i) {
-            Symbol.TerminalSymbol symbol3;
+            Symbol.TerminalSymbol terminalSymbol;
             Terminal terminal;
             NonTerminal nonTerminal;
             Variable variable;
             Tuple<string, int, int> tuple = i.Pos;
-            int item = tuple.Item3;
-            int num2 = tuple.Item2;
-            string str = tuple.Item1;
+            int column = tuple.Item3;
+            int line = tuple.Item2;
+            string file = tuple.Item1;
             // The Pos fields go into the span in the order they are stored.
-            Identifier.Span span = Identifier.Span.NewSourced(new Identifier.SpanData(str, num2, item));
+            Identifier.Span span = Identifier.Span.NewSourced(new Identifier.SpanData(file, line, column));
             Symbol symbol = s;
             if (symbol is Symbol.TerminalSymbol) {
-                symbol3 = (Symbol.TerminalSymbol)s;
-                terminal = symbol3.item;
+                terminalSymbol = (Symbol.TerminalSymbol)s;
+                terminal = terminalSymbol.item;
                 return Symbol.NewT(new Terminal(Identifier.IdentModule.mkSameWithSrcs(terminal.IdentValue, span)));
             }
             if (symbol is Symbol.NonTerminalSymbol) {

@@ -152,23 +152,23 @@ namespace ModelCheckLib
                 // Each step computes hash = -1640531527 + (fieldHash + (acc << 6) + (acc >> 2)).
                 // The seed is the case tag, so a Sym and an App over equal-hashing parts still
                 // start from different values.
-                int combinedHash173 = 0;
+                int hash = 0;
                 if (this is Sym) {
-                    Sym thisVar429 = (Sym)this;
-                    combinedHash173 = 0;
+                    Sym sym = (Sym)this;
+                    hash = 0;
                     // With the seed 0 both shifts give 0, so a Sym hashes to -1640531527 plus the
                     // symbol's hash, wrapping on overflow.
-                    combinedHash173 = -1640531527 + (thisVar429.item.GetHashCode(comp) + ((combinedHash173 << 6) + (combinedHash173 >> 2)));
-                    return combinedHash173;
+                    hash = -1640531527 + (sym.item.GetHashCode(comp) + ((hash << 6) + (hash >> 2)));
+                    return hash;
                 }
                 else {
-                    App thisVar431 = (App)this;
-                    combinedHash173 = 1;
+                    App app = (App)this;
+                    hash = 1;
                     // Seed 1 contributes (1 << 6) + (1 >> 2) = 64 + 0 = 64. The argument is folded
                     // in before the function, so swapping these two lines changes every App hash.
-                    combinedHash173 = -1640531527 + (thisVar431.item2.GetHashCode(comp) + ((combinedHash173 << 6) + (combinedHash173 >> 2)));
-                    combinedHash173 = -1640531527 + (thisVar431.item1.GetHashCode(comp) + ((combinedHash173 << 6) + (combinedHash173 >> 2)));
-                    return combinedHash173;
+                    hash = -1640531527 + (app.item2.GetHashCode(comp) + ((hash << 6) + (hash >> 2)));
+                    hash = -1640531527 + (app.item1.GetHashCode(comp) + ((hash << 6) + (hash >> 2)));
+                    return hash;
                 }
                 
             }
@@ -197,9 +197,9 @@ namespace ModelCheckLib
         /// Anything that is not a TermCase, null included, is never equal to this term.
         /// </summary>
         public sealed override bool Equals(object obj) {
-            TermCase objVar432 = (obj as TermCase);
-            if (objVar432 != null) {
-                return this.Equals(objVar432);
+            TermCase other = obj as TermCase;
+            if (other != null) {
+                return this.Equals(other);
             }
             else {
                 return false;
@@ -396,34 +396,26 @@ namespace ModelCheckLib
                     return 1;
                 }
                 else {
-                    IComparer thisVar434 = LanguagePrimitives.GenericComparer;
-                    NonTerminal a486 = this.ruleNonTerminal;
-                    NonTerminal b486 = obj.ruleNonTerminal;
-                    int c173 = a486.CompareTo((object)b486, thisVar434);
-                    if (c173 < 0) {
-                        return c173;
+                    IComparer comparer = LanguagePrimitives.GenericComparer;
+                    int byNonTerminal = this.ruleNonTerminal.CompareTo(obj.ruleNonTerminal, comparer);
+                    if (byNonTerminal < 0) {
+                        return byNonTerminal;
                     }
                     else {
-                        if (c173 > 0) {
-                            return c173;
+                        if (byNonTerminal > 0) {
+                            return byNonTerminal;
                         }
                         else {
-                            IComparer thisVar435 = LanguagePrimitives.GenericComparer;
-                            FSharpList<Variable> a487 = this.ruleVariables;
-                            FSharpList<Variable> b487 = obj.ruleVariables;
-                            int c174 = a487.CompareTo((object)b487, thisVar435);
-                            if (c174 < 0) {
-                                return c174;
+                            int byVariables = this.ruleVariables.CompareTo(obj.ruleVariables, comparer);
+                            if (byVariables < 0) {
+                                return byVariables;
                             }
                             else {
-                                if (c174 > 0) {
-                                    return c174;
+                                if (byVariables > 0) {
+                                    return byVariables;
                                 }
                                 else {
-                                    IComparer thisVar436 = LanguagePrimitives.GenericComparer;
-                                    TermCase a488 = this.ruleRightHandSide;
-                                    TermCase b488 = obj.ruleRightHandSide;
-                                    return a488.CompareTo((object)b488, thisVar436);
+                                    return this.ruleRightHandSide.CompareTo(obj.ruleRightHandSide, comparer);
                                 }
                                 
                             }
@@ -448,7 +440,7 @@ namespace ModelCheckLib
         /// argument of another type throws InvalidCastException at the first cast.
         /// </summary>
         public int CompareTo(object obj, IComparer comp) {
-            RewriteRuleCase objVar438 = (RewriteRuleCase)obj;
+            RewriteRuleCase other = (RewriteRuleCase)obj;
             if (this == null) {
                 if ((RewriteRuleCase)obj != null) {
                     return -1;
@@ -459,31 +451,25 @@ namespace ModelCheckLib
                     return 1;
                 }
                 else {
-                    NonTerminal a489 = this.ruleNonTerminal;
-                    NonTerminal b489 = objVar438.ruleNonTerminal;
-                    int c175 = a489.CompareTo((object)b489, comp);
-                    if (c175 < 0) {
-                        return c175;
+                    int byNonTerminal = this.ruleNonTerminal.CompareTo(other.ruleNonTerminal, comp);
+                    if (byNonTerminal < 0) {
+                        return byNonTerminal;
                     }
                     else {
-                        if (c175 > 0) {
-                            return c175;
+                        if (byNonTerminal > 0) {
+                            return byNonTerminal;
                         }
                         else {
-                            FSharpList<Variable> a490 = this.ruleVariables;
-                            FSharpList<Variable> b490 = objVar438.ruleVariables;
-                            int c176 = a490.CompareTo((object)b490, comp);
-                            if (c176 < 0) {
-                                return c176;
+                            int byVariables = this.ruleVariables.CompareTo(other.ruleVariables, comp);
+                            if (byVariables < 0) {
+                                return byVariables;
                             }
                             else {
-                                if (c176 > 0) {
-                                    return c176;
+                                if (byVariables > 0) {
+                                    return byVariables;
                                 }
                                 else {
-                                    TermCase a491 = this.ruleRightHandSide;
-                                    TermCase b491 = objVar438.ruleRightHandSide;
-                                    return a491.CompareTo((object)b491, comp);
+                                    return this.ruleRightHandSide.CompareTo(other.ruleRightHandSide, comp);
                                 }
                                 
                             }
@@ -508,11 +494,11 @@ namespace ModelCheckLib
                 return 0;
             }
             else {
-                int combinedHash177 = 0;
-                combinedHash177 = -1640531527 + (this.ruleRightHandSide.GetHashCode(comp) + ((combinedHash177 << 6) + (combinedHash177 >> 2)));
-                combinedHash177 = -1640531527 + (this.ruleVariables.GetHashCode(comp) + ((combinedHash177 << 6) + (combinedHash177 >> 2)));
-                combinedHash177 = -1640531527 + (this.ruleNonTerminal.GetHashCode(comp) + ((combinedHash177 << 6) + (combinedHash177 >> 2)));
-                return combinedHash177;
+                int hash = 0;
+                hash = -1640531527 + (this.ruleRightHandSide.GetHashCode(comp) + ((hash << 6) + (hash >> 2)));
+                hash = -1640531527 + (this.ruleVariables.GetHashCode(comp) + ((hash << 6) + (hash >> 2)));
+                hash = -1640531527 + (this.ruleNonTerminal.GetHashCode(comp) + ((hash << 6) + (hash >> 2)));
+                return hash;
             }
             
         }
@@ -530,17 +516,11 @@ namespace ModelCheckLib
                 return !(obj != null);
             }
             else {
-                RewriteRuleCase objVar439 = (obj as RewriteRuleCase);
-                if (objVar439 != null) {
-                    NonTerminal a492 = this.ruleNonTerminal;
-                    NonTerminal b492 = objVar439.ruleNonTerminal;
-                    if (a492.Equals((object)b492, comp)) {
-                        FSharpList<Variable> a493 = this.ruleVariables;
-                        FSharpList<Variable> b493 = objVar439.ruleVariables;
-                        if (a493.Equals((object)b493, comp)) {
-                            TermCase a494 = this.ruleRightHandSide;
-                            TermCase b494 = objVar439.ruleRightHandSide;
-                            return a494.Equals((object)b494, comp);
+                RewriteRuleCase other = obj as RewriteRuleCase;
+                if (other != null) {
+                    if (this.ruleNonTerminal.Equals(other.ruleNonTerminal, comp)) {
+                        if (this.ruleVariables.Equals(other.ruleVariables, comp)) {
+                            return this.ruleRightHandSide.Equals(other.ruleRightHandSide, comp);
                         }
                         else {
                             return false;
@@ -605,9 +585,9 @@ namespace ModelCheckLib
         /// Anything that is not a RewriteRuleCase, null included, is never equal to this rule.
         /// </summary>
         public override bool Equals(object obj) {
-            RewriteRuleCase objVar440 = (obj as RewriteRuleCase);
-            if (objVar440 != null) {
-                return this.Equals(objVar440);
+            RewriteRuleCase other = obj as RewriteRuleCase;
+            if (other != null) {
+                return this.Equals(other);
             }
             else {
                 return false;
