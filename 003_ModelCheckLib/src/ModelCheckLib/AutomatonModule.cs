@@ -82,7 +82,6 @@ namespace ModelCheckLib
 			FSharpList<FSharpList<Transition>> groups = List.groupBy<Transition>(new AutomatonModule.SameSourceComparer(), ListModule.Map<HORS.SynTransition, Transition>(converter, a.Transitions));
 			// If two groups share a key, Map.Add keeps the later one.
 			FSharpMap<Pair, PrioritySequence> m = ListModule.Fold<FSharpList<Transition>, FSharpMap<Pair, PrioritySequence>>(new AutomatonModule.TransitionGroupFolder(), MapModule.Empty<Pair, PrioritySequence>(), groups);
-			FSharpSet<Terminal> ts2 = ts;
 			// Resolves each priority's identifier to its state. A repeated identifier keeps its
 			// last priority.
 			FSharpMap<State, int> pr = ListModule.Fold<Tuple<HORS.SynIdent, int>, FSharpMap<State, int>>(new AutomatonModule.PriorityFolder(smap), MapModule.Empty<State, int>(), a.Priorities);
@@ -91,7 +90,7 @@ namespace ModelCheckLib
 			HORS.SynIdent state = a.Transitions.Head.State;
 			// GetValue throws when the state lookup returns None, and so do the other lookups in
 			// the converters.
-			return new Automaton(ts2, pr, m, OptionModule.GetValue<State>(smap.Invoke(state)));
+			return new Automaton(ts, pr, m, OptionModule.GetValue<State>(smap.Invoke(state)));
 		}
 
 		[Serializable]
@@ -377,8 +376,7 @@ namespace ModelCheckLib
 			{
 				HORS.SynIdent ident = entry.Item1;
 				int priority = entry.Item2;
-				State value = OptionModule.GetValue<State>(this.smap.Invoke(ident));
-				State key = value;
+				State key = OptionModule.GetValue<State>(this.smap.Invoke(ident));
 				// Add replaces any earlier priority for the same state.
 				return m.Add(key, priority);
 			}

@@ -45,8 +45,7 @@ namespace ModelCheckLib
             FSharpOption<Tuple<State, Terminal, int>> tr = ct.Transition;
             if (tr != null)
             {
-                FSharpOption<Tuple<State, Terminal, int>> a = tr;
-                Tuple<State, Terminal, int> tr_ = a.Value;
+                Tuple<State, Terminal, int> tr_ = tr.Value;
                 Tuple<bool, int> match;
                 int n = 0;
                 match = new Tuple<bool, int>(cts.badTransitions.TryGetValue(tr_, out n), n);
@@ -107,9 +106,7 @@ namespace ModelCheckLib
             {
                 r = Debug.Format<FSharpFunc<ChoiceTree, FSharpFunc<TvType.TyVar, FSharpFunc<ChoiceTree, Unit>>>>.Instance;
             }
-            FSharpFunc<ChoiceTree, FSharpFunc<TvType.TyVar, FSharpFunc<ChoiceTree, Unit>>> a_1 =
-                r;
-            FSharpFunc<ChoiceTree, TvType.TyVar>.InvokeFast<ChoiceTree, Unit>(new ChoiceTreeClosureAdapter(a_1), ct1, b, ct2);
+            FSharpFunc<ChoiceTree, TvType.TyVar>.InvokeFast<ChoiceTree, Unit>(new ChoiceTreeClosureAdapter(r), ct1, b, ct2);
             Tuple<bool, FSharpMap<TvType.TyVar, ChoiceTree>> match;
             FSharpMap<TvType.TyVar, ChoiceTree> map = null;
             match = new Tuple<bool, FSharpMap<TvType.TyVar, ChoiceTree>>(hm.TryGetValue(ct1, out map), map);

@@ -42,9 +42,8 @@ namespace ModelCheckLib
                 // give [(x, o); (y, o -> o)].
                 if (vars.TailOrNull != null)
                 {
-                    FSharpList<T> e = vars;
-                    FSharpList<T> rest = e.TailOrNull;
-                    T first = e.HeadOrDefault;
+                    FSharpList<T> rest = vars.TailOrNull;
+                    T first = vars.HeadOrDefault;
                     Sort codomain = arrow.Item2;
                     Sort domain = arrow.Item1;
                     return FSharpList<Tuple<T, Sort>>.Cons(new Tuple<T, Sort>(first, domain), PairArgsWithSorts<T>(new Tuple<FSharpList<T>, Sort>(rest, codomain)));

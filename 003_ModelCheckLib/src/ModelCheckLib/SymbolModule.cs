@@ -20,13 +20,12 @@ namespace ModelCheckLib {
             string file = tuple.Item1;
             // The Pos fields go into the span in the order they are stored.
             Identifier.Span span = Identifier.Span.NewSourced(new Identifier.SpanData(file, line, column));
-            Symbol symbol = s;
-            if (symbol is Symbol.TerminalSymbol) {
+            if (s is Symbol.TerminalSymbol) {
                 terminalSymbol = (Symbol.TerminalSymbol)s;
                 terminal = terminalSymbol.item;
                 return Symbol.NewT(new Terminal(Identifier.IdentModule.mkSameWithSrcs(terminal.IdentValue, span)));
             }
-            if (symbol is Symbol.NonTerminalSymbol) {
+            if (s is Symbol.NonTerminalSymbol) {
                 Symbol.NonTerminalSymbol n = (Symbol.NonTerminalSymbol)s;
                 nonTerminal = n.item;
                 return Symbol.NewN(new NonTerminal(Identifier.IdentModule.mkSameWithSrcs(nonTerminal.IdentValue, span)));

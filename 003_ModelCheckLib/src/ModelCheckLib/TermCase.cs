@@ -56,8 +56,7 @@ namespace ModelCheckLib
         public int Tag {
             [DebuggerNonUserCode()]
             get {
-                TermCase _this = this;
-                if (_this is App) {
+                if (this is App) {
                     return 1;
                 }
                 else {
