@@ -100,7 +100,7 @@ namespace ModelCheckLib
                 PrintfFormat<FSharpFunc<string, Unit>, TextWriter, Unit, Unit, string> a_2 =
                     new PrintfFormat<FSharpFunc<string, Unit>, TextWriter, Unit, Unit, string>("[%s] ");
                 PrintfModule.PrintFormatToTextWriter(Console.Out, a_2).Invoke("Order1");
-                r = (FSharpFunc<ChoiceTree, FSharpFunc<TvType.TyVar, FSharpFunc<ChoiceTree, Unit>>>)PrintfModule.PrintFormatLineToTextWriter(Console.Out, format);
+                r = PrintfModule.PrintFormatLineToTextWriter(Console.Out, format);
             }
             else
             {
@@ -332,7 +332,7 @@ namespace ModelCheckLib
                 PrintfFormat<FSharpFunc<string, Unit>, TextWriter, Unit, Unit, string> a_2 =
                     new PrintfFormat<FSharpFunc<string, Unit>, TextWriter, Unit, Unit, string>("[%s] ");
                 PrintfModule.PrintFormatToTextWriter(Console.Out, a_2).Invoke("Bron");
-                r = (FSharpFunc<FSharpList<FSharpList<ChoiceTree>>, Unit>)PrintfModule.PrintFormatLineToTextWriter(Console.Out, format);
+                r = PrintfModule.PrintFormatLineToTextWriter(Console.Out, format);
             }
             else
             {
@@ -350,7 +350,7 @@ namespace ModelCheckLib
                 PrintfFormat<FSharpFunc<string, Unit>, TextWriter, Unit, Unit, string> a_2 =
                     new PrintfFormat<FSharpFunc<string, Unit>, TextWriter, Unit, Unit, string>("[%s] ");
                 PrintfModule.PrintFormatToTextWriter(Console.Out, a_2).Invoke("Bron");
-                r = (FSharpFunc<FSharpList<FSharpList<ChoiceTree>>, Unit>)PrintfModule.PrintFormatLineToTextWriter(
+                r = PrintfModule.PrintFormatLineToTextWriter(
                     Console.Out, format);
             }
             else
@@ -371,7 +371,7 @@ namespace ModelCheckLib
                 PrintfFormat<FSharpFunc<string, Unit>, TextWriter, Unit, Unit, string> a_2 =
                     new PrintfFormat<FSharpFunc<string, Unit>, TextWriter, Unit, Unit, string>("[%s] ");
                 PrintfModule.PrintFormatToTextWriter(Console.Out, a_2).Invoke("Bron");
-                addPrinter = (FSharpFunc<FSharpList<ChoiceTree>, Unit>)PrintfModule.PrintFormatLineToTextWriter(
+                addPrinter = PrintfModule.PrintFormatLineToTextWriter(
                     Console.Out, addFormat);
             }
             else

@@ -111,7 +111,7 @@ public sealed class HORSC : System.IEquatable<HORSC>, System.Collections.IStruct
       // MapModule.ToList returns pairs in key order, so rule cases print grouped by non-terminal
       // in that order. Taking only the second element drops the non-terminal keys from the output.
       FSharpList<FSharpList<RewriteRuleCase>> ruleLists =
-        ListModule.Map<Tuple<NonTerminal,FSharpList<RewriteRuleCase>>,FSharpList<RewriteRuleCase>>((Microsoft.FSharp.Core.FSharpFunc<Tuple<NonTerminal,FSharpList<RewriteRuleCase>>,FSharpList<RewriteRuleCase>>) ruleSelector, MapModule.ToList<NonTerminal, FSharpList<RewriteRuleCase>>(this.ruleMap));
+        ListModule.Map<Tuple<NonTerminal,FSharpList<RewriteRuleCase>>,FSharpList<RewriteRuleCase>>(ruleSelector, MapModule.ToList<NonTerminal, FSharpList<RewriteRuleCase>>(this.ruleMap));
       // All cases from every non-terminal share one brace block, one case per line.
       string arg30 =
         List.toStringWithDelims<RewriteRuleCase>(
@@ -121,7 +121,7 @@ public sealed class HORSC : System.IEquatable<HORSC>, System.Collections.IStruct
           ListModule.Concat<RewriteRuleCase>(ruleLists)
         );
       NonTerminal arg40 = this.startSymbol;
-      return Microsoft.FSharp.Core.FSharpFunc<string,string>.InvokeFast<string,string,NonTerminal,string>((Microsoft.FSharp.Core.FSharpFunc<string,Microsoft.FSharp.Core.FSharpFunc<string,Microsoft.FSharp.Core.FSharpFunc<string,Microsoft.FSharp.Core.FSharpFunc<string,Microsoft.FSharp.Core.FSharpFunc<NonTerminal,string>>>>>) printer, arg00, arg10, arg20, arg30, arg40);
+      return Microsoft.FSharp.Core.FSharpFunc<string,string>.InvokeFast<string,string,NonTerminal,string>(printer, arg00, arg10, arg20, arg30, arg40);
     }
   }
   public bool Equals(HORSC obj) {

@@ -42,7 +42,7 @@ namespace ModelCheckLib
         {
             get
             {
-                return (object)this is TerminalSymbol;
+                return this is TerminalSymbol;
             }
         }
 
@@ -58,7 +58,7 @@ namespace ModelCheckLib
         {
             get
             {
-                return (object)this is NonTerminalSymbol;
+                return this is NonTerminalSymbol;
             }
         }
 
@@ -74,7 +74,7 @@ namespace ModelCheckLib
         {
             get
             {
-                return (object)this is VariableSymbol;
+                return this is VariableSymbol;
             }
         }
 
@@ -123,21 +123,21 @@ namespace ModelCheckLib
                             // Casting obj to the same case as this is only valid because the tags
                             // matched above. Comparing items before that check would throw
                             // InvalidCastException on mixed kinds.
-                            NonTerminalSymbol obj_2 = (NonTerminalSymbol)(object)this;
-                            NonTerminalSymbol obj_2_1 = (NonTerminalSymbol)(object)obj;
-                            return obj_2.item.CompareTo((object)obj_2_1.item, comp);
+                            NonTerminalSymbol thisCase = (NonTerminalSymbol)this;
+                            NonTerminalSymbol objCase = (NonTerminalSymbol)obj;
+                            return thisCase.item.CompareTo(objCase.item, comp);
                         }
                         else if (_unmatched is Symbol.VariableSymbol)
                         {
-                            VariableSymbol obj_3 = (VariableSymbol)(object)this;
-                            VariableSymbol obj_3_1 = (VariableSymbol)(object)obj;
-                            return obj_3.item.CompareTo((object)obj_3_1.item, comp);
+                            VariableSymbol thisCase = (VariableSymbol)this;
+                            VariableSymbol objCase = (VariableSymbol)obj;
+                            return thisCase.item.CompareTo(objCase.item, comp);
                         }
                         else
                         {
-                            TerminalSymbol obj_1 = (TerminalSymbol)(object)this;
-                            TerminalSymbol obj_1_1 = (TerminalSymbol)(object)obj;
-                            return obj_1.item.CompareTo((object)obj_1_1.item, comp);
+                            TerminalSymbol thisCase = (TerminalSymbol)this;
+                            TerminalSymbol objCase = (TerminalSymbol)obj;
+                            return thisCase.item.CompareTo(objCase.item, comp);
                         }
                     }
                     else
@@ -183,21 +183,21 @@ namespace ModelCheckLib
 
                         if (_unmatched is Symbol.NonTerminalSymbol)
                         {
-                            NonTerminalSymbol obj_2 = (NonTerminalSymbol)(object)_this;
-                            NonTerminalSymbol obj_2_1 = (NonTerminalSymbol)(object)that;
-                            return obj_2.item.CompareTo((object)obj_2_1.item, comp);
+                            NonTerminalSymbol thisCase = (NonTerminalSymbol)_this;
+                            NonTerminalSymbol objCase = (NonTerminalSymbol)that;
+                            return thisCase.item.CompareTo(objCase.item, comp);
                         }
                         else if (_unmatched is Symbol.VariableSymbol)
                         {
-                            VariableSymbol obj_3 = (VariableSymbol)(object)_this;
-                            VariableSymbol obj_3_1 = (VariableSymbol)(object)that;
-                            return obj_3.item.CompareTo((object)obj_3_1.item, comp);
+                            VariableSymbol thisCase = (VariableSymbol)_this;
+                            VariableSymbol objCase = (VariableSymbol)that;
+                            return thisCase.item.CompareTo(objCase.item, comp);
                         }
                         else
                         {
-                            TerminalSymbol obj_1 = (TerminalSymbol)(object)_this;
-                            TerminalSymbol obj_1_1 = (TerminalSymbol)(object)that;
-                            return obj_1.item.CompareTo((object)obj_1_1.item, comp);
+                            TerminalSymbol thisCase = (TerminalSymbol)_this;
+                            TerminalSymbol objCase = (TerminalSymbol)that;
+                            return thisCase.item.CompareTo(objCase.item, comp);
                         }
                     }
                     else
@@ -221,30 +221,30 @@ namespace ModelCheckLib
 
                 if (_unmatched is Symbol.NonTerminalSymbol)
                 {
-                    NonTerminalSymbol obj_1 = (NonTerminalSymbol)(object)this;
+                    NonTerminalSymbol thisCase = (NonTerminalSymbol)this;
                     combined_hash = 1;
                     // The seed is the case tag. For a nonterminal it adds (1 << 6) + (1 >> 2) =
                     // 64, giving -1640531527 + itemHash + 64. Overflow wraps under C#'s default
                     // unchecked arithmetic.
-                    combined_hash = -1640531527 + (obj_1.item.GetHashCode(comp) + ((combined_hash << 6) + (combined_hash >> 2)));
+                    combined_hash = -1640531527 + (thisCase.item.GetHashCode(comp) + ((combined_hash << 6) + (combined_hash >> 2)));
                     return combined_hash;
                 }
                 else if (_unmatched is Symbol.VariableSymbol)
                 {
-                    VariableSymbol obj_2 = (VariableSymbol)(object)this;
+                    VariableSymbol thisCase = (VariableSymbol)this;
                     combined_hash = 2;
                     // A variable adds (2 << 6) + (2 >> 2) = 128 to the same base, so equal items
                     // of different kinds still hash apart.
-                    combined_hash = -1640531527 + (obj_2.item.GetHashCode(comp) + ((combined_hash << 6) + (combined_hash >> 2)));
+                    combined_hash = -1640531527 + (thisCase.item.GetHashCode(comp) + ((combined_hash << 6) + (combined_hash >> 2)));
                     return combined_hash;
                 }
                 else
                 {
-                    TerminalSymbol obj = (TerminalSymbol)(object)this;
+                    TerminalSymbol thisCase = (TerminalSymbol)this;
                     combined_hash = 0;
                     // A terminal has seed 0, which adds nothing: the hash is -1640531527 +
                     // itemHash.
-                    combined_hash = -1640531527 + (obj.item.GetHashCode(comp) + ((combined_hash << 6) + (combined_hash >> 2)));
+                    combined_hash = -1640531527 + (thisCase.item.GetHashCode(comp) + ((combined_hash << 6) + (combined_hash >> 2)));
                     return combined_hash;
                 }
             }
@@ -283,11 +283,11 @@ namespace ModelCheckLib
                         Symbol _unmatched = this;
 
                         if (_unmatched is Symbol.NonTerminalSymbol)
-                            return ((NonTerminalSymbol)(object)this).item.Equals((object)((NonTerminalSymbol)(object)that).item, comp);
+                            return ((NonTerminalSymbol)this).item.Equals(((NonTerminalSymbol)that).item, comp);
                         else if (_unmatched is Symbol.VariableSymbol)
-                            return ((VariableSymbol)(object)this).item.Equals((object)((VariableSymbol)(object)that).item, comp);
+                            return ((VariableSymbol)this).item.Equals(((VariableSymbol)that).item, comp);
                         else
-                            return ((TerminalSymbol)(object)this).item.Equals((object)((TerminalSymbol)(object)that).item, comp);
+                            return ((TerminalSymbol)this).item.Equals(((TerminalSymbol)that).item, comp);
                     }
                     else
                         return false;
@@ -310,13 +310,13 @@ namespace ModelCheckLib
                 Symbol _unmatched = this;
 
                 if (_unmatched is Symbol.NonTerminalSymbol)
-                    return ((NonTerminalSymbol)(object)this).item.IdentValue;
+                    return ((NonTerminalSymbol)this).item.IdentValue;
                 else if (_unmatched is Symbol.VariableSymbol)
-                    return ((VariableSymbol)(object)this).item.IdentValue;
+                    return ((VariableSymbol)this).item.IdentValue;
                 else
                 {
-                    TerminalSymbol obj = (TerminalSymbol)(object)this;
-                    return obj.item.IdentValue;
+                    TerminalSymbol thisCase = (TerminalSymbol)this;
+                    return thisCase.item.IdentValue;
                 }
             }
         }
@@ -337,11 +337,11 @@ namespace ModelCheckLib
                         Symbol _unmatched = this;
 
                         if (_unmatched is Symbol.NonTerminalSymbol)
-                            return ((NonTerminalSymbol)(object)this).item.Equals(((NonTerminalSymbol)(object)obj).item);
+                            return ((NonTerminalSymbol)this).item.Equals(((NonTerminalSymbol)obj).item);
                         else if (_unmatched is Symbol.VariableSymbol)
-                            return ((VariableSymbol)(object)this).item.Equals(((VariableSymbol)(object)obj).item);
+                            return ((VariableSymbol)this).item.Equals(((VariableSymbol)obj).item);
                         else
-                            return ((TerminalSymbol)(object)this).item.Equals(((TerminalSymbol)(object)obj).item);
+                            return ((TerminalSymbol)this).item.Equals(((TerminalSymbol)obj).item);
                     }
                     else
                         return false;

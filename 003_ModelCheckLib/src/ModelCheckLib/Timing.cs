@@ -186,7 +186,7 @@ namespace ModelCheckLib
                 else {
                     int num;
                     IComparer genericComparer = LanguagePrimitives.GenericComparer;
-                    num = (int)genericComparer.Compare(this.treeSizeValue, obj.treeSizeValue);
+                    num = genericComparer.Compare(this.treeSizeValue, obj.treeSizeValue);
                     if(num < 0) {
                         return num;
                     }
@@ -218,7 +218,7 @@ namespace ModelCheckLib
                 else {
                     int num;
                     int treeSize = this.treeSizeValue;
-                    num = (int)roundInfo.treeSizeValue;
+                    num = roundInfo.treeSizeValue;
                     // Three-way compare giving exactly -1, 0 or 1, so the sign is all later steps
                     // need.
                     num = (treeSize < num) ? -1 : ((treeSize > num) ? 1 : 0);

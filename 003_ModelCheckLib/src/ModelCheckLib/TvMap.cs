@@ -92,12 +92,12 @@ public sealed class RightHandSide<TIntro,TTag> : IComparable, IComparable<RightH
 	      }
 	    }
       } else {
-        return (int)(1);
+        return 1;
       }
     } else if ((object)obj != null) {
-      return (int)(-1);
+      return -1;
     } else {
-      return (int)(0);
+      return 0;
     }
   }
     /// <summary>
@@ -140,12 +140,12 @@ public sealed class RightHandSide<TIntro,TTag> : IComparable, IComparable<RightH
 	      }
 	    }
       } else {
-        return (int)(1);
+        return 1;
       }
     } else if ((object)(RightHandSide<TIntro,TTag>)(obj) != null) {
-      return (int)(-1);
+      return -1;
     } else {
-      return (int)(0);
+      return 0;
     }
     }
     /// <summary>
@@ -163,12 +163,12 @@ public sealed class RightHandSide<TIntro,TTag> : IComparable, IComparable<RightH
 	    i = (j + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<TIntro>((comp),
 	      k) + (((i) << 6) + ((i) >> 2))));
       i = -1640531527 + (((openTypeList).GetHashCode(comp) + (((i) << 6) + ((i) >> 2))));
-      return (int)(i);
+      return i;
     } else {
-      return (int)(0);
+      return 0;
     }
     }    public override int GetHashCode() {
-      return (int)(this.GetHashCode(Microsoft.FSharp.Core.LanguagePrimitives.GenericEqualityComparer));
+      return this.GetHashCode(Microsoft.FSharp.Core.LanguagePrimitives.GenericEqualityComparer);
     }
     /// <summary>
     /// Structural equality with a supplied comparer; a non-RightHandSide or null argument gives
@@ -189,13 +189,13 @@ public sealed class RightHandSide<TIntro,TTag> : IComparable, IComparable<RightH
 			FSharpList<TvType.TyVar> n = that.dominatedTyVars;
 	        return ((m).Equals(n, comp));
 	      } else {
-	        return (bool)(false);
+	        return false;
 	      }
 	    } else {
-	      return (bool)(false);
+	      return false;
 	    }
       } else {
-        return (bool)(false);
+        return false;
       }
     } else {
       return ((object)obj == null);
@@ -217,13 +217,13 @@ public sealed class RightHandSide<TIntro,TTag> : IComparable, IComparable<RightH
 		    FSharpList<TvType.TyVar> l = obj.dominatedTyVars;
 	        return ((LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<FSharpList<TvType.TyVar>>(k, l)));
 	      } else {
-	        return (bool)(false);
+	        return false;
 	      }
 	    } else {
-	      return (bool)(false);
+	      return false;
 	    }
       } else {
-        return (bool)(false);
+        return false;
       }
     } else {
       return ((object)obj == null);
@@ -238,7 +238,7 @@ public sealed class RightHandSide<TIntro,TTag> : IComparable, IComparable<RightH
       if (that != null) {
         return (this.Equals(that));
       } else {
-        return (bool)(false);
+        return false;
       }
     }
 }
@@ -308,13 +308,13 @@ public sealed class TvMap<TIntro,TTag> : IEquatable<TvMap<TIntro,TTag>>, System.
       // by reference; two maps with equal contents in different containers may hash differently.
       i = -1640531527 + (((LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<Dictionary<FSharpSet<ChoiceTree>, Dictionary<TvType.TyVar, FSharpSet<Tuple<IntTypeADT.IntType, int>>>>>((comp), reifyCacheMap) + (((i) << 6) + ((i) >> 2)))));
       i = -1640531527 + ((((LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<List<RightHandSide<TIntro, TTag>>>((comp), rhsList) + (((i) << 6) + ((i) >> 2))))));
-      return (int)(i);
+      return i;
     } else {
-      return (int)(0);
+      return 0;
     }
     }
     public override int GetHashCode() {
-      return (int)(this.GetHashCode(Microsoft.FSharp.Core.LanguagePrimitives.GenericEqualityComparer));
+      return this.GetHashCode(Microsoft.FSharp.Core.LanguagePrimitives.GenericEqualityComparer);
     }
     public bool Equals(object obj, IEqualityComparer comp) {
     if (this != null) {
@@ -326,13 +326,13 @@ public sealed class TvMap<TIntro,TTag> : IEquatable<TvMap<TIntro,TTag>>, System.
           if ((LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<Dictionary<FSharpSet<ChoiceTree>, Dictionary<TvType.TyVar, FSharpSet<Tuple<IntTypeADT.IntType, int>>>>>((comp), reifyCacheMap, that.reifyCacheMap))) {
             return (maxIndex == that.maxIndex);
           } else {
-            return (bool)(false);
+            return false;
           }
         } else {
-          return (bool)(false);
+          return false;
         }
       } else {
-        return (bool)(false);
+        return false;
       }
     } else {
       return ((object)obj == null);
@@ -363,13 +363,13 @@ public sealed class TvMap<TIntro,TTag> : IEquatable<TvMap<TIntro,TTag>>, System.
             obj.reifyCacheMap))) {
             return (maxIndex == obj.maxIndex);
           } else {
-            return (bool)(false);
+            return false;
           }
         } else {
-          return (bool)(false);
+          return false;
         }
       } else {
-        return (bool)(false);
+        return false;
       }
     } else {
       return ((object)obj == null);
@@ -380,7 +380,7 @@ public sealed class TvMap<TIntro,TTag> : IEquatable<TvMap<TIntro,TTag>>, System.
       if (that != null) {
         return (this.Equals(that));
       } else {
-        return (bool)(false);
+        return false;
       }
     }
 }

@@ -164,7 +164,7 @@ namespace ModelCheckLib {
                 get {
                     // This is built even for an empty stem and is dropped below in that case.
                     string str = List.toStringWithDelims<TyVar>("", " -> ", " -> ", this.StemList);
-                    FSharpFunc<string, FSharpFunc<State, FSharpFunc<int, string>>> clo2 = PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<State, FSharpFunc<int, string>>>>((PrintfFormat<FSharpFunc<string, FSharpFunc<State, FSharpFunc<int, string>>>, Unit, string, string>)new PrintfFormat<FSharpFunc<string, FSharpFunc<State, FSharpFunc<int, string>>>, Unit, string, string, Tuple<string, State, int>>("(%s%A, %d)"));
+                    FSharpFunc<string, FSharpFunc<State, FSharpFunc<int, string>>> clo2 = PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<State, FSharpFunc<int, string>>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<State, FSharpFunc<int, string>>>, Unit, string, string, Tuple<string, State, int>>("(%s%A, %d)"));
                     StringStateFormatCurry curried = new StringStateFormatCurry(clo2);
                     string str1;
                     // With no stem, nothing comes before the state. A term with an empty stem and
@@ -183,13 +183,13 @@ namespace ModelCheckLib {
                 get {
                     // %A honours TyVar's StructuredFormatDisplay, so each variable prints through
                     // show, not toTex.
-                    FSharpList<string> source = ListModule.Map<TyVar, string>((FSharpFunc<TyVar, string>)new TyVarFormatWrapper(PrintfModule.PrintFormatToStringThen<FSharpFunc<TyVar, string>>((PrintfFormat<FSharpFunc<TyVar, string>, Unit, string, string>)new PrintfFormat<FSharpFunc<TyVar, string>, Unit, string, string, TyVar>("%A"))), this.StemList);
-                    FSharpFunc<string, FSharpFunc<State, FSharpFunc<int, string>>> clo2 = PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<State, FSharpFunc<int, string>>>>((PrintfFormat<FSharpFunc<string, FSharpFunc<State, FSharpFunc<int, string>>>, Unit, string, string>)new PrintfFormat<FSharpFunc<string, FSharpFunc<State, FSharpFunc<int, string>>>, Unit, string, string, Tuple<string, State, int>>("(%s%A, %d)"));
+                    FSharpList<string> source = ListModule.Map<TyVar, string>(new TyVarFormatWrapper(PrintfModule.PrintFormatToStringThen<FSharpFunc<TyVar, string>>(new PrintfFormat<FSharpFunc<TyVar, string>, Unit, string, string, TyVar>("%A"))), this.StemList);
+                    FSharpFunc<string, FSharpFunc<State, FSharpFunc<int, string>>> clo2 = PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<State, FSharpFunc<int, string>>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<State, FSharpFunc<int, string>>>, Unit, string, string, Tuple<string, State, int>>("(%s%A, %d)"));
                     StringFormatForwarder forwarder = new StringFormatForwarder(clo2);
                     // Every variable is followed by " \to ", the last one included, so the state
                     // reads as the result of an arrow. A stem of a0 and a1 gives "a0 \to a1 \to ".
                     // An empty stem adds no arrow.
-                    string str = ListModule.IsEmpty<string>(source) ? "" : (string.Join(" \\to ", (IEnumerable<string>)SeqModule.ToArray<string>((IEnumerable<string>)source)) + " \\to ");
+                    string str = ListModule.IsEmpty<string>(source) ? "" : (string.Join(" \\to ", SeqModule.ToArray<string>(source)) + " \\to ");
                     return FSharpFunc<string, State>.InvokeFast<int, string>(forwarder, str, this.StateValue, this.PriorityValue);
                 }
             }
@@ -282,9 +282,9 @@ namespace ModelCheckLib {
             /// <summary>
             /// Index 3 prints "a3", toTex gives "\alpha_{3}", and ToString matches show.
             /// </summary>
-            public string show { get { return PrintfModule.PrintFormatToStringThen<FSharpFunc<int, string>>((PrintfFormat<FSharpFunc<int, string>, Unit, string, string>)new PrintfFormat<FSharpFunc<int, string>, Unit, string, string, int>("a%d")).Invoke(this.Index); } }
-            public string toTex { get { return PrintfModule.PrintFormatToStringThen<FSharpFunc<int, string>>((PrintfFormat<FSharpFunc<int, string>, Unit, string, string>)new PrintfFormat<FSharpFunc<int, string>, Unit, string, string, int>("\\alpha_{%d}")).Invoke(this.Index); } }
-            public override string ToString() { return PrintfModule.PrintFormatToStringThen<FSharpFunc<int, string>>((PrintfFormat<FSharpFunc<int, string>, Unit, string, string>)new PrintfFormat<FSharpFunc<int, string>, Unit, string, string, int>("a%d")).Invoke(this.Index); }
+            public string show { get { return PrintfModule.PrintFormatToStringThen<FSharpFunc<int, string>>(new PrintfFormat<FSharpFunc<int, string>, Unit, string, string, int>("a%d")).Invoke(this.Index); } }
+            public string toTex { get { return PrintfModule.PrintFormatToStringThen<FSharpFunc<int, string>>(new PrintfFormat<FSharpFunc<int, string>, Unit, string, string, int>("\\alpha_{%d}")).Invoke(this.Index); } }
+            public override string ToString() { return PrintfModule.PrintFormatToStringThen<FSharpFunc<int, string>>(new PrintfFormat<FSharpFunc<int, string>, Unit, string, string, int>("a%d")).Invoke(this.Index); }
             public bool Equals(TyVar obj) {
                 if (this != null) {
                     if (obj != null) return (this.Index == obj.Index);
