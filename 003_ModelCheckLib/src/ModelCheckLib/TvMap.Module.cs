@@ -70,7 +70,7 @@ namespace ModelCheckLib
                     Dictionary<TvType.TyVar, FSharpSet<Tuple<IntTypeADT.IntType, int>>> h = new Dictionary<TvType.TyVar, FSharpSet<Tuple<IntTypeADT.IntType, int>>>();
                     h.Add(c, res);
                     // The inner dictionary is created only on the first miss for this path set;
-                    // later misses for other type variables add to it at line 61.
+                    // later misses for other type variables add to it in the branch above.
                     m.reifyCacheMap[cs] = h;
                 }
             }
