@@ -19,17 +19,16 @@ namespace ModelCheckLib
         /// </summary>
         internal static Tuple<Symbol, FSharpList<TermCase>> SplitApplication(FSharpList<TermCase> acc, TermCase u)
         {
-            TermCase item;
+            TermCase arg;
             while (u is TermCase.App)
             {
-                item = ((TermCase.App)u).item2;
-                FSharpList<TermCase> acc2 = FSharpList<TermCase>.Cons(item, acc);
+                arg = ((TermCase.App)u).item2;
+                FSharpList<TermCase> acc2 = FSharpList<TermCase>.Cons(arg, acc);
                 u = ((TermCase.App)u).item1;
                 acc = acc2;
             }
-            Symbol item2 = ((TermCase.Sym)u).item;
-            FSharpList<TermCase> item3 = acc;
-            return new Tuple<Symbol, FSharpList<TermCase>>(item2, item3);
+            Symbol head = ((TermCase.Sym)u).item;
+            return new Tuple<Symbol, FSharpList<TermCase>>(head, acc);
         }
 
         /// <summary>The head symbol of t and its arguments in order: f a b gives f with [a; b].</summary>
@@ -63,15 +62,15 @@ namespace ModelCheckLib
         [CompilationArgumentCounts(new int[] { 1, 1 })]
         public static TermCase substitute(TermCase t, FSharpMap<Variable, TermCase> sub)
         {
-            Symbol item;
+            Symbol sym;
             // Only a variable bound in sub is replaced; unbound variables, terminals and
             // non-terminals are returned unchanged.
-            if (t is TermCase.Sym && (item = ((TermCase.Sym)t).item) is Symbol.VariableSymbol)
+            if (t is TermCase.Sym && (sym = ((TermCase.Sym)t).item) is Symbol.VariableSymbol)
             {
-                Variable item2 = ((Symbol.VariableSymbol)item).item;
-                if (MapModule.ContainsKey<Variable, TermCase>(item2, sub))
+                Variable v = ((Symbol.VariableSymbol)sym).item;
+                if (MapModule.ContainsKey<Variable, TermCase>(v, sub))
                 {
-                    Variable key = ((Symbol.VariableSymbol)item).item;
+                    Variable key = ((Symbol.VariableSymbol)sym).item;
                     // The bound term is inserted as is, with no further substitution inside it, so
                     // a binding that mentions other variables is not resolved again.
                     return sub[key];
@@ -81,9 +80,9 @@ namespace ModelCheckLib
             // nothing was bound.
             if (t is TermCase.App)
             {
-                TermCase item3 = ((TermCase.App)t).item2;
-                TermCase item4 = ((TermCase.App)t).item1;
-                return TermCase.NewApp(TermCaseModule.substitute(item4, sub), TermCaseModule.substitute(item3, sub));
+                TermCase arg = ((TermCase.App)t).item2;
+                TermCase fun = ((TermCase.App)t).item1;
+                return TermCase.NewApp(TermCaseModule.substitute(fun, sub), TermCaseModule.substitute(arg, sub));
             }
             return t;
         }
@@ -118,9 +117,9 @@ namespace ModelCheckLib
         {
             if (t is TermCase.App)
             {
-                TermCase item = ((TermCase.App)t).item2;
-                TermCase item2 = ((TermCase.App)t).item1;
-                return TermCaseModule.size(item2) + TermCaseModule.size(item);
+                TermCase arg = ((TermCase.App)t).item2;
+                TermCase fun = ((TermCase.App)t).item1;
+                return TermCaseModule.size(fun) + TermCaseModule.size(arg);
             }
             return 1;
         }
@@ -142,18 +141,17 @@ namespace ModelCheckLib
         internal static string ToDotNodes(TermCase t, string id)
         {
             Tuple<Symbol, FSharpList<TermCase>> tuple = TermCaseModule.@long(t);
-            Symbol item = tuple.Item1;
-            FSharpList<TermCase> item2 = tuple.Item2;
-            Symbol symbol;
+            Symbol head = tuple.Item1;
+            FSharpList<TermCase> args = tuple.Item2;
             // Only a terminal head is expanded into a subtree; any other head produces a single
             // node labelled with the whole term.
-            if ((symbol = item) is Symbol.TerminalSymbol)
+            if (head is Symbol.TerminalSymbol)
             {
-                Terminal item3 = ((Symbol.TerminalSymbol)symbol).item;
-                string first = FSharpFunc<string, Terminal>.InvokeFast<string>(new CurriedTerminalWrapper(PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<Terminal, string>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<Terminal, string>>, Unit, string, string, Tuple<string, Terminal>>("node%s [label=\"%A\"];"))), id, item3);
+                Terminal terminal = ((Symbol.TerminalSymbol)head).item;
+                string first = FSharpFunc<string, Terminal>.InvokeFast<string>(new CurriedTerminalWrapper(PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<Terminal, string>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<Terminal, string>>, Unit, string, string, Tuple<string, Terminal>>("node%s [label=\"%A\"];"))), id, terminal);
                 // The edge list is built from the range 0 to Length - 1, which is empty when there
                 // are no arguments, so a bare terminal yields just its node line.
-                return string.Join("\n", Enumerable.ToArray<string>(FSharpList<string>.Cons(first, Operators.op_Append<string>(ListModule.Map<int, string>(TermCaseModule.MakeEdgeFormatter<int>(id), SeqModule.ToList<int>(Operators.CreateSequence<int>(Operators.OperatorIntrinsics.RangeInt32(0, 1, item2.Length - 1)))), ListModule.MapIndexed<TermCase, string>(new IndexedNodeWriter(id), item2)))));
+                return string.Join("\n", Enumerable.ToArray<string>(FSharpList<string>.Cons(first, Operators.op_Append<string>(ListModule.Map<int, string>(TermCaseModule.MakeEdgeFormatter<int>(id), SeqModule.ToList<int>(Operators.CreateSequence<int>(Operators.OperatorIntrinsics.RangeInt32(0, 1, args.Length - 1)))), ListModule.MapIndexed<TermCase, string>(new IndexedNodeWriter(id), args)))));
             }
             return FSharpFunc<string, TermCase>.InvokeFast<string>(new CurriedTermWrapper(PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<TermCase, string>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<TermCase, string>>, Unit, string, string, Tuple<string, TermCase>>("node%s [label=\"%A\"];"))), id, t);
         }

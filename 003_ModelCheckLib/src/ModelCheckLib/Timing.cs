@@ -37,11 +37,11 @@ namespace ModelCheckLib
         public static void stop(Timer t)
         {
             t.Watch.Stop();
-            FSharpRef<FSharpList<double>> t2 = t.Laps;
+            FSharpRef<FSharpList<double>> laps = t.Laps;
             // Elapsed is read after Stop, so the logged value does not keep growing while it is
             // recorded.
-            TimeSpan t1 = t.Watch.Elapsed;
-            t2.contents = FSharpList<double>.Cons(t1.TotalMilliseconds, t.Laps.contents);
+            TimeSpan elapsed = t.Watch.Elapsed;
+            laps.contents = FSharpList<double>.Cons(elapsed.TotalMilliseconds, t.Laps.contents);
         }
 
         /// <summary>
