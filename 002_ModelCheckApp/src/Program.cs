@@ -45,7 +45,7 @@ public static partial class Program {
                 return null;
             }
             Tuple<SynScheme, SynPAutomaton> syn = ((FParsec.CharParsers.ParserResult<Tuple<SynScheme, SynPAutomaton>, Unit>.Success)r).Item1;
-            var classify = App.Timing2.SymbolMaps.ClassifierTuple;
+            var classify = App.ModelChecking.SymbolMaps.ClassifierTuple;
             HORSC horsc = HORSCModule.ofSyntax(syn.Item1, classify.Item1, classify.Item2, classify.Item3);
             ModelCheckLib.Automaton calA = AutomatonModule.ofSyntax(syn.Item2, Map.domain(horsc.terminals.Env), classify.Item1, classify.Item2, classify.Item3);
             return new Tuple<HORSC, ModelCheckLib.Automaton>(horsc, calA);

@@ -256,7 +256,7 @@ public static partial class Algorithm
     {
         get
         {
-            return App.Timing2.TimingState.Clock;
+            return App.ModelChecking.TimingState.Clock;
         }
     }
 

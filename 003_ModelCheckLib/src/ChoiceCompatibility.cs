@@ -13,7 +13,7 @@ public static partial class ChoiceCompatibility {
   [CompilationMapping(SourceConstructFlags.Value)]
   internal static FSharpRef<int> NextId {
     get {
-      return App.Timing2.SharedCounters.FirstCounter;
+      return App.ModelChecking.SharedCounters.FirstCounter;
     }
   }
 
@@ -24,14 +24,14 @@ public static partial class ChoiceCompatibility {
   [CompilationMapping(SourceConstructFlags.Value)]
   public static FSharpRef<int> Hits {
     get {
-      return App.Timing2.SharedCounters.SecondCounter;
+      return App.ModelChecking.SharedCounters.SecondCounter;
     }
   }
 
   [CompilationMapping(SourceConstructFlags.Value)]
   public static FSharpRef<int> misses {
     get {
-      return App.Timing2.SharedCounters.ThirdCounter;
+      return App.ModelChecking.SharedCounters.ThirdCounter;
     }
   }
 

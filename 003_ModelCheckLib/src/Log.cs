@@ -1,7 +1,7 @@
 using Microsoft.FSharp.Core;
 
 /// <summary>
-/// Log levels, least severe first. App.Timing2.LogState holds the minimum level (Error by default).
+/// Log levels, least severe first. App.ModelChecking.LogState holds the minimum level (Error by default).
 /// </summary>
 [CompilationMapping(SourceConstructFlags.Module)]
 public static class Log

@@ -83,7 +83,7 @@ public sealed class Transitions : global::System.IEquatable<global::ModelCheckLi
   public string show {
     // The output is one brace-delimited list of the map's entries in key order. Each entry is
     // turned into a Transition by StateTransitionFactory before printing.
-    get { return List.toStringWithDelims<global::ModelCheckLib.Transition<global::ModelCheckLib.State,global::ModelCheckLib.Terminal>>("{", ", ", "}", global::Microsoft.FSharp.Collections.ListModule.Map<global::System.Tuple<global::System.Tuple<global::ModelCheckLib.State,global::ModelCheckLib.Terminal>,FSharpList<FSharpList<global::System.Tuple<int,global::ModelCheckLib.State>>>>,global::ModelCheckLib.Transition<global::ModelCheckLib.State,global::ModelCheckLib.Terminal>>(new global::App.Timing2.AutomatonHelpers.StateTransitionFactory(),global::Microsoft.FSharp.Collections.MapModule.ToList<global::System.Tuple<global::ModelCheckLib.State,global::ModelCheckLib.Terminal>,FSharpList<FSharpList<global::System.Tuple<int,global::ModelCheckLib.State>>>>(this.transitionMap))); }
+    get { return List.toStringWithDelims<global::ModelCheckLib.Transition<global::ModelCheckLib.State,global::ModelCheckLib.Terminal>>("{", ", ", "}", global::Microsoft.FSharp.Collections.ListModule.Map<global::System.Tuple<global::System.Tuple<global::ModelCheckLib.State,global::ModelCheckLib.Terminal>,FSharpList<FSharpList<global::System.Tuple<int,global::ModelCheckLib.State>>>>,global::ModelCheckLib.Transition<global::ModelCheckLib.State,global::ModelCheckLib.Terminal>>(new global::App.ModelChecking.AutomatonHelpers.StateTransitionFactory(),global::Microsoft.FSharp.Collections.MapModule.ToList<global::System.Tuple<global::ModelCheckLib.State,global::ModelCheckLib.Terminal>,FSharpList<FSharpList<global::System.Tuple<int,global::ModelCheckLib.State>>>>(this.transitionMap))); }
   }
   public bool Equals(global::ModelCheckLib.Transitions obj) {
     if ((object)this != (object)null) {
@@ -297,7 +297,7 @@ public sealed class Automaton : global::System.IEquatable<global::ModelCheckLib.
       // The format takes three preformatted strings (alphabet, states, transitions) and then the
       // initial state, which is printed with %A.
       global::Microsoft.FSharp.Core.FSharpFunc<string,global::Microsoft.FSharp.Core.FSharpFunc<string,global::Microsoft.FSharp.Core.FSharpFunc<string,global::Microsoft.FSharp.Core.FSharpFunc<global::ModelCheckLib.State,string>>>> tmp = global::Microsoft.FSharp.Core.PrintfModule.PrintFormatToStringThen<global::Microsoft.FSharp.Core.FSharpFunc<string,global::Microsoft.FSharp.Core.FSharpFunc<string,global::Microsoft.FSharp.Core.FSharpFunc<string,global::Microsoft.FSharp.Core.FSharpFunc<global::ModelCheckLib.State,string>>>>>(new global::Microsoft.FSharp.Core.PrintfFormat<global::Microsoft.FSharp.Core.FSharpFunc<string,global::Microsoft.FSharp.Core.FSharpFunc<string,global::Microsoft.FSharp.Core.FSharpFunc<string,global::Microsoft.FSharp.Core.FSharpFunc<global::ModelCheckLib.State,string>>>>,global::Microsoft.FSharp.Core.Unit,string,string,System.Tuple<string,string,string,global::ModelCheckLib.State>>("Automaton:\n  Alphabet:\n%s\n  States:\n%s\n  Transitions:\n%s\n  Initial state:\n    %A\n\n"));
-      global::App.Timing2.AutomatonHelpers.TripleLabelStateClosure tmp0 = new global::App.Timing2.AutomatonHelpers.TripleLabelStateClosure(tmp);
+      global::App.ModelChecking.AutomatonHelpers.TripleLabelStateClosure tmp0 = new global::App.ModelChecking.AutomatonHelpers.TripleLabelStateClosure(tmp);
       Microsoft.FSharp.Collections.FSharpSet<Terminal> tmp1 = this.alphabetSet;
       // Alphabet symbols are printed one per line in set order, indented under the Alphabet
       // heading.
@@ -305,7 +305,7 @@ public sealed class Automaton : global::System.IEquatable<global::ModelCheckLib.
       Microsoft.FSharp.Collections.FSharpMap<State, int> tmp3 = this.stateIndices;
       // States are printed as (state, rank) pairs in key order.
       string tmp4 = List.toStringWithDelims<global::System.Tuple<global::ModelCheckLib.State,int>>("    {\n      ", ",\n      ", "\n    }", global::Microsoft.FSharp.Collections.MapModule.ToList<global::ModelCheckLib.State,int>(tmp3));
-      return global::Microsoft.FSharp.Core.FSharpFunc<string, string>.InvokeFast<string,global::ModelCheckLib.State,string>((Microsoft.FSharp.Core.FSharpFunc<string,global::Microsoft.FSharp.Core.FSharpFunc<string,global::Microsoft.FSharp.Core.FSharpFunc<string,global::Microsoft.FSharp.Core.FSharpFunc<global::ModelCheckLib.State,string>>>>) tmp0, tmp2, tmp4, global::App.Timing2.AutomatonHelpers.FormatTransitions<global::ModelCheckLib.State,global::ModelCheckLib.Terminal>(this.transitionMap), this.initialState);
+      return global::Microsoft.FSharp.Core.FSharpFunc<string, string>.InvokeFast<string,global::ModelCheckLib.State,string>((Microsoft.FSharp.Core.FSharpFunc<string,global::Microsoft.FSharp.Core.FSharpFunc<string,global::Microsoft.FSharp.Core.FSharpFunc<string,global::Microsoft.FSharp.Core.FSharpFunc<global::ModelCheckLib.State,string>>>>) tmp0, tmp2, tmp4, global::App.ModelChecking.AutomatonHelpers.FormatTransitions<global::ModelCheckLib.State,global::ModelCheckLib.Terminal>(this.transitionMap), this.initialState);
     }
   }
   
@@ -332,7 +332,7 @@ public sealed class Automaton : global::System.IEquatable<global::ModelCheckLib.
         Tuple<State, bool> tmp1 = new Tuple<State, bool>(this.initialState, this.stateIndices[this.initialState] % 2 == 0);
         // SearchReachable gets this automaton, an empty list of (state, flag) pairs and an empty
         // state set as its starting accumulators. Its boolean result is the weakness answer.
-        bool tmp2 = global::App.Timing2.AutomatonHelpers.SearchReachable(this, nil, nil1, tmp1);        
+        bool tmp2 = global::App.ModelChecking.AutomatonHelpers.SearchReachable(this, nil, nil1, tmp1);        
         new Microsoft.FSharp.Core.FSharpRef<FSharpOption<bool>>(((Microsoft.FSharp.Core.FSharpOption<bool>) null)).contents = Microsoft.FSharp.Core.FSharpOption<bool>.Some(tmp2);
         return tmp2;
       } else {

@@ -17,7 +17,7 @@ namespace ModelCheckLib
             {
                 // The boolean options map onto FirstFlag through SixteenthFlag in the order they
                 // are declared here, and no two read the same field.
-                return global::App.Timing2.RuntimeState.FirstFlag;
+                return global::App.ModelChecking.RuntimeState.FirstFlag;
             }
         }
 
@@ -26,7 +26,7 @@ namespace ModelCheckLib
         {
             get
             {
-                return global::App.Timing2.RuntimeState.SecondFlag;
+                return global::App.ModelChecking.RuntimeState.SecondFlag;
             }
         }
 
@@ -36,7 +36,7 @@ namespace ModelCheckLib
         {
             get
             {
-                return global::App.Timing2.RuntimeState.ThirdFlag;
+                return global::App.ModelChecking.RuntimeState.ThirdFlag;
             }
         }
 
@@ -50,7 +50,7 @@ namespace ModelCheckLib
         {
             get
             {
-                return global::App.Timing2.RuntimeState.Index;
+                return global::App.ModelChecking.RuntimeState.Index;
             }
         }
 
@@ -61,7 +61,7 @@ namespace ModelCheckLib
             {
                 // Reads FourthFlag, not a fifth, because maxrounds declared just above takes no
                 // flag number.
-                return global::App.Timing2.RuntimeState.FourthFlag;
+                return global::App.ModelChecking.RuntimeState.FourthFlag;
             }
         }
 
@@ -70,7 +70,7 @@ namespace ModelCheckLib
         {
             get
             {
-                return global::App.Timing2.RuntimeState.FifthFlag;
+                return global::App.ModelChecking.RuntimeState.FifthFlag;
             }
         }
 
@@ -79,7 +79,7 @@ namespace ModelCheckLib
         {
             get
             {
-                return global::App.Timing2.RuntimeState.SixthFlag;
+                return global::App.ModelChecking.RuntimeState.SixthFlag;
             }
         }
 
@@ -88,7 +88,7 @@ namespace ModelCheckLib
         {
             get
             {
-                return global::App.Timing2.RuntimeState.SeventhFlag;
+                return global::App.ModelChecking.RuntimeState.SeventhFlag;
             }
         }
 
@@ -97,7 +97,7 @@ namespace ModelCheckLib
         {
             get
             {
-                return global::App.Timing2.RuntimeState.EighthFlag;
+                return global::App.ModelChecking.RuntimeState.EighthFlag;
             }
         }
 
@@ -107,7 +107,7 @@ namespace ModelCheckLib
         {
             get
             {
-                return global::App.Timing2.RuntimeState.NinthFlag;
+                return global::App.ModelChecking.RuntimeState.NinthFlag;
             }
         }
 
@@ -116,7 +116,7 @@ namespace ModelCheckLib
         {
             get
             {
-                return global::App.Timing2.RuntimeState.TenthFlag;
+                return global::App.ModelChecking.RuntimeState.TenthFlag;
             }
         }
 
@@ -125,7 +125,7 @@ namespace ModelCheckLib
         {
             get
             {
-                return global::App.Timing2.RuntimeState.EleventhFlag;
+                return global::App.ModelChecking.RuntimeState.EleventhFlag;
             }
         }
 
@@ -134,7 +134,7 @@ namespace ModelCheckLib
         {
             get
             {
-                return global::App.Timing2.RuntimeState.TwelfthFlag;
+                return global::App.ModelChecking.RuntimeState.TwelfthFlag;
             }
         }
 
@@ -143,7 +143,7 @@ namespace ModelCheckLib
         {
             get
             {
-                return global::App.Timing2.RuntimeState.ThirteenthFlag;
+                return global::App.ModelChecking.RuntimeState.ThirteenthFlag;
             }
         }
 
@@ -152,7 +152,7 @@ namespace ModelCheckLib
         {
             get
             {
-                return global::App.Timing2.RuntimeState.FourteenthFlag;
+                return global::App.ModelChecking.RuntimeState.FourteenthFlag;
             }
         }
 
@@ -161,7 +161,7 @@ namespace ModelCheckLib
         {
             get
             {
-                return global::App.Timing2.RuntimeState.FifteenthFlag;
+                return global::App.ModelChecking.RuntimeState.FifteenthFlag;
             }
         }
 
@@ -173,7 +173,7 @@ namespace ModelCheckLib
             {
                 // The last of the sixteen boolean options. The shown numbering ends at
                 // SixteenthFlag.
-                return global::App.Timing2.RuntimeState.SixteenthFlag;
+                return global::App.ModelChecking.RuntimeState.SixteenthFlag;
             }
         }
     }

@@ -11,7 +11,7 @@ namespace ModelCheckLib
     public static partial class ChoiceTreeModule
     {
         [CompilationMapping(SourceConstructFlags.Value)]
-        internal static FSharpRef<int> nextId => App.Timing2.ChoiceTreeStoreEquality.CounterCell;
+        internal static FSharpRef<int> nextId => App.ModelChecking.ChoiceTreeStoreEquality.CounterCell;
 
         /// <summary>
         /// Creates a lone root node. A node counts as a root when it is its own parent, which is

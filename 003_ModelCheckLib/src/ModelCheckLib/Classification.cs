@@ -3,7 +3,7 @@ using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
 using HORSSyntax;
 
-// The program reads the classifiers (App.Timing2.SymbolMaps) and the value tree printer
+// The program reads the classifiers (App.ModelChecking.SymbolMaps) and the value tree printer
 // (TermCaseModule.ToDotNodes), which are internal here.
 [assembly: System.Runtime.CompilerServices.InternalsVisibleTo("ModelCheckApp")]
 

@@ -103,11 +103,11 @@ public sealed class HORSC : System.IEquatable<HORSC>, System.Collections.IStruct
             "HORSC:\n  Terminals:\n%s\n  Non-terminals:\n%s\n  Variables:\n%s\n  Rules:\n%s\n  Start:\n    %A\n\n"
           )
         );
-      App.Timing2.HorsHelpers.StringStringStringStringNonTerminalFunction printer = new App.Timing2.HorsHelpers.StringStringStringStringNonTerminalFunction(formatter);
-      string arg00 = App.Timing2.HorsHelpers.FormatEnv<Terminal>(this.terminalEnv);
-      string arg10 = App.Timing2.HorsHelpers.FormatEnv<NonTerminal>(this.nonTerminalEnv);
-      string arg20 = App.Timing2.HorsHelpers.FormatEnv<Variable>(this.variableEnv);
-      App.Timing2.HorsHelpers.TupleSecondSelector ruleSelector = new App.Timing2.HorsHelpers.TupleSecondSelector();
+      App.ModelChecking.HorsHelpers.StringStringStringStringNonTerminalFunction printer = new App.ModelChecking.HorsHelpers.StringStringStringStringNonTerminalFunction(formatter);
+      string arg00 = App.ModelChecking.HorsHelpers.FormatEnv<Terminal>(this.terminalEnv);
+      string arg10 = App.ModelChecking.HorsHelpers.FormatEnv<NonTerminal>(this.nonTerminalEnv);
+      string arg20 = App.ModelChecking.HorsHelpers.FormatEnv<Variable>(this.variableEnv);
+      App.ModelChecking.HorsHelpers.TupleSecondSelector ruleSelector = new App.ModelChecking.HorsHelpers.TupleSecondSelector();
       // MapModule.ToList returns pairs in key order, so rule cases print grouped by non-terminal
       // in that order. Taking only the second element drops the non-terminal keys from the output.
       FSharpList<FSharpList<RewriteRuleCase>> ruleLists =
@@ -155,7 +155,7 @@ public sealed class HORSC : System.IEquatable<HORSC>, System.Collections.IStruct
         // goes to the helper along with that terminal result.
         int num = this.terminalEnv.CompareTo((object)_tmp.terminalEnv, comp);
         if (num < 0) return num;
-        else return App.Timing2.HorsHelpers.CompareHorscWithComparer(comp, this, _tmp, num, null);
+        else return App.ModelChecking.HorsHelpers.CompareHorscWithComparer(comp, this, _tmp, num, null);
       }
       else return 1;
     }
@@ -167,7 +167,7 @@ public sealed class HORSC : System.IEquatable<HORSC>, System.Collections.IStruct
       if ((object)obj != null) {
         int num = this.terminalEnv.CompareTo((object)obj.terminalEnv, global::Microsoft.FSharp.Core.LanguagePrimitives.GenericComparer);
         if (num < 0) return num;
-        else return App.Timing2.HorsHelpers.CompareHorsc(this, obj, num, null);
+        else return App.ModelChecking.HorsHelpers.CompareHorsc(this, obj, num, null);
       }
       else return 1;
     }
@@ -351,7 +351,7 @@ public sealed class ChoiceTreeStore : System.IEquatable<ChoiceTreeStore>, System
   }
   public int GetHashCode(System.Collections.IEqualityComparer comp) {
     if (this != null) {
-      return App.Timing2.ChoiceTreeStoreEquality.GetStructuralHashCode(comp, this, null);
+      return App.ModelChecking.ChoiceTreeStoreEquality.GetStructuralHashCode(comp, this, null);
     }
     else return 0;
   }
@@ -362,7 +362,7 @@ public sealed class ChoiceTreeStore : System.IEquatable<ChoiceTreeStore>, System
   }
   public bool Equals(object obj, System.Collections.IEqualityComparer comp) {
     if (this != null) {
-      return App.Timing2.ChoiceTreeStoreEquality.StructurallyEquals(this, obj, comp, null);
+      return App.ModelChecking.ChoiceTreeStoreEquality.StructurallyEquals(this, obj, comp, null);
     }
     else return obj == null;
   }

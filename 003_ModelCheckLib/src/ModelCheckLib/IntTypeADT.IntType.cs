@@ -433,7 +433,7 @@ namespace ModelCheckLib
       /// already stored.
       /// </summary>
       [CompilationMapping(SourceConstructFlags.Value)]
-      internal static FSharpRef<int> id { get => global::App.Timing2.IntTypeTables.IdCounter; }
+      internal static FSharpRef<int> id { get => global::App.ModelChecking.IntTypeTables.IdCounter; }
 
       /// <summary>
       /// Structural equality one level deep: two atoms with equal states, or two arrows with equal
@@ -471,16 +471,16 @@ namespace ModelCheckLib
       public static bool subpriority(int m, int n) => m == n;
 
       [CompilationMapping(SourceConstructFlags.Value)]
-      internal static IEqualityComparer<IntTypeImpl> flatCmp { get => global::App.Timing2.IntTypeTables.TypeComparer; }
+      internal static IEqualityComparer<IntTypeImpl> flatCmp { get => global::App.ModelChecking.IntTypeTables.TypeComparer; }
 
       [CompilationMapping(SourceConstructFlags.Value)]
-      internal static OptimizedClosures.FSharpFunc<IntTypeImpl, IntTypeImpl, bool> flatEqualsFunc { get => global::App.Timing2.IntTypeTables.TypeEquality; }
+      internal static OptimizedClosures.FSharpFunc<IntTypeImpl, IntTypeImpl, bool> flatEqualsFunc { get => global::App.ModelChecking.IntTypeTables.TypeEquality; }
 
       /// <summary>
       /// Maps each structure to its canonical handle, filled by Intern.
       /// </summary>
       [CompilationMapping(SourceConstructFlags.Value)]
-      internal static global::System.Collections.Generic.Dictionary<IntTypeImpl, IntType> hashedTypes { get => global::App.Timing2.IntTypeTables.TypeCache; }
+      internal static global::System.Collections.Generic.Dictionary<IntTypeImpl, IntType> hashedTypes { get => global::App.ModelChecking.IntTypeTables.TypeCache; }
 
       /// <summary>
       /// Returns the single IntType for t. If an equal key is already present, Add throws

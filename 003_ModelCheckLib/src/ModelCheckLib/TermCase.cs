@@ -184,7 +184,7 @@ namespace ModelCheckLib
         
         public string show {
             get {
-                return global::App.Timing2.TermRenderer.RenderTerm(false, this);
+                return global::App.ModelChecking.TermRenderer.RenderTerm(false, this);
             }
         }
         
@@ -546,7 +546,7 @@ namespace ModelCheckLib
         public string show {
             get {
                 FSharpFunc<NonTerminal, FSharpFunc<string, FSharpFunc<TermCase, string>>> pf492 = PrintfModule.PrintFormatToStringThen<FSharpFunc<NonTerminal, FSharpFunc<string, FSharpFunc<TermCase, string>>>>(new PrintfFormat<FSharpFunc<NonTerminal, FSharpFunc<string, FSharpFunc<TermCase, string>>>, Unit, string, string>("%A %s --> %A"));
-                return FSharpFunc<NonTerminal, string>.InvokeFast<TermCase, string>(new global::App.Timing2.HorsHelpers.NonTerminalTermCaseFunction(pf492), this.ruleNonTerminal, List.toStringWithDelims<Variable>("", " ", "", this.ruleVariables), this.ruleRightHandSide);
+                return FSharpFunc<NonTerminal, string>.InvokeFast<TermCase, string>(new global::App.ModelChecking.HorsHelpers.NonTerminalTermCaseFunction(pf492), this.ruleNonTerminal, List.toStringWithDelims<Variable>("", " ", "", this.ruleVariables), this.ruleRightHandSide);
             }
         }
         

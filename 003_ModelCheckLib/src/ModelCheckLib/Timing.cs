@@ -15,19 +15,19 @@ namespace ModelCheckLib
         /// caller.
         /// </summary>
         [CompilationMapping(SourceConstructFlags.Value)]
-        public static FSharpRef<Int32> hits { get { return App.Timing2.TimingState2.HitCounter; } }
+        public static FSharpRef<Int32> hits { get { return App.ModelChecking.TimingState2.HitCounter; } }
 
         [CompilationMapping(SourceConstructFlags.Value)]
-        public static FSharpRef<Int32> misses { get { return App.Timing2.TimingState2.MissCounter; } }
+        public static FSharpRef<Int32> misses { get { return App.ModelChecking.TimingState2.MissCounter; } }
 
         [CompilationMapping(SourceConstructFlags.Value)]
-        public static Stopwatch reifyTimer { get { return App.Timing2.TimingState2.ReifyStopwatch; } }
+        public static Stopwatch reifyTimer { get { return App.ModelChecking.TimingState2.ReifyStopwatch; } }
 
         /// <summary>
         /// Shared log of reification times in milliseconds, newest first.
         /// </summary>
         [CompilationMapping(SourceConstructFlags.Value)]
-        public static FSharpRef<FSharpList<Double>> reifyTimes { get { return App.Timing2.TimingState2.ReifyTimeLog; } }
+        public static FSharpRef<FSharpList<Double>> reifyTimes { get { return App.ModelChecking.TimingState2.ReifyTimeLog; } }
 
         /// <summary>
         /// Stops the timer and puts its elapsed milliseconds at the head of the timer's log, so the
@@ -272,7 +272,7 @@ namespace ModelCheckLib
         /// Shared list of per-round records. Every caller reads and appends to the same instance.
         /// </summary>
         [CompilationMapping(SourceConstructFlags.Value)]
-        public static List<RoundInfo> store { get { return App.Timing2.TimingState2.RoundStore;  } }
+        public static List<RoundInfo> store { get { return App.ModelChecking.TimingState2.RoundStore;  } }
 
         public static void addNewCell()
         {
@@ -284,7 +284,7 @@ namespace ModelCheckLib
     }
 }
 
-namespace App.Timing2
+namespace App.ModelChecking
 {
     /// <summary>
     /// Holds the single instances behind Timing's properties. They are created once, when the type

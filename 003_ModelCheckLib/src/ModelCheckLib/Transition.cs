@@ -191,7 +191,7 @@ namespace ModelCheckLib {
         public string show {
             get {
                 var format = PrintfModule.PrintFormatToStringThen(new PrintfFormat<FSharpFunc<a, FSharpFunc<b, FSharpFunc<string, string>>>, Unit, string, string, Tuple<a, b, string>>("%A %A --> %s"));
-                return FSharpFunc<a, b>.InvokeFast<string, string>(new App.Timing2.AutomatonHelpers.PairedStringClosure<a, b>(format), LhsPair.Item1, LhsPair.Item2, List.toStringWithDelims("", " ", "", RhsGroups));
+                return FSharpFunc<a, b>.InvokeFast<string, string>(new App.ModelChecking.AutomatonHelpers.PairedStringClosure<a, b>(format), LhsPair.Item1, LhsPair.Item2, List.toStringWithDelims("", " ", "", RhsGroups));
             }
         }
 

@@ -348,7 +348,7 @@ public sealed class TvMap<TIntro,TTag> : IEquatable<TvMap<TIntro,TTag>>, System.
     {
 	    FSharpList<RightHandSide<TIntro, TTag>> tvmaps = SeqModule.ToList<RightHandSide<TIntro, TTag>>(rhsList);
 	    FSharpList<string> maprows = ListModule.MapIndexed<RightHandSide<TIntro, TTag>, string>(
-	        new App.Timing2.TraceFormat.RhsFormatter<TIntro, TTag>(), tvmaps);
+	        new App.ModelChecking.TraceFormat.RhsFormatter<TIntro, TTag>(), tvmaps);
 	    FSharpFunc<string, string> format = PrintfModule.PrintFormatToStringThen<FSharpFunc<string, string>>(
 	        new Microsoft.FSharp.Core.PrintfFormat<FSharpFunc<string, string>, Unit, string, string, string>("[%s]\n"));
 	    return format.Invoke(string.Join("\n", 

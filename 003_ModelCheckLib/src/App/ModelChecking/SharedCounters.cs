@@ -1,7 +1,7 @@
 using System.Diagnostics;
 using Microsoft.FSharp.Core;
 
-namespace App.Timing2
+namespace App.ModelChecking
 {
 	/// <summary>
 	/// Process-wide mutable state shared by every caller. The fields are readonly, but the values

@@ -1,4 +1,4 @@
-namespace App.Timing2 {
+namespace App.ModelChecking {
       /// <summary>
       /// Shared tables for integer types: an id counter, an equality comparer and equality function
       /// built on the flat comparison, and a cache from implementation to type.
@@ -16,13 +16,13 @@ namespace App.Timing2 {
         internal static int Counter;
         static IntTypeTables() {
           // Held in an FSharpRef so readers share one mutable cell. Ids start from 0.
-          global::App.Timing2.IntTypeTables.IdCounter = new global::Microsoft.FSharp.Core.FSharpRef<int>(0);
+          global::App.ModelChecking.IntTypeTables.IdCounter = new global::Microsoft.FSharp.Core.FSharpRef<int>(0);
           // Adapt turns the curried equality into a two-argument closure, so a call that passes
           // both arguments skips the intermediate function.
-          global::App.Timing2.IntTypeTables.TypeEquality = global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<global::ModelCheckLib.IntTypeADT.IntTypeImpl, global::ModelCheckLib.IntTypeADT.IntTypeImpl, bool>.Adapt((global::Microsoft.FSharp.Core.FSharpFunc<global::ModelCheckLib.IntTypeADT.IntTypeImpl, global::Microsoft.FSharp.Core.FSharpFunc<global::ModelCheckLib.IntTypeADT.IntTypeImpl, bool>>)new global::ModelCheckLib.IntTypeADT.IntTypeModule.FlatEqualsFunc());
-          global::App.Timing2.IntTypeTables.TypeComparer = (global::System.Collections.Generic.IEqualityComparer<global::ModelCheckLib.IntTypeADT.IntTypeImpl>)new global::ModelCheckLib.IntTypeADT.IntTypeModule.FlatComparer();
+          global::App.ModelChecking.IntTypeTables.TypeEquality = global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<global::ModelCheckLib.IntTypeADT.IntTypeImpl, global::ModelCheckLib.IntTypeADT.IntTypeImpl, bool>.Adapt((global::Microsoft.FSharp.Core.FSharpFunc<global::ModelCheckLib.IntTypeADT.IntTypeImpl, global::Microsoft.FSharp.Core.FSharpFunc<global::ModelCheckLib.IntTypeADT.IntTypeImpl, bool>>)new global::ModelCheckLib.IntTypeADT.IntTypeModule.FlatEqualsFunc());
+          global::App.ModelChecking.IntTypeTables.TypeComparer = (global::System.Collections.Generic.IEqualityComparer<global::ModelCheckLib.IntTypeADT.IntTypeImpl>)new global::ModelCheckLib.IntTypeADT.IntTypeModule.FlatComparer();
           // Keys are matched by flatCmp rather than by IntTypeImpl's own Equals and GetHashCode.
-          global::App.Timing2.IntTypeTables.TypeCache = new global::System.Collections.Generic.Dictionary<global::ModelCheckLib.IntTypeADT.IntTypeImpl, global::ModelCheckLib.IntTypeADT.IntType>(global::ModelCheckLib.IntTypeADT.IntTypeModule.flatCmp);
+          global::App.ModelChecking.IntTypeTables.TypeCache = new global::System.Collections.Generic.Dictionary<global::ModelCheckLib.IntTypeADT.IntTypeImpl, global::ModelCheckLib.IntTypeADT.IntType>(global::ModelCheckLib.IntTypeADT.IntTypeModule.flatCmp);
         }
       }
     }

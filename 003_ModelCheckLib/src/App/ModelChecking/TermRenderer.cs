@@ -2,7 +2,7 @@ using System.Linq;
 using Microsoft.FSharp.Core;
 using ModelCheckLib;
 
-namespace App.Timing2
+namespace App.ModelChecking
 {
     internal static class TermRenderer
     {

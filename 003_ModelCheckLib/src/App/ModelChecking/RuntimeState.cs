@@ -1,6 +1,6 @@
 using System;
 using Microsoft.FSharp.Core;
-namespace App.Timing2 {
+namespace App.ModelChecking {
   /// <summary>
   /// All fields are static, so every part of the program shares one copy for its whole run.
   /// </summary>

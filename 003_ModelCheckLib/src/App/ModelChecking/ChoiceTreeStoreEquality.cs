@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using Microsoft.FSharp.Core;
 using Microsoft.FSharp.Collections;
 using ModelCheckLib;
-namespace App.Timing2 {
+namespace App.ModelChecking {
   internal static class ChoiceTreeStoreEquality {
     [System.Diagnostics.DebuggerBrowsableAttribute(System.Diagnostics.DebuggerBrowsableState.Never)]
     internal static readonly FSharpRef<int> CounterCell = new FSharpRef<int>(0);

@@ -1,7 +1,7 @@
 using Microsoft.FSharp.Core;
 using Microsoft.FSharp.Collections;
 
-namespace App.Timing2
+namespace App.ModelChecking
 {
     internal static class TraceFormat
     {

@@ -5,7 +5,7 @@ using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Control;
 using Microsoft.FSharp.Core;
 
-namespace App.Timing2
+namespace App.ModelChecking
 {
     /// <summary>
     /// Process-wide lookup tables keyed by identifier. They are plain Dictionary instances, so

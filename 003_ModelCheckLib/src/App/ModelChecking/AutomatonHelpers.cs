@@ -5,7 +5,7 @@ using System.Linq;
 using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
 
-namespace App.Timing2 {
+namespace App.ModelChecking {
     static partial class AutomatonHelpers {
         internal static string FormatTransitions<TState, TLabel>(Microsoft.FSharp.Collections.FSharpMap<Tuple<TState, TLabel>, Microsoft.FSharp.Collections.FSharpList<Microsoft.FSharp.Collections.FSharpList<Tuple<int, TState>>>> ts) {
 

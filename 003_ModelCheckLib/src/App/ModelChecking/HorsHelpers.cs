@@ -1,4 +1,4 @@
-namespace App.Timing2
+namespace App.ModelChecking
 {
     using System;
     using System.Collections;
