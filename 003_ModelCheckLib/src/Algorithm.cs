@@ -256,7 +256,7 @@ public static partial class Algorithm
     {
         get
         {
-            return App.ModelChecking.TimingState.Clock;
+            return App.ModelChecking.AlgorithmState.Clock;
         }
     }
 

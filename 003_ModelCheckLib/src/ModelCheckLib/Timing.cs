@@ -15,19 +15,19 @@ namespace ModelCheckLib
         /// caller.
         /// </summary>
         [CompilationMapping(SourceConstructFlags.Value)]
-        public static FSharpRef<Int32> hits { get { return App.ModelChecking.TimingState2.HitCounter; } }
+        public static FSharpRef<Int32> hits { get { return App.ModelChecking.TimingState.HitCounter; } }
 
         [CompilationMapping(SourceConstructFlags.Value)]
-        public static FSharpRef<Int32> misses { get { return App.ModelChecking.TimingState2.MissCounter; } }
+        public static FSharpRef<Int32> misses { get { return App.ModelChecking.TimingState.MissCounter; } }
 
         [CompilationMapping(SourceConstructFlags.Value)]
-        public static Stopwatch reifyTimer { get { return App.ModelChecking.TimingState2.ReifyStopwatch; } }
+        public static Stopwatch reifyTimer { get { return App.ModelChecking.TimingState.ReifyStopwatch; } }
 
         /// <summary>
         /// Shared log of reification times in milliseconds, newest first.
         /// </summary>
         [CompilationMapping(SourceConstructFlags.Value)]
-        public static FSharpRef<FSharpList<Double>> reifyTimes { get { return App.ModelChecking.TimingState2.ReifyTimeLog; } }
+        public static FSharpRef<FSharpList<Double>> reifyTimes { get { return App.ModelChecking.TimingState.ReifyTimeLog; } }
 
         /// <summary>
         /// Stops the timer and puts its elapsed milliseconds at the head of the timer's log, so the
@@ -272,7 +272,7 @@ namespace ModelCheckLib
         /// Shared list of per-round records. Every caller reads and appends to the same instance.
         /// </summary>
         [CompilationMapping(SourceConstructFlags.Value)]
-        public static List<RoundInfo> store { get { return App.ModelChecking.TimingState2.RoundStore;  } }
+        public static List<RoundInfo> store { get { return App.ModelChecking.TimingState.RoundStore;  } }
 
         public static void addNewCell()
         {
@@ -287,20 +287,20 @@ namespace ModelCheckLib
 namespace App.ModelChecking
 {
     /// <summary>
-    /// Holds the single instances behind Timing's properties. They are created once, when the type
-    /// is first used, and are never replaced. The fields are readonly, so only their contents
-    /// change.
-    /// </summary>
-    /// <summary>
     /// The stopwatch behind Algorithm.totalTimer, created once.
     /// </summary>
-    static class TimingState
+    static class AlgorithmState
     {
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         internal static readonly Stopwatch Clock = new Stopwatch();
     }
 
-    static class TimingState2
+    /// <summary>
+    /// Holds the single instances behind Timing's properties. They are created once, when the type
+    /// is first used, and are never replaced. The fields are readonly, so only their contents
+    /// change.
+    /// </summary>
+    static class TimingState
     {
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         internal static readonly Microsoft.FSharp.Core.FSharpRef<int> HitCounter;
@@ -317,15 +317,15 @@ namespace App.ModelChecking
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         internal static readonly System.Collections.Generic.List<ModelCheckLib.Timing.RoundInfo> RoundStore;
 
-        static TimingState2()
+        static TimingState()
         {
-            TimingState2.HitCounter = new FSharpRef<Int32>(0);
-            TimingState2.MissCounter = new FSharpRef<Int32>(0);
-            TimingState2.ReifyStopwatch = new Stopwatch();
+            TimingState.HitCounter = new FSharpRef<Int32>(0);
+            TimingState.MissCounter = new FSharpRef<Int32>(0);
+            TimingState.ReifyStopwatch = new Stopwatch();
             // The log starts as the empty F# list rather than null, so consing onto it in stop
             // works on the first call.
-            TimingState2.ReifyTimeLog = new FSharpRef<FSharpList<Double>>(FSharpList<Double>.Empty);
-            TimingState2.RoundStore = new List<ModelCheckLib.Timing.RoundInfo>();
+            TimingState.ReifyTimeLog = new FSharpRef<FSharpList<Double>>(FSharpList<Double>.Empty);
+            TimingState.RoundStore = new List<ModelCheckLib.Timing.RoundInfo>();
         }
     }
 }
