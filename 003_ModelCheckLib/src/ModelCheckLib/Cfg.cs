@@ -15,9 +15,8 @@ namespace ModelCheckLib
         {
             get
             {
-                // The boolean options map onto FirstFlag through SixteenthFlag in the order they
-                // are declared here, and no two read the same field.
-                return global::App.ModelChecking.RuntimeState.FirstFlag;
+                // Each option reads the RuntimeState field of its own name.
+                return global::App.ModelChecking.RuntimeState.Verbose;
             }
         }
 
@@ -26,7 +25,7 @@ namespace ModelCheckLib
         {
             get
             {
-                return global::App.ModelChecking.RuntimeState.SecondFlag;
+                return global::App.ModelChecking.RuntimeState.PrintGraph;
             }
         }
 
@@ -36,21 +35,20 @@ namespace ModelCheckLib
         {
             get
             {
-                return global::App.ModelChecking.RuntimeState.ThirdFlag;
+                return global::App.ModelChecking.RuntimeState.Timing;
             }
         }
 
 
         /// <summary>
-        /// The only integer option. It reads RuntimeState.Index and has no place in the flag
-        /// numbering.
+        /// The only integer option.
         /// </summary>
         [CompilationMapping(SourceConstructFlags.Value)]
         public static FSharpRef<int> maxrounds
         {
             get
             {
-                return global::App.ModelChecking.RuntimeState.Index;
+                return global::App.ModelChecking.RuntimeState.MaxRounds;
             }
         }
 
@@ -59,9 +57,7 @@ namespace ModelCheckLib
         {
             get
             {
-                // Reads FourthFlag, not a fifth, because maxrounds declared just above takes no
-                // flag number.
-                return global::App.ModelChecking.RuntimeState.FourthFlag;
+                return global::App.ModelChecking.RuntimeState.Certificate;
             }
         }
 
@@ -70,7 +66,7 @@ namespace ModelCheckLib
         {
             get
             {
-                return global::App.ModelChecking.RuntimeState.FifthFlag;
+                return global::App.ModelChecking.RuntimeState.Checks;
             }
         }
 
@@ -79,7 +75,7 @@ namespace ModelCheckLib
         {
             get
             {
-                return global::App.ModelChecking.RuntimeState.SixthFlag;
+                return global::App.ModelChecking.RuntimeState.TrivialOpt;
             }
         }
 
@@ -88,7 +84,7 @@ namespace ModelCheckLib
         {
             get
             {
-                return global::App.ModelChecking.RuntimeState.SeventhFlag;
+                return global::App.ModelChecking.RuntimeState.Order1Opt;
             }
         }
 
@@ -97,7 +93,7 @@ namespace ModelCheckLib
         {
             get
             {
-                return global::App.ModelChecking.RuntimeState.EighthFlag;
+                return global::App.ModelChecking.RuntimeState.CanonicalOpt;
             }
         }
 
@@ -107,7 +103,7 @@ namespace ModelCheckLib
         {
             get
             {
-                return global::App.ModelChecking.RuntimeState.NinthFlag;
+                return global::App.ModelChecking.RuntimeState.NodeReifyOpt;
             }
         }
 
@@ -116,7 +112,7 @@ namespace ModelCheckLib
         {
             get
             {
-                return global::App.ModelChecking.RuntimeState.TenthFlag;
+                return global::App.ModelChecking.RuntimeState.ReifyCacheOpt;
             }
         }
 
@@ -125,7 +121,7 @@ namespace ModelCheckLib
         {
             get
             {
-                return global::App.ModelChecking.RuntimeState.EleventhFlag;
+                return global::App.ModelChecking.RuntimeState.PruneOpt;
             }
         }
 
@@ -134,7 +130,7 @@ namespace ModelCheckLib
         {
             get
             {
-                return global::App.ModelChecking.RuntimeState.TwelfthFlag;
+                return global::App.ModelChecking.RuntimeState.FilterOpen;
             }
         }
 
@@ -143,7 +139,7 @@ namespace ModelCheckLib
         {
             get
             {
-                return global::App.ModelChecking.RuntimeState.ThirteenthFlag;
+                return global::App.ModelChecking.RuntimeState.BadnessOpt;
             }
         }
 
@@ -152,7 +148,7 @@ namespace ModelCheckLib
         {
             get
             {
-                return global::App.ModelChecking.RuntimeState.FourteenthFlag;
+                return global::App.ModelChecking.RuntimeState.LeastOpensOpt;
             }
         }
 
@@ -161,7 +157,7 @@ namespace ModelCheckLib
         {
             get
             {
-                return global::App.ModelChecking.RuntimeState.FifteenthFlag;
+                return global::App.ModelChecking.RuntimeState.WeakOpt;
             }
         }
 
@@ -171,9 +167,7 @@ namespace ModelCheckLib
         {
             get
             {
-                // The last of the sixteen boolean options. The shown numbering ends at
-                // SixteenthFlag.
-                return global::App.ModelChecking.RuntimeState.SixteenthFlag;
+                return global::App.ModelChecking.RuntimeState.ExtGameOpt;
             }
         }
     }

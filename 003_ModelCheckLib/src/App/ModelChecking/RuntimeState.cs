@@ -9,46 +9,46 @@ namespace App.ModelChecking {
   	/// readonly only fixes which cell each field points to; the value inside an FSharpRef can still
   	/// be changed, so these switches stay mutable.
   	/// </summary>
-  	internal static readonly FSharpRef<bool>/*!*/ FirstFlag;
-  	internal static readonly FSharpRef<bool>/*!*/ SecondFlag;
-  	internal static readonly FSharpRef<bool>/*!*/ ThirdFlag;
-  	internal static readonly FSharpRef<int>/*!*/ Index;
-  	internal static readonly FSharpRef<bool>/*!*/ FourthFlag;
-  	internal static readonly FSharpRef<bool>/*!*/ FifthFlag;
-  	internal static readonly FSharpRef<bool>/*!*/ SixthFlag;
-  	internal static readonly FSharpRef<bool>/*!*/ SeventhFlag;
-  	internal static readonly FSharpRef<bool>/*!*/ EighthFlag;
-  	internal static readonly FSharpRef<bool>/*!*/ NinthFlag;
-  	internal static readonly FSharpRef<bool>/*!*/ TenthFlag;
-  	internal static readonly FSharpRef<bool>/*!*/ EleventhFlag;
-  	internal static readonly FSharpRef<bool>/*!*/ TwelfthFlag;
-  	internal static readonly FSharpRef<bool>/*!*/ ThirteenthFlag;
-  	internal static readonly FSharpRef<bool>/*!*/ FourteenthFlag;
-  	internal static readonly FSharpRef<bool>/*!*/ FifteenthFlag;
-  	internal static readonly FSharpRef<bool>/*!*/ SixteenthFlag;
+  	internal static readonly FSharpRef<bool>/*!*/ Verbose;
+  	internal static readonly FSharpRef<bool>/*!*/ PrintGraph;
+  	internal static readonly FSharpRef<bool>/*!*/ Timing;
+  	internal static readonly FSharpRef<int>/*!*/ MaxRounds;
+  	internal static readonly FSharpRef<bool>/*!*/ Certificate;
+  	internal static readonly FSharpRef<bool>/*!*/ Checks;
+  	internal static readonly FSharpRef<bool>/*!*/ TrivialOpt;
+  	internal static readonly FSharpRef<bool>/*!*/ Order1Opt;
+  	internal static readonly FSharpRef<bool>/*!*/ CanonicalOpt;
+  	internal static readonly FSharpRef<bool>/*!*/ NodeReifyOpt;
+  	internal static readonly FSharpRef<bool>/*!*/ ReifyCacheOpt;
+  	internal static readonly FSharpRef<bool>/*!*/ PruneOpt;
+  	internal static readonly FSharpRef<bool>/*!*/ FilterOpen;
+  	internal static readonly FSharpRef<bool>/*!*/ BadnessOpt;
+  	internal static readonly FSharpRef<bool>/*!*/ LeastOpensOpt;
+  	internal static readonly FSharpRef<bool>/*!*/ WeakOpt;
+  	internal static readonly FSharpRef<bool>/*!*/ ExtGameOpt;
   	/// <summary>
   	/// Plain field, not set in the static constructor, so it starts at 0.
   	/// </summary>
   	internal static int/*!*/ Level;
   	static RuntimeState () {
-  		FirstFlag = new FSharpRef<bool>(false);
-  		SecondFlag = new FSharpRef<bool>(false);
-  		ThirdFlag = new FSharpRef<bool>(false);
-  		Index = new FSharpRef<int>(- 1);
-  		FourthFlag = new FSharpRef<bool>(false);
-  		FifthFlag = new FSharpRef<bool>(false);
-  		// Only the sixth, seventh, tenth and fifteenth flags default to true.
-  		SixthFlag = new FSharpRef<bool>(true);
-  		SeventhFlag = new FSharpRef<bool>(true);
-  		EighthFlag = new FSharpRef<bool>(false);
-  		NinthFlag = new FSharpRef<bool>(false);
-  		TenthFlag = new FSharpRef<bool>(true);
-  		EleventhFlag = new FSharpRef<bool>(false);
-  		TwelfthFlag = new FSharpRef<bool>(false);
-  		ThirteenthFlag = new FSharpRef<bool>(false);
-  		FourteenthFlag = new FSharpRef<bool>(false);
-  		FifteenthFlag = new FSharpRef<bool>(true);
-  		SixteenthFlag = new FSharpRef<bool>(false);
+  		Verbose = new FSharpRef<bool>(false);
+  		PrintGraph = new FSharpRef<bool>(false);
+  		Timing = new FSharpRef<bool>(false);
+  		MaxRounds = new FSharpRef<int>(- 1);
+  		Certificate = new FSharpRef<bool>(false);
+  		Checks = new FSharpRef<bool>(false);
+  		// Only trivialopt, order1opt, reifyCacheOpt and weakopt default to true.
+  		TrivialOpt = new FSharpRef<bool>(true);
+  		Order1Opt = new FSharpRef<bool>(true);
+  		CanonicalOpt = new FSharpRef<bool>(false);
+  		NodeReifyOpt = new FSharpRef<bool>(false);
+  		ReifyCacheOpt = new FSharpRef<bool>(true);
+  		PruneOpt = new FSharpRef<bool>(false);
+  		FilterOpen = new FSharpRef<bool>(false);
+  		BadnessOpt = new FSharpRef<bool>(false);
+  		LeastOpensOpt = new FSharpRef<bool>(false);
+  		WeakOpt = new FSharpRef<bool>(true);
+  		ExtGameOpt = new FSharpRef<bool>(false);
   	}
   }
 }
