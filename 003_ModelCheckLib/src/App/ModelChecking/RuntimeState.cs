@@ -9,27 +9,27 @@ namespace App.ModelChecking {
   	/// readonly only fixes which cell each field points to; the value inside an FSharpRef can still
   	/// be changed, so these switches stay mutable.
   	/// </summary>
-  	internal static readonly FSharpRef<bool>/*!*/ Verbose;
-  	internal static readonly FSharpRef<bool>/*!*/ PrintGraph;
-  	internal static readonly FSharpRef<bool>/*!*/ Timing;
-  	internal static readonly FSharpRef<int>/*!*/ MaxRounds;
-  	internal static readonly FSharpRef<bool>/*!*/ Certificate;
-  	internal static readonly FSharpRef<bool>/*!*/ Checks;
-  	internal static readonly FSharpRef<bool>/*!*/ TrivialOpt;
-  	internal static readonly FSharpRef<bool>/*!*/ Order1Opt;
-  	internal static readonly FSharpRef<bool>/*!*/ CanonicalOpt;
-  	internal static readonly FSharpRef<bool>/*!*/ NodeReifyOpt;
-  	internal static readonly FSharpRef<bool>/*!*/ ReifyCacheOpt;
-  	internal static readonly FSharpRef<bool>/*!*/ PruneOpt;
-  	internal static readonly FSharpRef<bool>/*!*/ FilterOpen;
-  	internal static readonly FSharpRef<bool>/*!*/ BadnessOpt;
-  	internal static readonly FSharpRef<bool>/*!*/ LeastOpensOpt;
-  	internal static readonly FSharpRef<bool>/*!*/ WeakOpt;
-  	internal static readonly FSharpRef<bool>/*!*/ ExtGameOpt;
+  	internal static readonly FSharpRef<bool> Verbose;
+  	internal static readonly FSharpRef<bool> PrintGraph;
+  	internal static readonly FSharpRef<bool> Timing;
+  	internal static readonly FSharpRef<int> MaxRounds;
+  	internal static readonly FSharpRef<bool> Certificate;
+  	internal static readonly FSharpRef<bool> Checks;
+  	internal static readonly FSharpRef<bool> TrivialOpt;
+  	internal static readonly FSharpRef<bool> Order1Opt;
+  	internal static readonly FSharpRef<bool> CanonicalOpt;
+  	internal static readonly FSharpRef<bool> NodeReifyOpt;
+  	internal static readonly FSharpRef<bool> ReifyCacheOpt;
+  	internal static readonly FSharpRef<bool> PruneOpt;
+  	internal static readonly FSharpRef<bool> FilterOpen;
+  	internal static readonly FSharpRef<bool> BadnessOpt;
+  	internal static readonly FSharpRef<bool> LeastOpensOpt;
+  	internal static readonly FSharpRef<bool> WeakOpt;
+  	internal static readonly FSharpRef<bool> ExtGameOpt;
   	/// <summary>
   	/// Plain field, not set in the static constructor, so it starts at 0.
   	/// </summary>
-  	internal static int/*!*/ Level;
+  	internal static int Level;
   	static RuntimeState () {
   		Verbose = new FSharpRef<bool>(false);
   		PrintGraph = new FSharpRef<bool>(false);
