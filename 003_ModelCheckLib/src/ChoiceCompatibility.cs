@@ -13,7 +13,7 @@ public static partial class ChoiceCompatibility {
   [CompilationMapping(SourceConstructFlags.Value)]
   internal static FSharpRef<int> NextId {
     get {
-      return App.ModelChecking.SharedCounters.FirstCounter;
+      return App.ModelChecking.SharedCounters.NodeIdCounter;
     }
   }
 
@@ -24,14 +24,14 @@ public static partial class ChoiceCompatibility {
   [CompilationMapping(SourceConstructFlags.Value)]
   public static FSharpRef<int> Hits {
     get {
-      return App.ModelChecking.SharedCounters.SecondCounter;
+      return App.ModelChecking.SharedCounters.HitCounter;
     }
   }
 
   [CompilationMapping(SourceConstructFlags.Value)]
   public static FSharpRef<int> misses {
     get {
-      return App.ModelChecking.SharedCounters.ThirdCounter;
+      return App.ModelChecking.SharedCounters.MissCounter;
     }
   }
 

@@ -10,13 +10,13 @@ namespace App.ModelChecking
 	internal static class SharedCounters
 	{
 		[DebuggerBrowsable(DebuggerBrowsableState.Never)]
-		internal static readonly FSharpRef<int> FirstCounter;
+		internal static readonly FSharpRef<int> NodeIdCounter;
 
 		[DebuggerBrowsable(DebuggerBrowsableState.Never)]
-		internal static readonly FSharpRef<int> SecondCounter;
+		internal static readonly FSharpRef<int> HitCounter;
 
 		[DebuggerBrowsable(DebuggerBrowsableState.Never)]
-		internal static readonly FSharpRef<int> ThirdCounter;
+		internal static readonly FSharpRef<int> MissCounter;
 
 		/// <summary>
 		/// Left at the default of 0, because the static constructor does not set it.
@@ -29,9 +29,9 @@ namespace App.ModelChecking
 		/// </summary>
 		static SharedCounters()
 		{
-			FirstCounter = new FSharpRef<int>(0);
-			SecondCounter = new FSharpRef<int>(0);
-			ThirdCounter = new FSharpRef<int>(0);
+			NodeIdCounter = new FSharpRef<int>(0);
+			HitCounter = new FSharpRef<int>(0);
+			MissCounter = new FSharpRef<int>(0);
 		}
 	}
 }
