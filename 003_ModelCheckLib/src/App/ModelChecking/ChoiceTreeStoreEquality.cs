@@ -9,7 +9,7 @@ namespace App.ModelChecking {
     [System.Diagnostics.DebuggerBrowsableAttribute(System.Diagnostics.DebuggerBrowsableState.Never)]
     internal static readonly FSharpRef<int> CounterCell = new FSharpRef<int>(0);
     [System.Diagnostics.DebuggerBrowsableAttribute(System.Diagnostics.DebuggerBrowsableState.Never)]
-    internal static int CurrentCount;
+    internal static int init;
 
     /// <summary>
     /// Hashes the same seven fields that StructurallyEquals compares, so stores that compare equal

@@ -13,7 +13,7 @@ namespace App.ModelChecking {
         [global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
         internal static readonly global::System.Collections.Generic.Dictionary<global::ModelCheckLib.IntTypeADT.IntTypeImpl, global::ModelCheckLib.IntTypeADT.IntType> TypeCache;
         [global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
-        internal static int Counter;
+        internal static int init;
         static IntTypeTables() {
           // Held in an FSharpRef so readers share one mutable cell. Ids start from 0.
           global::App.ModelChecking.IntTypeTables.IdCounter = new global::Microsoft.FSharp.Core.FSharpRef<int>(0);

@@ -12,7 +12,7 @@ namespace App.ModelChecking
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         internal static readonly FSharpRef<Log.Level> MinimumLevel;
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        internal static int SequenceNumber;
+        internal static int init;
 
         static LogState()
         {

@@ -29,7 +29,7 @@ namespace App.ModelChecking {
   	/// <summary>
   	/// Plain field, not set in the static constructor, so it starts at 0.
   	/// </summary>
-  	internal static int Level;
+  	internal static int init;
   	static RuntimeState () {
   		Verbose = new FSharpRef<bool>(false);
   		PrintGraph = new FSharpRef<bool>(false);

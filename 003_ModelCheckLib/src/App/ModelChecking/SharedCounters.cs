@@ -22,7 +22,7 @@ namespace App.ModelChecking
 		/// Left at the default of 0, because the static constructor does not set it.
 		/// </summary>
 		[DebuggerBrowsable(DebuggerBrowsableState.Never)]
-		internal static int LastIndex;
+		internal static int init;
 
 		/// <summary>
 		/// All three refs start at 0 when the type is first used.

@@ -42,12 +42,7 @@ namespace App.ModelChecking
             new global::ModelCheckLib.ClassificationModule.TerminalConventionFunc(),
             new global::ModelCheckLib.ClassificationModule.StateConventionFunc());
 
-        /// <summary>
-        /// Shared mutable counter with no locking, so increments from several threads can be lost.
-        /// Use Interlocked if more than one thread may bump it, and reset it only when no run is in
-        /// progress.
-        /// </summary>
         [global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
-        internal static int Counter = 0;
+        internal static int init = 0;
     }
 }
