@@ -299,7 +299,7 @@ public static partial class Algorithm
                     new PrintfFormat<FSharpFunc<int, Unit>, TextWriter, Unit, Unit, int> ("Found open nodes: %d")).Invoke (nodes.Length);
                 PrintfModule.PrintFormatLineToTextWriter (Console.Out,
                     new PrintfFormat<FSharpFunc<FSharpList<int>, Unit>, TextWriter, Unit, Unit, FSharpList<int>> ("  %A")).Invoke (
-                        ListModule.Map (FSharpFunc<CalNode, int>.FromConverter (x => x.Value.Depth), nodes));
+                        ListModule.Map (FSharpFunc<CalNode, int>.FromConverter (x => x.Value.Id), nodes));
             }
             // Closing is repeated until AnyNodesOpen gives false under the current badnessopt
             // mode.

@@ -428,24 +428,24 @@ public static partial class ChoiceCompatibility
   }
 
   [Serializable]
-  internal class TreeSize : FSharpFunc<NodeTree, int>
+  internal class TreeId : FSharpFunc<NodeTree, int>
   {
-    internal TreeSize()
+    internal TreeId()
     {
     }
 
     public override int Invoke(NodeTree x)
     {
-      return x.Value.Depth;
+      return x.Value.Id;
     }
   }
 
   [Serializable]
-  internal class DistinctBySize : FSharpFunc<FSharpList<NodeTree>, IEnumerable<NodeTree>>
+  internal class DistinctById : FSharpFunc<FSharpList<NodeTree>, IEnumerable<NodeTree>>
   {
     public FSharpFunc<NodeTree, int> projection;
 
-    internal DistinctBySize(FSharpFunc<NodeTree, int> projection)
+    internal DistinctById(FSharpFunc<NodeTree, int> projection)
     {
       this.projection = projection;
     }
@@ -474,15 +474,15 @@ public static partial class ChoiceCompatibility
   }
 
   [Serializable]
-  internal class TreeSizeKey : FSharpFunc<NodeTree, int>
+  internal class TreeIdKey : FSharpFunc<NodeTree, int>
   {
-    internal TreeSizeKey()
+    internal TreeIdKey()
     {
     }
 
     public override int Invoke(NodeTree x)
     {
-      return x.Value.Depth;
+      return x.Value.Id;
     }
   }
 

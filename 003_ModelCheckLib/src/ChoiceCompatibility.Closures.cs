@@ -209,7 +209,7 @@ public static partial class ChoiceCompatibility
 
         public override string Invoke(NodeT x)
         {
-            return Project.Invoke(x.Depth);
+            return Project.Invoke(x.Id);
         }
     }
 
@@ -469,19 +469,19 @@ public static partial class ChoiceCompatibility
     }
 
     [Serializable]
-    internal class NodeSizeProjector : FSharpFunc<RoseTree.TreeNode<NodeT>, int>
+    internal class NodeIdProjector : FSharpFunc<RoseTree.TreeNode<NodeT>, int>
     {
-        internal NodeSizeProjector()
+        internal NodeIdProjector()
         {
         }
 
         /// <summary>
-        /// This reads the same field as NodeSizeSelector, so both projections give identical keys
+        /// This reads the same field as NodeIdSelector, so both projections give identical keys
         /// for distinct-by and measuring.
         /// </summary>
         public override int Invoke(RoseTree.TreeNode<NodeT> x)
         {
-            return x.Value.Depth;
+            return x.Value.Id;
         }
     }
 
@@ -520,15 +520,15 @@ public static partial class ChoiceCompatibility
     }
 
     [Serializable]
-    internal class NodeSizeSelector : FSharpFunc<RoseTree.TreeNode<NodeT>, int>
+    internal class NodeIdSelector : FSharpFunc<RoseTree.TreeNode<NodeT>, int>
     {
-        internal NodeSizeSelector()
+        internal NodeIdSelector()
         {
         }
 
         public override int Invoke(RoseTree.TreeNode<NodeT> x)
         {
-            return x.Value.Depth;
+            return x.Value.Id;
         }
     }
 

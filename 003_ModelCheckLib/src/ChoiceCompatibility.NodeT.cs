@@ -24,12 +24,12 @@ public static partial class ChoiceCompatibility {
 
     public NodeStatus status => Status;
 
-    public FSharpList<RoseTree.TreeNode<NodeT>> makesdormant => Children;
+    public FSharpList<RoseTree.TreeNode<NodeT>> makesdormant => MakesDormant;
 
     /// <summary>
-    /// Reads the Depth field; show prints this value under "Id".
+    /// Reads the Id field; show prints this value under "Id".
     /// </summary>
-    public int id => Depth;
+    public int id => Id;
 
     public NodeT(TypeBinding binding, ReificationOption concrete, ProofTree proof, TypeEnv env, NodeStatus status, FSharpList<RoseTree.TreeNode<NodeT>> makesdormant, int id) {
       Assignment = binding;
@@ -37,8 +37,8 @@ public static partial class ChoiceCompatibility {
       Judgement = proof;
       TypeVariables = env;
       Status = status;
-      Children = makesdormant;
-      Depth = id;
+      MakesDormant = makesdormant;
+      Id = id;
     }
 
     public string show {
@@ -49,12 +49,12 @@ public static partial class ChoiceCompatibility {
           new PrintfFormat<ShowPrinter, Unit, string, string, Tuple<int, TypeBinding, ReificationOption, TypeEnv, NodeStatus, FSharpList<int>>>(
             "Id:%A, Type: %A\nReified: %A\nEnv: %A\nStatus:%A\nMakesdormant:%A"));
         ShowPrinter formatter = new IntBindingClosure(printer);
-        // Children are reduced to their ids, so the dormant nodes print as a list of ints rather
+        // The nodes made dormant are reduced to their ids, so they print as a list of ints rather
         // than as whole subtrees.
-        FSharpList<int> childIds = ListModule.Map<RoseTree.TreeNode<NodeT>, int>(new IdSelector(), Children);
+        FSharpList<int> childIds = ListModule.Map<RoseTree.TreeNode<NodeT>, int>(new IdSelector(), MakesDormant);
         // InvokeFast applies the first five arguments, and the child id list is applied separately
         // as the last curried argument.
-        return FSharpFunc<int, TypeBinding>.InvokeFast(formatter, Depth, Assignment, Reifications, TypeVariables, Status).Invoke(childIds);
+        return FSharpFunc<int, TypeBinding>.InvokeFast(formatter, Id, Assignment, Reifications, TypeVariables, Status).Invoke(childIds);
       }
     }
   }

@@ -73,12 +73,11 @@ public static partial class ChoiceCompatibility
         }
 
         /// <summary>
-        /// Despite the class name, this projects a tree node onto the Depth stored in its value; it
-        /// does not return an identifier.
+        /// Projects a tree node onto the Id stored in its value.
         /// </summary>
         public override int Invoke(RoseTree.TreeNode<ChoiceCompatibility.NodeT> n)
         {
-            return n.Value.Depth;
+            return n.Value.Id;
         }
     }
 

@@ -73,14 +73,14 @@ public static partial class ChoiceCompatibility {
     internal DerivationNodeFormatter() {
     }
     public override FSharpFunc<FSharpList<string>, string> Invoke(NodeT x) {
-      // %d takes the step index, %A prints the variable-to-type-variable map in F# structural
+      // %d takes the node id, %A prints the variable-to-type-variable map in F# structural
       // form, and %s takes the already rendered derivation tree.
       var format = new PrintfFormat<FSharpFunc<int, FSharpFunc<FSharpMap<Variable, TvType.TyVar>, FSharpFunc<string, string>>>, Unit, string, string>("$D_{%d} %A$\n\n%s");
       var printer = PrintfModule.PrintFormatToStringThen(format);
-      // Formats one step as "$D_{sb} ry$", a blank line, then the LaTeX of the tree in rx. For
-      // example, sb = 3 gives a header that starts with "$D_{3} ". The printer is curried: it
+      // Formats one node as "$D_{Id} env$", a blank line, then the LaTeX of its Judgement. For
+      // example, Id = 3 gives a header that starts with "$D_{3} ". The printer is curried: it
       // takes the int, then the map, then the string.
-      string header = FSharpFunc<int, FSharpMap<Variable, TvType.TyVar>>.InvokeFast<string, string>(new IndexedTyVarClosure(printer), x.Depth, x.TypeVariables, Derivation.toTex<RoseTree.TreeNode<NodeT>>(x.Judgement));
+      string header = FSharpFunc<int, FSharpMap<Variable, TvType.TyVar>>.InvokeFast<string, string>(new IndexedTyVarClosure(printer), x.Id, x.TypeVariables, Derivation.toTex<RoseTree.TreeNode<NodeT>>(x.Judgement));
       // The header is returned unjoined. The caller supplies the remaining rows, and the header
       // always becomes the first block.
       return new LatexRowJoiner(header);
@@ -179,7 +179,7 @@ public static partial class ChoiceCompatibility {
     }
   }
   /// <summary>
-  /// Labels a node by its sb index alone. Nodes with the same sb therefore get the same label.
+  /// Labels a node by its Id alone. Nodes with the same Id therefore get the same label.
   /// </summary>
   [Serializable]internal class NodeIndexLabeler : FSharpFunc<NodeT, string> {
     [DebuggerBrowsable(DebuggerBrowsableState.Never)]public FSharpFunc<int, string> IndexLabel;
@@ -187,7 +187,7 @@ public static partial class ChoiceCompatibility {
       this.IndexLabel = indexLabel;
     }
     public override string Invoke(NodeT x) {
-      return this.IndexLabel.Invoke(x.Depth);
+      return this.IndexLabel.Invoke(x.Id);
     }
   }
   /// <summary>

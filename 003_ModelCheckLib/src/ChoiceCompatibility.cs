@@ -43,19 +43,19 @@ public static partial class ChoiceCompatibility {
     var _n = n.Value;
     NodeStatus ns = _n.Status;
     if (ns is NodeStatus.ClosedCase) {
-      n.Value = new NodeT(_n.Assignment, _n.Reifications, _n.Judgement, _n.TypeVariables, NodeStatus.Closed, _n.Children, _n.Depth);
+      n.Value = new NodeT(_n.Assignment, _n.Reifications, _n.Judgement, _n.TypeVariables, NodeStatus.Closed, _n.MakesDormant, _n.Id);
       return;
     }
     // Any status that is not Closed is cast to Open here.
     var k = (NodeStatus.Open)ns;
     switch (k.Item) {
     case 0: {
-        n.Value = new NodeT(_n.Assignment, _n.Reifications, _n.Judgement, _n.TypeVariables, NodeStatus.Closed, _n.Children, _n.Depth);
+        n.Value = new NodeT(_n.Assignment, _n.Reifications, _n.Judgement, _n.TypeVariables, NodeStatus.Closed, _n.MakesDormant, _n.Id);
         return;
       }
     default: {
         var _k = k.Item;
-        n.Value = new NodeT(_n.Assignment, _n.Reifications, _n.Judgement, _n.TypeVariables, NodeStatus.NewOpen(_k - 1), _n.Children, _n.Depth);
+        n.Value = new NodeT(_n.Assignment, _n.Reifications, _n.Judgement, _n.TypeVariables, NodeStatus.NewOpen(_k - 1), _n.MakesDormant, _n.Id);
         return;
       }
     }
@@ -95,12 +95,12 @@ public static partial class ChoiceCompatibility {
     FSharpFunc<int, FSharpFunc<int, FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>>> f =
       PrintfModule.PrintFormatToStringThen<FSharpFunc<int, FSharpFunc<int, FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>>>>(
         new PrintfFormat<FSharpFunc<int, FSharpFunc<int, FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>>>, Unit, string, string, Tuple<int, int, string, string, string>>("\"%A\" [label=\"(D%d, %s)\" color=\"%s\" contents=\"%s\"];"));
-    // Depth is passed twice: once as the dot node name and once as the D number in the label.
-    // Nodes that share a Depth become one dot node.
+    // Id is passed twice: once as the dot node name and once as the D number in the label.
+    // Nodes that share an Id become one dot node.
     string node = FSharpFunc<int, int>.InvokeFast<string, string, string, string>(
       new IntStringCurryThree(f),
-      calD.Value.Depth,
-      calD.Value.Depth,
+      calD.Value.Id,
+      calD.Value.Id,
       binding,
       color,
       PrintfModule.PrintFormatToStringThen<FSharpFunc<RoseTree.TreeNode<Derivation.Judgement<RoseTree.TreeNode<NodeT>>>, string>>(
@@ -111,7 +111,7 @@ public static partial class ChoiceCompatibility {
     FSharpFunc<int, FSharpFunc<int, string>> edgeFormat =
       PrintfModule.PrintFormatToStringThen<FSharpFunc<int, FSharpFunc<int, string>>>(
         new PrintfFormat<FSharpFunc<int, FSharpFunc<int, string>>, Unit, string, string, Tuple<int, int>>("\"%A\" -> \"%A\";"));
-    FSharpFunc<int, string> edgeFrom = edgeFormat.Invoke(calD.Value.Depth);
+    FSharpFunc<int, string> edgeFrom = edgeFormat.Invoke(calD.Value.Id);
     FSharpFunc<NodeT, string> pp_child = new NodeLabelFunc(new IntToStringWrapper(edgeFrom));
     FSharpList<string> edges = ListModule.Map<RoseTree.TreeNode<NodeT>, string>(new TreeLabelFunc(pp_child), calD.ChildNodes);
     // Output order is this node, then one edge line per child, then the children's own lines in
@@ -170,7 +170,7 @@ public static partial class ChoiceCompatibility {
           else {
             print = Debug.Format<FSharpFunc<int, Unit>>.Instance;
           }
-          print.Invoke(src.Value.Depth);
+          print.Invoke(src.Value.Id);
         }
         // The witness grows even for a repeated binding. The type is added to the non-terminal's
         // set, or a one-element set is started.
@@ -220,8 +220,8 @@ public static partial class ChoiceCompatibility {
     // before reification.
     string curr_tex = FSharpFunc<int, int>.InvokeFast<string, string, string, string>(
       new DoubleIndexedClosure(f),
-      calD.Value.Depth,
-      calD.Value.Depth,
+      calD.Value.Id,
+      calD.Value.Id,
       s,
       color,
       PrintfModule.PrintFormatToStringThen<FSharpFunc<RoseTree.TreeNode<Derivation.Judgement<RoseTree.TreeNode<NodeT>>>, string>>(
@@ -232,7 +232,7 @@ public static partial class ChoiceCompatibility {
     FSharpFunc<int, FSharpFunc<int, string>> edgeFormat =
       PrintfModule.PrintFormatToStringThen<FSharpFunc<int, FSharpFunc<int, string>>>(
         new PrintfFormat<FSharpFunc<int, FSharpFunc<int, string>>, Unit, string, string, Tuple<int, int>>("\"%A\" -> \"%A\";"));
-    FSharpFunc<int, string> edgeFrom = edgeFormat.Invoke(calD.Value.Depth);
+    FSharpFunc<int, string> edgeFrom = edgeFormat.Invoke(calD.Value.Id);
     FSharpFunc<NodeT, string> pp_child = new NodeIndexLabeler(new IntStringClosure(edgeFrom));
     FSharpList<string> edges = ListModule.Map<RoseTree.TreeNode<NodeT>, string>(new TreeNodeLabeler(pp_child), calD.ChildNodes);
     return Operators.op_Append(
@@ -371,7 +371,7 @@ public static partial class ChoiceCompatibility {
       return OpenNodes.NewComplete(CollectWitness(m, complete.Value, new HashSet<Binding<NonTerminal, Tuple<IntTypeADT.IntType, int>>>(),
         FSharpList<RoseTree.TreeNode<NodeT>>.Cons(calD, FSharpList<RoseTree.TreeNode<NodeT>>.Empty), MapModule.Empty<NonTerminal, FSharpSet<IntTypeADT.IntType>>()));
     }
-    return OpenNodes.NewNowCheck(SeqModule.ToList(new DistinctBySize(new TreeSize()).Invoke(
+    return OpenNodes.NewNowCheck(SeqModule.ToList(new DistinctById(new TreeId()).Invoke(
       ListModule.Concat(SeqModule.Map(new SecondOfPair(), opens)))));
   }
 
@@ -395,8 +395,8 @@ public static partial class ChoiceCompatibility {
     [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
     internal NodeStatus Status;
     [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
-    internal FSharpList<RoseTree.TreeNode<NodeT>> Children;
+    internal FSharpList<RoseTree.TreeNode<NodeT>> MakesDormant;
     [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
-    internal int Depth;
+    internal int Id;
   }
 }
