@@ -368,9 +368,9 @@ public static partial class ChoiceCompatibility
     }
 
     [Serializable]
-    internal partial class NodeIndexScorer : OptimizedClosures.FSharpFunc<ChoiceCompatibility.NodeT, FSharpList<int>, int>
+    internal partial class NodeCountFolder : OptimizedClosures.FSharpFunc<ChoiceCompatibility.NodeT, FSharpList<int>, int>
     {
-        internal NodeIndexScorer()
+        internal NodeCountFolder()
         {
         }
 

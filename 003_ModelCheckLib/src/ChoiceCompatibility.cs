@@ -18,7 +18,7 @@ public static partial class ChoiceCompatibility {
   }
 
   public static int Size(RoseTree.TreeNode<NodeT> d) {
-    return RoseTree.FoldTree<NodeT, int>(new NodeIndexScorer(), d);
+    return RoseTree.FoldTree<NodeT, int>(new NodeCountFolder(), d);
   }
 
   [CompilationMapping(SourceConstructFlags.Value)]
