@@ -120,10 +120,10 @@ public static partial class Algorithm
     {
         return ListModule.Collect (
             FSharpFunc<Tuple<TvType.TyVar, JudgementNode, ChoiceTree>, FSharpList<ChoiceTree>>.FromConverter (
-                tupledArg => {
-                    TvType.TyVar b = tupledArg.Item1;
-                    JudgementNode j = tupledArg.Item2;
-                    ChoiceTree choice = tupledArg.Item3;
+                intro => {
+                    TvType.TyVar b = intro.Item1;
+                    JudgementNode j = intro.Item2;
+                    ChoiceTree choice = intro.Item3;
                     TermCase sn = j.Value.termCase;
                     if (sn is TermCase.App) {
                         TermCase termCase = ((TermCase.App)sn).item2;

@@ -886,9 +886,9 @@ public static class BasicTypes {
   internal class BindingShowFunc : FSharpFunc<Tuple<NonTerminal, FSharpSet<IntTypeADT.IntType>>, string> {
     internal BindingShowFunc() {
     }
-    public override string Invoke(Tuple<NonTerminal, FSharpSet<IntTypeADT.IntType>> tupledArg) {
-      NonTerminal nonTerminal = tupledArg.Item1;
-      FSharpSet<IntTypeADT.IntType> types = tupledArg.Item2;
+    public override string Invoke(Tuple<NonTerminal, FSharpSet<IntTypeADT.IntType>> binding) {
+      NonTerminal nonTerminal = binding.Item1;
+      FSharpSet<IntTypeADT.IntType> types = binding.Item2;
       var format = PrintfModule.PrintFormatToStringThen<FSharpFunc<NonTerminal, FSharpFunc<string, string>>>(new PrintfFormat<FSharpFunc<NonTerminal, FSharpFunc<string, string>>, Unit, string, string, Tuple<NonTerminal, string>>("%A:%s"));
       // Each type gets a newline plus two spaces before it and a blank line after the last one, so
       // consecutive entries are separated by an empty line. An empty set gives whatever the

@@ -63,11 +63,11 @@ public static partial class ChoiceCompatibility
         /// Rebuilding the tuple passes the converter a new tuple instance with the same components
         /// rather than the caller's own.
         /// </summary>
-        public override string Invoke(Tuple<IntTypeADT.IntType, int> tupledArg)
+        public override string Invoke(Tuple<IntTypeADT.IntType, int> typeAndPriority)
         {
-            IntTypeADT.IntType type = tupledArg.Item1;
-            int count = tupledArg.Item2;
-            return Converter.Invoke(new Tuple<IntTypeADT.IntType, int>(type, count));
+            IntTypeADT.IntType type = typeAndPriority.Item1;
+            int priority = typeAndPriority.Item2;
+            return Converter.Invoke(new Tuple<IntTypeADT.IntType, int>(type, priority));
         }
     }
 

@@ -15,10 +15,10 @@ namespace App.ModelChecking {
             // six-space-indented newline, and a closing brace at four spaces.
             return List.toStringWithDelims<ModelCheckLib.Transition<TState, TLabel>>("    {\n      ", ",\n      ", "\n    }", Microsoft.FSharp.Collections.ListModule.Map<Tuple<Tuple<TState, TLabel>, Microsoft.FSharp.Collections.FSharpList<Microsoft.FSharp.Collections.FSharpList<Tuple<int, TState>>>>, ModelCheckLib.Transition<TState, TLabel>>(new TransitionFactory<TState, TLabel>(), Microsoft.FSharp.Collections.MapModule.ToList(ts)));
         }
-        internal static bool SearchReachable(ModelCheckLib.Automaton @this, Microsoft.FSharp.Collections.FSharpList<Tuple<ModelCheckLib.State, bool>> path, Microsoft.FSharp.Collections.FSharpSet<ModelCheckLib.State> seen, Tuple<ModelCheckLib.State, bool> tupledArg) {
+        internal static bool SearchReachable(ModelCheckLib.Automaton @this, Microsoft.FSharp.Collections.FSharpList<Tuple<ModelCheckLib.State, bool>> path, Microsoft.FSharp.Collections.FSharpSet<ModelCheckLib.State> seen, Tuple<ModelCheckLib.State, bool> visit) {
 
-            ModelCheckLib.State q = tupledArg.Item1;
-            bool b = tupledArg.Item2;
+            ModelCheckLib.State q = visit.Item1;
+            bool b = visit.Item2;
             // The recursive call goes through this curried closure. InvokeFast below passes path
             // and seen together, leaving a one-argument predicate for ForAll.
             FSharpFunc<FSharpList<Tuple<ModelCheckLib.State, bool>>, FSharpFunc<FSharpSet<ModelCheckLib.State>, FSharpFunc<Tuple<ModelCheckLib.State, bool>, bool>>> explore = new ReachabilityPredicate(@this);
@@ -194,9 +194,9 @@ namespace App.ModelChecking {
             /// Unpacks and repacks the tuple only to call SearchReachable with this closure's
             /// automaton.
             /// </summary>
-            public override bool Invoke(FSharpList<Tuple<ModelCheckLib.State, bool>> path, FSharpSet<ModelCheckLib.State> seen, Tuple<ModelCheckLib.State, bool> tupledArg) {
-                ModelCheckLib.State state = tupledArg.Item1;
-                bool flag = tupledArg.Item2;
+            public override bool Invoke(FSharpList<Tuple<ModelCheckLib.State, bool>> path, FSharpSet<ModelCheckLib.State> seen, Tuple<ModelCheckLib.State, bool> visit) {
+                ModelCheckLib.State state = visit.Item1;
+                bool flag = visit.Item2;
                 return SearchReachable(this.@this, path, seen, new Tuple<ModelCheckLib.State, bool>(state, flag));
             }
         }
