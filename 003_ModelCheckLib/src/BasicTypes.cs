@@ -82,7 +82,7 @@ public static class BasicTypes {
       get {
         BasicTypes.GroundSym _this = this;
         return
-            _this is BasicTypes.GroundSym.GroundNonTerminal ? (int)(1) : (int)(0);
+            _this is BasicTypes.GroundSym.GroundNonTerminal ? 1 : 0;
       }
     }
     [System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -119,7 +119,7 @@ public static class BasicTypes {
       } else {
         // Unreachable in practice because an instance method runs on a non-null receiver; it only
         // keeps null ordering total, with null ranked below any value.
-        return (object)obj == null ? (int)0 : -1;
+        return obj == null ? 0 : -1;
       }
     }
     public int CompareTo(object obj) {
@@ -131,7 +131,7 @@ public static class BasicTypes {
       // ordering.
       BasicTypes.GroundSym obj2 = (BasicTypes.GroundSym)obj;
       if (this != null) {
-        if ((object)((BasicTypes.GroundSym)obj) != null) {
+        if (obj2 != null) {
           int tagDifference = (this is GroundNonTerminal ? 1 : 0) - (obj2 is GroundNonTerminal ? 1 : 0);
           if (tagDifference == 0) {
             if (this is GroundTerminal) {
@@ -152,7 +152,7 @@ public static class BasicTypes {
           return 1;
         }
       } else {
-        return (object)obj == null ? (int)0 : -1;
+        return obj == null ? 0 : -1;
       }
     }
     public int GetHashCode(System.Collections.IEqualityComparer comp) {
@@ -191,8 +191,8 @@ public static class BasicTypes {
       if (this != null) {
         var tg = obj as BasicTypes.GroundSym;
         if (tg != null) {
-          var this_int = this is GroundNonTerminal ? (int)1 : (int)0;
-          var tg_int = tg is GroundNonTerminal ? (int)1 : (int)0;
+          var this_int = this is GroundNonTerminal ? 1 : 0;
+          var tg_int = tg is GroundNonTerminal ? 1 : 0;
 
           // Cases are compared first, so a terminal never equals a non-terminal even when their
           // items print the same.
@@ -239,9 +239,9 @@ public static class BasicTypes {
     public bool Equals(BasicTypes.GroundSym obj) {
       if (this != null) {
         if (obj != null) {
-          var this_int = this is GroundNonTerminal ? (int)1 : (int)0;
+          var this_int = this is GroundNonTerminal ? 1 : 0;
           var tg = obj as BasicTypes.GroundSym;
-          var tg_int = tg is GroundNonTerminal ? (int)1 : (int)0;
+          var tg_int = tg is GroundNonTerminal ? 1 : 0;
 
           if (this_int == tg_int) {
             if (this is GroundTerminal) {
@@ -394,16 +394,16 @@ public static class BasicTypes {
           return 1;
         }
       } else {
-        return (object)obj == null ? (int)0 : -1;
+        return obj == null ? 0 : -1;
       }
     }
     public int CompareTo(object obj) {
       return this.CompareTo((BasicTypes.Binding<a, b>)obj);
     }
     public int CompareTo(object obj, System.Collections.IComparer comp) {
-      var obj1 = (BasicTypes.Binding<a, b>)(object)obj;
+      var obj1 = (BasicTypes.Binding<a, b>)obj;
       if (this != null) {
-        if ((object)((BasicTypes.Binding<a, b>)obj) != null) {
+        if (obj1 != null) {
           var tmp1 = comp;
           var tmp2 = this.termValue;
           var tmp3 = obj1.termValue;
@@ -421,7 +421,7 @@ public static class BasicTypes {
           return 1;
         }
       } else {
-        return (object)obj == null ? (int)0 : -1;
+        return obj == null ? 0 : -1;
       }
     }
     public int GetHashCode(System.Collections.IEqualityComparer comp) {
@@ -453,12 +453,12 @@ public static class BasicTypes {
         var tg = obj as BasicTypes.Binding<a, b>;
         if (tg != null) {
           var tmp1 = this.termValue;
-          var tmp2 = ((BasicTypes.Binding<a, b>)(object)obj).termValue;
+          var tmp2 = tg.termValue;
           // Both term and type must be equal under the given comparer; the type is checked only
           // once the terms match.
           if (LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<a>(comp, tmp1, tmp2)) {
             var tmp1a = this.tyValue;
-            var tmp2a = ((BasicTypes.Binding<a, b>)(object)obj).tyValue;
+            var tmp2a = tg.tyValue;
             if (LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<b>(comp, tmp1a, tmp2a)) {
               return true;
             } else {
@@ -582,8 +582,8 @@ public static class BasicTypes {
         // The tags are Yes 0, No 1 and Error 2. CompareTo orders verdicts by this numbering, so
         // any new case must keep this mapping in step with the type tests below.
         return
-            _this is BasicTypes.Result.Error ? (int)(2) :
-            _this is BasicTypes.Result.NoCase ? (int)(1) : (int)(0);
+            _this is BasicTypes.Result.Error ? 2 :
+            _this is BasicTypes.Result.NoCase ? 1 : 0;
       }
     }
     [System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -622,16 +622,16 @@ public static class BasicTypes {
           return 1;
         }
       } else {
-        return (object)obj == null ? (int)0 : -1;
+        return obj == null ? 0 : -1;
       }
     }
     public int CompareTo(object obj) {
       return this.CompareTo((BasicTypes.Result)obj);
     }
     public int CompareTo(object obj, System.Collections.IComparer comp) {
-      var obj1 = (BasicTypes.Result)(object)obj;
+      var obj1 = (BasicTypes.Result)obj;
       if (this != null) {
-        if ((object)((BasicTypes.Result)obj) != null) {
+        if (obj1 != null) {
           var tag1 = this.Tag;
           var tag2 = obj1.Tag;
           int tagDifference = tag1 - tag2;
@@ -655,7 +655,7 @@ public static class BasicTypes {
           return 1;
         }
       } else {
-        return (object)obj == null ? (int)0 : -1;
+        return obj == null ? 0 : -1;
       }
     }
     public int GetHashCode(System.Collections.IEqualityComparer comp) {
@@ -737,7 +737,7 @@ public static class BasicTypes {
           var header = PrintfModule.PrintFormatToStringThen<string>(new PrintfFormat<string, Unit, string, string, Unit>("Gamma =\n"));
           var g1 = MapModule.ToList<NonTerminal, FSharpSet<IntTypeADT.IntType>>(g);
           var g3 = ListModule.Map<Tuple<NonTerminal, FSharpSet<IntTypeADT.IntType>>, string>(new BasicTypes.BindingShowFunc(), g1);
-            var i1 = (IEnumerable<string>)(object)g3;
+            var i1 = (IEnumerable<string>)g3;
             // An empty environment prints only the header.
             return header + string.Join("", SeqModule.ToArray<string>(i1));
         }

@@ -155,13 +155,13 @@ public static partial class ChoiceCompatibility
             }
             if (this is NowCheck)
             {
-                NowCheck obj = (NowCheck)(object)this;
+                NowCheck obj = (NowCheck)this;
                 // The case tag is mixed in after the payload hash. For NowCheck it adds (0 << 6) +
                 // (0 >> 2) = 0, and for Complete it adds (1 << 6) + (1 >> 2) = 64 + 0 = 64. Two
                 // cases whose payloads hash alike still get different hashes.
                 return -1640531527 + (obj.item.GetHashCode(comp) + ((0 << 6) + (0 >> 2)));
             }
-            Complete obj2 = (Complete)(object)this;
+            Complete obj2 = (Complete)this;
             // The map has no GetHashCode overload that takes a comparer, so the generic hashing
             // helper passes comp down into the keys and sets.
             return -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic(comp, obj2.item) + ((1 << 6) + (1 >> 2)));
@@ -192,14 +192,14 @@ public static partial class ChoiceCompatibility
                 {
                     if (this is NowCheck)
                     {
-                        NowCheck tobj = (NowCheck)(object)this;
-                        NowCheck tother = (NowCheck)(object)other;
+                        NowCheck tobj = (NowCheck)this;
+                        NowCheck tother = (NowCheck)other;
                         // The comparer is passed into the list, so element equality follows the
                         // caller's IEqualityComparer rather than each node's own Equals.
                         return tobj.item.Equals(tother.item, comp);
                     }
-                    Complete tobj2 = (Complete)(object)this;
-                    Complete tother2 = (Complete)(object)other;
+                    Complete tobj2 = (Complete)this;
+                    Complete tother2 = (Complete)other;
                     return LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, tobj2.item, tother2.item);
                 }
                 return false;
@@ -222,16 +222,16 @@ public static partial class ChoiceCompatibility
                 {
                     if (this is NowCheck)
                     {
-                        NowCheck tobj = (NowCheck)(object)this;
-                        NowCheck tother = (NowCheck)(object)obj;
+                        NowCheck tobj = (NowCheck)this;
+                        NowCheck tother = (NowCheck)obj;
                         // This overload uses the library's equivalence-relation equality, not a
                         // supplied comparer. Its result can therefore differ from Equals(object,
                         // IEqualityComparer) for payloads whose comparer-based equality is not
                         // reflexive.
                         return LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(tobj.item, tother.item);
                     }
-                    Complete tobj2 = (Complete)(object)this;
-                    Complete tother2 = (Complete)(object)obj;
+                    Complete tobj2 = (Complete)this;
+                    Complete tother2 = (Complete)obj;
                     return LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(tobj2.item, tother2.item);
                 }
                 return false;

@@ -152,7 +152,7 @@ public static partial class ChoiceCompatibility
     /// therefore read again on every enumeration.
     /// </summary>
     [DebuggerNonUserCode]
-    public override IEnumerator<Tuple<RoseTree.TreeNode<NodeT>, FSharpSet<BasicTypes.Binding<NonTerminal, Tuple<IntTypeADT.IntType, int>>>>> GetFreshEnumerator() => (IEnumerator<Tuple<RoseTree.TreeNode<NodeT>, FSharpSet<BasicTypes.Binding<NonTerminal, Tuple<IntTypeADT.IntType, int>>>>>)new ChildBindingSeq(this.Tree, this.Bindings, (RoseTree.TreeNode<NodeT>)null, (IEnumerator<RoseTree.TreeNode<NodeT>>)null, 0, (Tuple<RoseTree.TreeNode<NodeT>, FSharpSet<BasicTypes.Binding<NonTerminal, Tuple<IntTypeADT.IntType, int>>>>)null);
+    public override IEnumerator<Tuple<RoseTree.TreeNode<NodeT>, FSharpSet<BasicTypes.Binding<NonTerminal, Tuple<IntTypeADT.IntType, int>>>>> GetFreshEnumerator() => new ChildBindingSeq(this.Tree, this.Bindings, null, null, 0, null);
   }
 
   /// <summary>
@@ -292,7 +292,7 @@ public static partial class ChoiceCompatibility
     public override Tuple<RoseTree.TreeNode<NodeT>, FSharpSet<BasicTypes.Binding<NonTerminal, Tuple<IntTypeADT.IntType, int>>>> LastGenerated => this.current;
 
     [DebuggerNonUserCode]
-    public override IEnumerator<Tuple<RoseTree.TreeNode<NodeT>, FSharpSet<BasicTypes.Binding<NonTerminal, Tuple<IntTypeADT.IntType, int>>>>> GetFreshEnumerator() => (IEnumerator<Tuple<RoseTree.TreeNode<NodeT>, FSharpSet<BasicTypes.Binding<NonTerminal, Tuple<IntTypeADT.IntType, int>>>>>)new ChildBindingSeqAlt(this.Tree, this.Bindings, (RoseTree.TreeNode<NodeT>)null, (IEnumerator<RoseTree.TreeNode<NodeT>>)null, 0, (Tuple<RoseTree.TreeNode<NodeT>, FSharpSet<BasicTypes.Binding<NonTerminal, Tuple<IntTypeADT.IntType, int>>>>)null);
+    public override IEnumerator<Tuple<RoseTree.TreeNode<NodeT>, FSharpSet<BasicTypes.Binding<NonTerminal, Tuple<IntTypeADT.IntType, int>>>>> GetFreshEnumerator() => new ChildBindingSeqAlt(this.Tree, this.Bindings, null, null, 0, null);
   }
 
   /// <summary>
@@ -424,7 +424,7 @@ public static partial class ChoiceCompatibility
     /// A fresh enumerator re-walks the same maxCompats from state 0.
     /// </summary>
     [DebuggerNonUserCode]
-    public override IEnumerator<Tuple<FSharpSet<ChoiceTree>, FSharpSet<BasicTypes.Binding<NonTerminal, Tuple<IntTypeADT.IntType, int>>>>> GetFreshEnumerator() => (IEnumerator<Tuple<FSharpSet<ChoiceTree>, FSharpSet<BasicTypes.Binding<NonTerminal, Tuple<IntTypeADT.IntType, int>>>>>)new MaxCompatPairs(this.maxCompats, (FSharpSet<ChoiceTree>)null, (IEnumerator<FSharpSet<ChoiceTree>>)null, 0, (Tuple<FSharpSet<ChoiceTree>, FSharpSet<BasicTypes.Binding<NonTerminal, Tuple<IntTypeADT.IntType, int>>>>)null);
+    public override IEnumerator<Tuple<FSharpSet<ChoiceTree>, FSharpSet<BasicTypes.Binding<NonTerminal, Tuple<IntTypeADT.IntType, int>>>>> GetFreshEnumerator() => new MaxCompatPairs(this.maxCompats, null, null, 0, null);
   }
 
   /// <summary>
