@@ -595,7 +595,7 @@ public static class BasicTypes {
       if (this != null) {
         if (obj != null) {
           var tag1 = this.Tag;
-          var tag2 = ((BasicTypes.Result)obj).Tag;
+          var tag2 = obj.Tag;
           // Different cases order by tag alone, so every Yes sorts before No and every No sorts
           // before Error.
           int tagDifference = tag1 - tag2;
@@ -603,11 +603,11 @@ public static class BasicTypes {
             var _this = this;
             if (_this is BasicTypes.Result.Yes) {
               var tg1 = (BasicTypes.Result.Yes)this;
-              var tg2 = (BasicTypes.Result.Yes)((BasicTypes.Result)obj);
+              var tg2 = (BasicTypes.Result.Yes)obj;
                 return LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic<FSharpMap<NonTerminal, FSharpSet<IntTypeADT.IntType>>>(LanguagePrimitives.GenericComparer, tg1.item, tg2.item);
             } else if (_this is BasicTypes.Result.Error) {
               var tg1 = (BasicTypes.Result.Error)this;
-              var tg2 = (BasicTypes.Result.Error)((BasicTypes.Result)obj);
+              var tg2 = (BasicTypes.Result.Error)obj;
                 // Messages compare by ordinal code units, independent of culture; a null message
                 // sorts before any non-null one.
                 return string.CompareOrdinal(tg1.item, tg2.item);
