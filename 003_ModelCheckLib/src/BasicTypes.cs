@@ -267,8 +267,7 @@ public static class BasicTypes {
       var tg = obj as BasicTypes.GroundSym;
       // Any object that is not a GroundSym, including null, is unequal.
       if (tg != null) {
-        var tg2 = tg;
-        return this.Equals(tg2);
+        return this.Equals(tg);
       } else {
         return false;
       }
@@ -377,18 +376,12 @@ public static class BasicTypes {
     public int CompareTo(BasicTypes.Binding<a, b> obj) {
       if (this != null) {
         if (obj != null) {
-          var tmp1 = LanguagePrimitives.GenericComparer;
-          var tmp2 = this.termValue;
-          var tmp3 = obj.termValue;
           // Orders by term first and uses the type only to break ties. Two bindings of the same
           // term with different types are distinct, not duplicates.
-          int cmp = LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic<a>(tmp1, tmp2, tmp3);
+          int cmp = LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic<a>(LanguagePrimitives.GenericComparer, this.termValue, obj.termValue);
           if (cmp != 0) return cmp;
           else {
-            var tmp1a = LanguagePrimitives.GenericComparer;
-            var tmp2a = this.tyValue;
-            var tmp3a = obj.tyValue;
-            return LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic<b>(tmp1a, tmp2a, tmp3a);
+            return LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic<b>(LanguagePrimitives.GenericComparer, this.tyValue, obj.tyValue);
           }
         } else {
           return 1;
@@ -404,18 +397,12 @@ public static class BasicTypes {
       var obj1 = (BasicTypes.Binding<a, b>)obj;
       if (this != null) {
         if (obj1 != null) {
-          var tmp1 = comp;
-          var tmp2 = this.termValue;
-          var tmp3 = obj1.termValue;
           // Uses the caller's comparer for both fields, so nested structural comparison follows
           // the comparer passed in.
-          int cmp = LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic<a>(tmp1, tmp2, tmp3);
+          int cmp = LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic<a>(comp, this.termValue, obj1.termValue);
           if (cmp != 0) return cmp;
           else {
-            var tmp1a = comp;
-            var tmp2a = this.tyValue;
-            var tmp3a = obj1.tyValue;
-            return LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic<b>(tmp1a, tmp2a, tmp3a);
+            return LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic<b>(comp, this.tyValue, obj1.tyValue);
           }
         } else {
           return 1;
@@ -429,17 +416,11 @@ public static class BasicTypes {
         // Field order here is type first, then term, the reverse of the comparison order. The hash
         // values change if this order changes, but equality does not depend on it.
         int res = 0;
-        var tmp1 = comp;
-        var tmp2 = res;
-        var tmp3 = this.tyValue;
         // With res = 0 this is -1640531527 plus the type's hash; overflow wraps silently because
         // the arithmetic is unchecked.
-        res = (-1640531527 + LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<b>(tmp1, tmp3) + (tmp2 << 6) + (tmp2 >> 2));
-        var tmp1a = comp;
-        var tmp2a = res;
-        var tmp3a = this.termValue;
-        // tmp2a holds the previous res, so the term hash is chained on top of the type hash.
-        res = (-1640531527 + LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<a>(tmp1a, tmp3a) + (tmp2a << 6) + (tmp2a >> 2));
+        res = (-1640531527 + LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<b>(comp, this.tyValue) + (res << 6) + (res >> 2));
+        // The shifts read the previous res, so the term hash is chained on top of the type hash.
+        res = (-1640531527 + LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<a>(comp, this.termValue) + (res << 6) + (res >> 2));
         return res;
       } else {
         return 0;
@@ -452,14 +433,10 @@ public static class BasicTypes {
       if (this != null) {
         var tg = obj as BasicTypes.Binding<a, b>;
         if (tg != null) {
-          var tmp1 = this.termValue;
-          var tmp2 = tg.termValue;
           // Both term and type must be equal under the given comparer; the type is checked only
           // once the terms match.
-          if (LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<a>(comp, tmp1, tmp2)) {
-            var tmp1a = this.tyValue;
-            var tmp2a = tg.tyValue;
-            if (LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<b>(comp, tmp1a, tmp2a)) {
+          if (LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<a>(comp, this.termValue, tg.termValue)) {
+            if (LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<b>(comp, this.tyValue, tg.tyValue)) {
               return true;
             } else {
               return false;
@@ -487,14 +464,10 @@ public static class BasicTypes {
     public bool Equals(BasicTypes.Binding<a, b> obj) {
       if (this != null) {
         if (obj != null) {
-          var tmp1 = this.termValue;
-          var tmp2 = obj.termValue;
           // Uses F# equivalence-relation equality, so NaN-like values inside the term compare
           // equal to themselves, which keeps this consistent with hashing.
-          if (LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<a>(tmp1, tmp2)) {
-            var tmp1a = this.tyValue;
-            var tmp2a = obj.tyValue;
-            if (LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<b>(tmp1a, tmp2a)) {
+          if (LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<a>(this.termValue, obj.termValue)) {
+            if (LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<b>(this.tyValue, obj.tyValue)) {
               return true;
             } else {
               return false;
@@ -512,8 +485,7 @@ public static class BasicTypes {
     public sealed override bool Equals(object obj) {
       var tg = obj as BasicTypes.Binding<a, b>;
       if (tg != null) {
-        var tg2 = tg;
-        return this.Equals(tg2);
+        return this.Equals(tg);
       } else {
         return false;
       }
@@ -782,8 +754,7 @@ public static class BasicTypes {
     public sealed override bool Equals(object obj) {
       var tg = obj as BasicTypes.Result;
       if (tg != null) {
-        var tg2 = tg;
-        return this.Equals(tg2);
+        return this.Equals(tg);
       } else {
         return false;
       }

@@ -23,8 +23,8 @@ namespace App.ModelChecking {
       num = -1640531527 + Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<HashSet<ModelCheckLib.ChoiceTree>>(comp, store.newChildren) + ((num << 6) + (num >> 2));
       num = -1640531527 + Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<Dictionary<Tuple<State, Terminal, int>, int>>(comp, store.badTransitions) + ((num << 6) + (num >> 2));
       num = -1640531527 + Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<Dictionary<Tuple<ChoiceTree, ChoiceTree>, bool>>(comp, store.compatTable) + ((num << 6) + (num >> 2));
-      // The reference cell is hashed through its own structural hash under comp, matching how line
-      // 41 compares it.
+      // The reference cell is hashed through its own structural hash under comp, matching how
+      // StructurallyEquals compares it.
       num = -1640531527 + store.maxCompats.GetHashCode(comp) + ((num << 6) + (num >> 2));
       num = -1640531527 + Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<Dictionary<ChoiceTree, FSharpMap<TvType.TyVar, ChoiceTree>>>(comp, store.pathDomination) + ((num << 6) + (num >> 2));
       num = -1640531527 + Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<Dictionary<ChoiceTree, FSharpSet<ChoiceTree>>>(comp, store.simpleDomination) + ((num << 6) + (num >> 2));
@@ -44,13 +44,9 @@ namespace App.ModelChecking {
           if (Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<ChoiceTree>(comp, store.Root, other.Root)) {
             if (Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<Dictionary<ChoiceTree, FSharpSet<ChoiceTree>>>(comp, store.simpleDomination, other.simpleDomination)) {
               if (Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<Dictionary<ChoiceTree, FSharpMap<TvType.TyVar, ChoiceTree>>>(comp, store.pathDomination, other.pathDomination)) {
-                FSharpRef<FSharpSet<FSharpSet<ChoiceTree>>> tmp1;
-                FSharpRef<FSharpSet<FSharpSet<ChoiceTree>>> tmp2;
-                tmp1 = store.maxCompats;
-                tmp2 = other.maxCompats;
                 // The cells are compared as F# records under comp, so two distinct cells holding
                 // equal sets count as equal.
-                if (tmp1.Equals((object)tmp2, comp)) {
+                if (store.maxCompats.Equals(other.maxCompats, comp)) {
                   if (Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<Dictionary<Tuple<ChoiceTree, ChoiceTree>, bool>>(comp, store.compatTable, other.compatTable)) {
                     if (Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<Dictionary<Tuple<State, Terminal, int>, int>>(comp, store.badTransitions, other.badTransitions)) {
                       // This last comparison decides the result once every earlier field has
