@@ -17,14 +17,14 @@ public static partial class ChoiceCompatibility
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         public FSharpFunc<FSharpOption<FSharpList<Tuple<RoseTree.TreeNode<ChoiceCompatibility.NodeT>, BasicTypes.Binding<NonTerminal, IntType>, FSharpList<BasicTypes.Binding<NonTerminal, IntType>>>>>, FSharpFunc<FSharpMap<Variable, TyVar>, FSharpFunc<NodeStatus, FSharpFunc<FSharpList<int>, string>>>> ReportFunc;
 
-        internal NodeReportClosure(FSharpFunc<FSharpOption<FSharpList<Tuple<RoseTree.TreeNode<ChoiceCompatibility.NodeT>, BasicTypes.Binding<NonTerminal, IntType>, FSharpList<BasicTypes.Binding<NonTerminal, IntType>>>>>, FSharpFunc<FSharpMap<Variable, TyVar>, FSharpFunc<NodeStatus, FSharpFunc<FSharpList<int>, string>>>> clo3)
+        internal NodeReportClosure(FSharpFunc<FSharpOption<FSharpList<Tuple<RoseTree.TreeNode<ChoiceCompatibility.NodeT>, BasicTypes.Binding<NonTerminal, IntType>, FSharpList<BasicTypes.Binding<NonTerminal, IntType>>>>>, FSharpFunc<FSharpMap<Variable, TyVar>, FSharpFunc<NodeStatus, FSharpFunc<FSharpList<int>, string>>>> reportFunc)
         {
-            this.ReportFunc = clo3;
+            this.ReportFunc = reportFunc;
         }
 
-        public override FSharpFunc<FSharpMap<Variable, TyVar>, FSharpFunc<NodeStatus, FSharpFunc<FSharpList<int>, string>>> Invoke(FSharpOption<FSharpList<Tuple<RoseTree.TreeNode<ChoiceCompatibility.NodeT>, BasicTypes.Binding<NonTerminal, IntType>, FSharpList<BasicTypes.Binding<NonTerminal, IntType>>>>> arg30)
+        public override FSharpFunc<FSharpMap<Variable, TyVar>, FSharpFunc<NodeStatus, FSharpFunc<FSharpList<int>, string>>> Invoke(FSharpOption<FSharpList<Tuple<RoseTree.TreeNode<ChoiceCompatibility.NodeT>, BasicTypes.Binding<NonTerminal, IntType>, FSharpList<BasicTypes.Binding<NonTerminal, IntType>>>>> reifications)
         {
-            FSharpFunc<FSharpMap<Variable, TyVar>, FSharpFunc<NodeStatus, FSharpFunc<FSharpList<int>, string>>> func = ReportFunc.Invoke(arg30);
+            FSharpFunc<FSharpMap<Variable, TyVar>, FSharpFunc<NodeStatus, FSharpFunc<FSharpList<int>, string>>> func = ReportFunc.Invoke(reifications);
             return new EnvStatusFormatter(func);
         }
     }
@@ -35,14 +35,14 @@ public static partial class ChoiceCompatibility
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         public FSharpFunc<BasicTypes.Binding<NonTerminal, TvTypeExpr>, FSharpFunc<FSharpOption<FSharpList<Tuple<RoseTree.TreeNode<ChoiceCompatibility.NodeT>, BasicTypes.Binding<NonTerminal, IntType>, FSharpList<BasicTypes.Binding<NonTerminal, IntType>>>>>, FSharpFunc<FSharpMap<Variable, TyVar>, FSharpFunc<NodeStatus, FSharpFunc<FSharpList<int>, string>>>>> BindingFunc;
 
-        internal BindingReportClosure(FSharpFunc<BasicTypes.Binding<NonTerminal, TvTypeExpr>, FSharpFunc<FSharpOption<FSharpList<Tuple<RoseTree.TreeNode<ChoiceCompatibility.NodeT>, BasicTypes.Binding<NonTerminal, IntType>, FSharpList<BasicTypes.Binding<NonTerminal, IntType>>>>>, FSharpFunc<FSharpMap<Variable, TyVar>, FSharpFunc<NodeStatus, FSharpFunc<FSharpList<int>, string>>>>> clo2)
+        internal BindingReportClosure(FSharpFunc<BasicTypes.Binding<NonTerminal, TvTypeExpr>, FSharpFunc<FSharpOption<FSharpList<Tuple<RoseTree.TreeNode<ChoiceCompatibility.NodeT>, BasicTypes.Binding<NonTerminal, IntType>, FSharpList<BasicTypes.Binding<NonTerminal, IntType>>>>>, FSharpFunc<FSharpMap<Variable, TyVar>, FSharpFunc<NodeStatus, FSharpFunc<FSharpList<int>, string>>>>> bindingFunc)
         {
-            this.BindingFunc = clo2;
+            this.BindingFunc = bindingFunc;
         }
 
-        public override FSharpFunc<FSharpOption<FSharpList<Tuple<RoseTree.TreeNode<ChoiceCompatibility.NodeT>, BasicTypes.Binding<NonTerminal, IntType>, FSharpList<BasicTypes.Binding<NonTerminal, IntType>>>>>, FSharpFunc<FSharpMap<Variable, TyVar>, FSharpFunc<NodeStatus, FSharpFunc<FSharpList<int>, string>>>> Invoke(BasicTypes.Binding<NonTerminal, TvTypeExpr> arg20)
+        public override FSharpFunc<FSharpOption<FSharpList<Tuple<RoseTree.TreeNode<ChoiceCompatibility.NodeT>, BasicTypes.Binding<NonTerminal, IntType>, FSharpList<BasicTypes.Binding<NonTerminal, IntType>>>>>, FSharpFunc<FSharpMap<Variable, TyVar>, FSharpFunc<NodeStatus, FSharpFunc<FSharpList<int>, string>>>> Invoke(BasicTypes.Binding<NonTerminal, TvTypeExpr> binding)
         {
-            FSharpFunc<FSharpOption<FSharpList<Tuple<RoseTree.TreeNode<ChoiceCompatibility.NodeT>, BasicTypes.Binding<NonTerminal, IntType>, FSharpList<BasicTypes.Binding<NonTerminal, IntType>>>>>, FSharpFunc<FSharpMap<Variable, TyVar>, FSharpFunc<NodeStatus, FSharpFunc<FSharpList<int>, string>>>> func = BindingFunc.Invoke(arg20);
+            FSharpFunc<FSharpOption<FSharpList<Tuple<RoseTree.TreeNode<ChoiceCompatibility.NodeT>, BasicTypes.Binding<NonTerminal, IntType>, FSharpList<BasicTypes.Binding<NonTerminal, IntType>>>>>, FSharpFunc<FSharpMap<Variable, TyVar>, FSharpFunc<NodeStatus, FSharpFunc<FSharpList<int>, string>>>> func = BindingFunc.Invoke(binding);
             return new NodeReportClosure(func);
         }
     }
@@ -53,14 +53,14 @@ public static partial class ChoiceCompatibility
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         public FSharpFunc<int, FSharpFunc<BasicTypes.Binding<NonTerminal, TvTypeExpr>, FSharpFunc<FSharpOption<FSharpList<Tuple<RoseTree.TreeNode<ChoiceCompatibility.NodeT>, BasicTypes.Binding<NonTerminal, IntType>, FSharpList<BasicTypes.Binding<NonTerminal, IntType>>>>>, FSharpFunc<FSharpMap<Variable, TyVar>, FSharpFunc<NodeStatus, FSharpFunc<FSharpList<int>, string>>>>>> IntFunc;
 
-        internal IntBindingClosure(FSharpFunc<int, FSharpFunc<BasicTypes.Binding<NonTerminal, TvTypeExpr>, FSharpFunc<FSharpOption<FSharpList<Tuple<RoseTree.TreeNode<ChoiceCompatibility.NodeT>, BasicTypes.Binding<NonTerminal, IntType>, FSharpList<BasicTypes.Binding<NonTerminal, IntType>>>>>, FSharpFunc<FSharpMap<Variable, TyVar>, FSharpFunc<NodeStatus, FSharpFunc<FSharpList<int>, string>>>>>> clo1)
+        internal IntBindingClosure(FSharpFunc<int, FSharpFunc<BasicTypes.Binding<NonTerminal, TvTypeExpr>, FSharpFunc<FSharpOption<FSharpList<Tuple<RoseTree.TreeNode<ChoiceCompatibility.NodeT>, BasicTypes.Binding<NonTerminal, IntType>, FSharpList<BasicTypes.Binding<NonTerminal, IntType>>>>>, FSharpFunc<FSharpMap<Variable, TyVar>, FSharpFunc<NodeStatus, FSharpFunc<FSharpList<int>, string>>>>>> intFunc)
         {
-            this.IntFunc = clo1;
+            this.IntFunc = intFunc;
         }
 
-        public override FSharpFunc<BasicTypes.Binding<NonTerminal, TvTypeExpr>, FSharpFunc<FSharpOption<FSharpList<Tuple<RoseTree.TreeNode<ChoiceCompatibility.NodeT>, BasicTypes.Binding<NonTerminal, IntType>, FSharpList<BasicTypes.Binding<NonTerminal, IntType>>>>>, FSharpFunc<FSharpMap<Variable, TyVar>, FSharpFunc<NodeStatus, FSharpFunc<FSharpList<int>, string>>>>> Invoke(int arg10)
+        public override FSharpFunc<BasicTypes.Binding<NonTerminal, TvTypeExpr>, FSharpFunc<FSharpOption<FSharpList<Tuple<RoseTree.TreeNode<ChoiceCompatibility.NodeT>, BasicTypes.Binding<NonTerminal, IntType>, FSharpList<BasicTypes.Binding<NonTerminal, IntType>>>>>, FSharpFunc<FSharpMap<Variable, TyVar>, FSharpFunc<NodeStatus, FSharpFunc<FSharpList<int>, string>>>>> Invoke(int id)
         {
-            FSharpFunc<BasicTypes.Binding<NonTerminal, TvTypeExpr>, FSharpFunc<FSharpOption<FSharpList<Tuple<RoseTree.TreeNode<ChoiceCompatibility.NodeT>, BasicTypes.Binding<NonTerminal, IntType>, FSharpList<BasicTypes.Binding<NonTerminal, IntType>>>>>, FSharpFunc<FSharpMap<Variable, TyVar>, FSharpFunc<NodeStatus, FSharpFunc<FSharpList<int>, string>>>>> func = IntFunc.Invoke(arg10);
+            FSharpFunc<BasicTypes.Binding<NonTerminal, TvTypeExpr>, FSharpFunc<FSharpOption<FSharpList<Tuple<RoseTree.TreeNode<ChoiceCompatibility.NodeT>, BasicTypes.Binding<NonTerminal, IntType>, FSharpList<BasicTypes.Binding<NonTerminal, IntType>>>>>, FSharpFunc<FSharpMap<Variable, TyVar>, FSharpFunc<NodeStatus, FSharpFunc<FSharpList<int>, string>>>>> func = IntFunc.Invoke(id);
             return new BindingReportClosure(func);
         }
     }

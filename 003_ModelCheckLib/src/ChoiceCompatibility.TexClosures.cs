@@ -23,8 +23,8 @@ public static partial class ChoiceCompatibility {
     internal StringMapClosure(FSharpFunc<string, string> innerFunc) {
       this.InnerFunc = innerFunc;
     }
-    public override string Invoke(string arg30) {
-      return this.InnerFunc.Invoke(arg30);
+    public override string Invoke(string text) {
+      return this.InnerFunc.Invoke(text);
     }
   }
   /// <summary>
@@ -35,8 +35,8 @@ public static partial class ChoiceCompatibility {
     internal TyVarMapClosure(FSharpFunc<FSharpMap<Variable, TvType.TyVar>, FSharpFunc<string, string>> innerFunc) {
       this.InnerFunc = innerFunc;
     }
-    public override FSharpFunc<string, string> Invoke(FSharpMap<Variable, TvType.TyVar> arg20) {
-      FSharpFunc<string, string> a = this.InnerFunc.Invoke(arg20);
+    public override FSharpFunc<string, string> Invoke(FSharpMap<Variable, TvType.TyVar> env) {
+      FSharpFunc<string, string> a = this.InnerFunc.Invoke(env);
       return new StringMapClosure(a);
     }
   }
@@ -49,8 +49,8 @@ public static partial class ChoiceCompatibility {
     internal IndexedTyVarClosure(FSharpFunc<int, FSharpFunc<FSharpMap<Variable, TvType.TyVar>, FSharpFunc<string, string>>> innerFunc) {
       this.InnerFunc = innerFunc;
     }
-    public override FSharpFunc<FSharpMap<Variable, TvType.TyVar>, FSharpFunc<string, string>> Invoke(int arg10) {
-      FSharpFunc<FSharpMap<Variable, TvType.TyVar>, FSharpFunc<string, string>> a = this.InnerFunc.Invoke(arg10);
+    public override FSharpFunc<FSharpMap<Variable, TvType.TyVar>, FSharpFunc<string, string>> Invoke(int id) {
+      FSharpFunc<FSharpMap<Variable, TvType.TyVar>, FSharpFunc<string, string>> a = this.InnerFunc.Invoke(id);
       return new TyVarMapClosure(a);
     }
   }
@@ -99,8 +99,8 @@ public static partial class ChoiceCompatibility {
     internal TypeStringClosure(FSharpFunc<TvType.TvTypeExpr, string> innerFunc) {
       this.InnerFunc = innerFunc;
     }
-    public override string Invoke(TvType.TvTypeExpr arg20) {
-      return this.InnerFunc.Invoke(arg20);
+    public override string Invoke(TvType.TvTypeExpr type) {
+      return this.InnerFunc.Invoke(type);
     }
   }
   /// <summary>
@@ -111,8 +111,8 @@ public static partial class ChoiceCompatibility {
     internal NonTerminalTypeClosure(FSharpFunc<NonTerminal, FSharpFunc<TvType.TvTypeExpr, string>> innerFunc) {
       this.InnerFunc = innerFunc;
     }
-    public override FSharpFunc<TvType.TvTypeExpr, string> Invoke(NonTerminal arg10) {
-      FSharpFunc<TvType.TvTypeExpr, string> a = this.InnerFunc.Invoke(arg10);
+    public override FSharpFunc<TvType.TvTypeExpr, string> Invoke(NonTerminal nonTerminal) {
+      FSharpFunc<TvType.TvTypeExpr, string> a = this.InnerFunc.Invoke(nonTerminal);
       return new TypeStringClosure(a);
     }
   }
@@ -121,8 +121,8 @@ public static partial class ChoiceCompatibility {
     internal StringPipeClosure(FSharpFunc<string, string> innerFunc) {
       this.InnerFunc = innerFunc;
     }
-    public override string Invoke(string arg50) {
-      return this.InnerFunc.Invoke(arg50);
+    public override string Invoke(string text) {
+      return this.InnerFunc.Invoke(text);
     }
   }
   [Serializable]internal class StringPairClosure : FSharpFunc<string, FSharpFunc<string, string>> {
@@ -130,8 +130,8 @@ public static partial class ChoiceCompatibility {
     internal StringPairClosure(FSharpFunc<string, FSharpFunc<string, string>> innerFunc) {
       this.InnerFunc = innerFunc;
     }
-    public override FSharpFunc<string, string> Invoke(string arg40) {
-      FSharpFunc<string, string> a = this.InnerFunc.Invoke(arg40);
+    public override FSharpFunc<string, string> Invoke(string text) {
+      FSharpFunc<string, string> a = this.InnerFunc.Invoke(text);
       return new StringPipeClosure(a);
     }
   }
@@ -140,8 +140,8 @@ public static partial class ChoiceCompatibility {
     internal StringTripleClosure(FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>> innerFunc) {
       this.InnerFunc = innerFunc;
     }
-    public override FSharpFunc<string, FSharpFunc<string, string>> Invoke(string arg30) {
-      FSharpFunc<string, FSharpFunc<string, string>> a = this.InnerFunc.Invoke(arg30);
+    public override FSharpFunc<string, FSharpFunc<string, string>> Invoke(string text) {
+      FSharpFunc<string, FSharpFunc<string, string>> a = this.InnerFunc.Invoke(text);
       return new StringPairClosure(a);
     }
   }
@@ -150,8 +150,8 @@ public static partial class ChoiceCompatibility {
     internal IndexedStringTripleClosure(FSharpFunc<int, FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>> innerFunc) {
       this.InnerFunc = innerFunc;
     }
-    public override FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>> Invoke(int arg20) {
-      FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>> a = this.InnerFunc.Invoke(arg20);
+    public override FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>> Invoke(int index) {
+      FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>> a = this.InnerFunc.Invoke(index);
       return new StringTripleClosure(a);
     }
   }
@@ -164,8 +164,8 @@ public static partial class ChoiceCompatibility {
     internal DoubleIndexedClosure(FSharpFunc<int, FSharpFunc<int, FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>>> innerFunc) {
       this.InnerFunc = innerFunc;
     }
-    public override FSharpFunc<int, FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>> Invoke(int arg10) {
-      FSharpFunc<int, FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>> a = this.InnerFunc.Invoke(arg10);
+    public override FSharpFunc<int, FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>> Invoke(int index) {
+      FSharpFunc<int, FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>> a = this.InnerFunc.Invoke(index);
       return new IndexedStringTripleClosure(a);
     }
   }
@@ -174,8 +174,8 @@ public static partial class ChoiceCompatibility {
     internal IntStringClosure(FSharpFunc<int, string> innerFunc) {
       this.InnerFunc = innerFunc;
     }
-    public override string Invoke(int arg20) {
-      return this.InnerFunc.Invoke(arg20);
+    public override string Invoke(int index) {
+      return this.InnerFunc.Invoke(index);
     }
   }
   /// <summary>

@@ -105,7 +105,7 @@ namespace App.ModelChecking
                 this.Inner = inner;
             }
 
-            public override string Invoke(ModelCheckLib.TermCase arg30) => this.Inner.Invoke(arg30);
+            public override string Invoke(ModelCheckLib.TermCase term) => this.Inner.Invoke(term);
         }
 
         [Serializable]
@@ -119,9 +119,9 @@ namespace App.ModelChecking
                 this.Inner = inner;
             }
 
-            public override FSharpFunc<ModelCheckLib.TermCase, string> Invoke(string arg20)
+            public override FSharpFunc<ModelCheckLib.TermCase, string> Invoke(string variables)
             {
-                FSharpFunc<ModelCheckLib.TermCase, string> next = this.Inner.Invoke(arg20);
+                FSharpFunc<ModelCheckLib.TermCase, string> next = this.Inner.Invoke(variables);
                 return new HorsHelpers.TermCaseFunction(next);
             }
         }
@@ -141,9 +141,9 @@ namespace App.ModelChecking
                 this.Inner = inner;
             }
 
-            public override FSharpFunc<string, FSharpFunc<ModelCheckLib.TermCase, string>> Invoke(ModelCheckLib.NonTerminal arg10)
+            public override FSharpFunc<string, FSharpFunc<ModelCheckLib.TermCase, string>> Invoke(ModelCheckLib.NonTerminal nonTerminal)
             {
-                FSharpFunc<string, FSharpFunc<ModelCheckLib.TermCase, string>> next = this.Inner.Invoke(arg10);
+                FSharpFunc<string, FSharpFunc<ModelCheckLib.TermCase, string>> next = this.Inner.Invoke(nonTerminal);
                 return new HorsHelpers.StringTermCaseFunction(next);
             }
         }
@@ -159,7 +159,7 @@ namespace App.ModelChecking
                 this.Inner = inner;
             }
 
-            public override string Invoke(HORSSyntax.Sort arg20) => this.Inner.Invoke(arg20);
+            public override string Invoke(HORSSyntax.Sort sort) => this.Inner.Invoke(sort);
         }
 
         [Serializable]
@@ -173,9 +173,9 @@ namespace App.ModelChecking
                 this.Inner = inner;
             }
 
-            public override FSharpFunc<HORSSyntax.Sort, string> Invoke(TKey arg10)
+            public override FSharpFunc<HORSSyntax.Sort, string> Invoke(TKey key)
             {
-                FSharpFunc<HORSSyntax.Sort, string> next = this.Inner.Invoke(arg10);
+                FSharpFunc<HORSSyntax.Sort, string> next = this.Inner.Invoke(key);
                 return new HorsHelpers.SortStringFunction(next);
             }
         }
@@ -211,7 +211,7 @@ namespace App.ModelChecking
                 this.Inner = inner;
             }
 
-            public override string Invoke(ModelCheckLib.NonTerminal arg50) => this.Inner.Invoke(arg50);
+            public override string Invoke(ModelCheckLib.NonTerminal start) => this.Inner.Invoke(start);
         }
 
         [Serializable]
@@ -225,9 +225,9 @@ namespace App.ModelChecking
                 this.Inner = inner;
             }
 
-            public override FSharpFunc<ModelCheckLib.NonTerminal, string> Invoke(string arg40)
+            public override FSharpFunc<ModelCheckLib.NonTerminal, string> Invoke(string text)
             {
-                FSharpFunc<ModelCheckLib.NonTerminal, string> next = this.Inner.Invoke(arg40);
+                FSharpFunc<ModelCheckLib.NonTerminal, string> next = this.Inner.Invoke(text);
                 return new HorsHelpers.NonTerminalStringFunction(next);
             }
         }
@@ -243,9 +243,9 @@ namespace App.ModelChecking
                 this.Inner = inner;
             }
 
-            public override FSharpFunc<string, FSharpFunc<ModelCheckLib.NonTerminal, string>> Invoke(string arg30)
+            public override FSharpFunc<string, FSharpFunc<ModelCheckLib.NonTerminal, string>> Invoke(string text)
             {
-                FSharpFunc<string, FSharpFunc<ModelCheckLib.NonTerminal, string>> next = this.Inner.Invoke(arg30);
+                FSharpFunc<string, FSharpFunc<ModelCheckLib.NonTerminal, string>> next = this.Inner.Invoke(text);
                 return new HorsHelpers.StringNonTerminalStringFunction(next);
             }
         }
@@ -261,9 +261,9 @@ namespace App.ModelChecking
                 this.Inner = inner;
             }
 
-            public override FSharpFunc<string, FSharpFunc<string, FSharpFunc<ModelCheckLib.NonTerminal, string>>> Invoke(string arg20)
+            public override FSharpFunc<string, FSharpFunc<string, FSharpFunc<ModelCheckLib.NonTerminal, string>>> Invoke(string text)
             {
-                FSharpFunc<string, FSharpFunc<string, FSharpFunc<ModelCheckLib.NonTerminal, string>>> next = this.Inner.Invoke(arg20);
+                FSharpFunc<string, FSharpFunc<string, FSharpFunc<ModelCheckLib.NonTerminal, string>>> next = this.Inner.Invoke(text);
                 return new HorsHelpers.StringStringNonTerminalFunction(next);
             }
         }
@@ -283,9 +283,9 @@ namespace App.ModelChecking
                 this.Inner = inner;
             }
 
-            public override FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, FSharpFunc<ModelCheckLib.NonTerminal, string>>>> Invoke(string arg10)
+            public override FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, FSharpFunc<ModelCheckLib.NonTerminal, string>>>> Invoke(string text)
             {
-                FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, FSharpFunc<ModelCheckLib.NonTerminal, string>>>> next = this.Inner.Invoke(arg10);
+                FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, FSharpFunc<ModelCheckLib.NonTerminal, string>>>> next = this.Inner.Invoke(text);
                 return new HorsHelpers.StringStringStringNonTerminalFunction(next);
             }
         }
