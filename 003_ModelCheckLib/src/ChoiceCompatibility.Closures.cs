@@ -10,20 +10,20 @@ public static partial class ChoiceCompatibility
     [Serializable]
     internal class ChildListFunc : FSharpFunc<RoseTree.TreeNode<NodeT>, FSharpList<RoseTree.TreeNode<NodeT>>>
     {
-        public FSharpList<RoseTree.TreeNode<NodeT>> Children;
+        public FSharpList<RoseTree.TreeNode<NodeT>> Seen;
 
-        internal ChildListFunc(FSharpList<RoseTree.TreeNode<NodeT>> children)
+        internal ChildListFunc(FSharpList<RoseTree.TreeNode<NodeT>> seen)
         {
-            Children = children;
+            Seen = seen;
         }
 
         /// <summary>
-        /// The captured Children list goes to NextNodes together with the node being visited; the
+        /// The captured Seen list goes to NextNodes together with the node being visited; the
         /// list is shared by every call.
         /// </summary>
         public override FSharpList<RoseTree.TreeNode<NodeT>> Invoke(RoseTree.TreeNode<NodeT> calD)
         {
-            return NextNodes(Children, calD);
+            return NextNodes(Seen, calD);
         }
     }
 

@@ -67,14 +67,14 @@ public static partial class ChoiceCompatibility {
   /// runs first, so an open node is returned even if ns already holds it.
   /// </summary>
   internal static FSharpList<RoseTree.TreeNode<NodeT>> NextNodes(FSharpList<RoseTree.TreeNode<NodeT>> ns, RoseTree.TreeNode<NodeT> calD) {
-    FSharpFunc<RoseTree.TreeNode<NodeT>, FSharpList<RoseTree.TreeNode<NodeT>>> _anonymous1 = new ChildListFunc(ns);
+    FSharpFunc<RoseTree.TreeNode<NodeT>, FSharpList<RoseTree.TreeNode<NodeT>>> nextOfChild = new ChildListFunc(ns);
     if (calD.Value.Status is NodeStatus.Open) {
       return FSharpList<RoseTree.TreeNode<NodeT>>.Cons(calD, FSharpList<RoseTree.TreeNode<NodeT>>.Empty);
     }
     if (List.contains(calD, ns)) {
       return FSharpList<RoseTree.TreeNode<NodeT>>.Empty;
     }
-    return ListModule.Collect(_anonymous1, calD.ChildNodes);
+    return ListModule.Collect(nextOfChild, calD.ChildNodes);
   }
 
   internal static FSharpList<string> NodeLabels(TvMap<RoseTree.TreeNode<Derivation.Judgement<RoseTree.TreeNode<NodeT>>>, RoseTree.TreeNode<NodeT>> m, FSharpSet<ChoiceTree> pi, RoseTree.TreeNode<NodeT> calD) {
